@@ -1,0 +1,48 @@
+using UnityEngine;
+
+public class PropertyStore : MonoBehaviour {
+    public tk2dTextMesh myJewel;
+
+    public void SetJewelCoinText(){
+		myJewel.text = DataManager.Instance.GetAccountData.jewel.Value.ToString();
+	}
+
+    public void SetJewelText(string jewel){
+        myJewel.text = jewel;
+    }
+
+    #region STORE
+	public void OnAccountJewel()
+	{
+		MainMenuScene.Instance.lobbySound.PlayOneShotAudio("Button_04", eSoundType.FX);
+  		GameObject savePopup = PopupManager.Instance.OpenPopup("PropertyShop", 0);
+		PropertyStorePopup storePopup = savePopup.GetComponent<PropertyStorePopup>();
+	}
+
+    #endregion
+    /// <summary>
+    /// Returns true when the stage index is at or below the highest cleared stage; otherwise it
+    /// shows a locked notice and returns false.
+    /// </summary>
+    public bool SetStageSeal(int index)
+    {
+        AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
+
+        if ((int)account.clearStageIndex.Value >= index)
+        {
+            return true;
+        }
+        else
+        {
+            PopupManager.Instance.OpenPopup("Default", 2, null, null, "ST_SHOP_EVENT_000001", "ST_SHOP_EVENT_000002");
+            return false;
+        }
+    }
+    /// <summary>
+    /// lackPrice is handed to the popup unchanged as the shortfall to show.
+    /// </summary>
+    public void SimplePurchaseOpen(string type, int lackPrice)
+    {
+        PopupManager.Instance.OpenPopup("SimplePurchase", 0, null, null, type, lackPrice);
+    }
+}

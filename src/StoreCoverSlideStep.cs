@@ -1,0 +1,57 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+
+public class StoreCoverSlideStep : BaseTutorialStep
+{
+	public override void StepIn(Action endDelegate)
+	{
+		base.StepIn(endDelegate);
+		gameTutorial.slideUI.SetActive(true);
+		base.StartCoroutine(this.slideCheck());
+	}
+	
+	private IEnumerator slideCheck()
+	{
+		Vector3 vector = Vector3.zero;
+		yield return 0;
+		bool hasFirstTouch = false;
+		float dist = 0f;
+		GameObject coverObj;
+		StoreCoverPopup cover;
+		for (;;)
+		{
+			if (Input.GetMouseButtonDown(0))
+			{
+				vector = Input.mousePosition;
+				hasFirstTouch = true;
+			}
+			else if (Input.GetMouseButton(0) && hasFirstTouch)
+			{
+				dist = (Input.mousePosition - vector).sqrMagnitude;
+				if (dist > 10000f)
+				{
+					coverObj = PopupManager.Instance.FindSavePrefab("StoreCover");
+					cover = coverObj.GetComponent<StoreCoverPopup>();
+					cover.input.ChangeInfo(true);
+					break;
+				}
+			}
+			else if (Input.GetMouseButtonUp(0))
+			{
+				hasFirstTouch = false;
+			}
+			yield return 0;
+		}
+		yield return 0;
+		this.onEnd();
+		yield break;
+	}
+	
+	public override void StepOut()
+	{
+		base.StepOut();
+		gameTutorial.slideUI.SetActive(false);
+	}
+}
