@@ -233,7 +233,7 @@ public class BattleShipCannonLaserState : TSkillState<eSKILL>
 				{
 					continue;
 				}
-				DestroyImmediate(attack[i].gameObject);
+				Object.DestroyImmediate(attack[i].gameObject);
 				attack[i] = null;
 			}
 			// BeginState allocates a fresh array, so clearing it here is safe for reuse.

@@ -574,10 +574,10 @@ public class BigEnemy : BaseUnit
 	/// </summary>
 	public void CallUseSkill()
 	{
-		if (skillIndex == null)
+		if (this.skillIndex == null)
 			return;
 
-		if (skillIndex.Length <= 0)
+		if (this.skillIndex.Length <= 0)
 			return;
 
 		useSkill = true;

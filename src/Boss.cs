@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using FSM;
-using DataTable;
+using static DataTable;
 using UnityEngine;
 
 public class Boss : BaseUnit

@@ -641,7 +641,7 @@ public class Character : BaseUnit {
 		
 		m_effectTime += GameTimer.smoothDeltaTime;
 		
-		if (m_effectTime > UnitState.arg[0]) {
+		if (m_effectTime > (float)(UnitState.arg[0])) {
 			InputManager.Instance.IsHold 						= false;
 			UnitControlManager.Instance.TagAble 				= true;
 			m_stun 												= false;
@@ -787,7 +787,7 @@ public class Character : BaseUnit {
 	/// drops. When it ends, firing resumes and the collider that UseMainSkill disabled is turned
 	/// back on.
 	/// </summary>
-	public bool ChangeCharacterSkillAnim(bool act) {
+	public bool ChangeCharacterSkillAnim(bool act = true) {
 		if (!gameObject.activeSelf || unitObject == null ||  unitControlManagerInstance == null)
 			return false;
 

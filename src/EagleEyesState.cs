@@ -280,7 +280,7 @@ public class EagleEyesState : TSkillState<eSKILL>
 				initData.moveSpeed = 0f;
 				initData.owner = UnitControlManager.Instance.MainCharacter;
 				initData.targetObj = skill_targets[target_count].gameObject;
-				Projectile projectile = UnitManager.Instance.CreateProjectile(initData, destroyOnTarget: true);
+				Projectile projectile = UnitManager.Instance.CreateProjectile(initData, addToList: true);
 				if (projectile != null)
 				{
 					projectile.gameObject.SetActive(value: true);
@@ -371,13 +371,13 @@ public class EagleEyesState : TSkillState<eSKILL>
 					num = (float)component3.EnemyInfo.Life[component3.GetGameInfo.level - 1] * attack_rate;
 				}
 			}
-			Projectile projectile = UnitManager.Instance.CreateProjectile(initData, destroyOnTarget: true);
+			Projectile projectile = UnitManager.Instance.CreateProjectile(initData, addToList: true);
 			if (!(projectile == null))
 			{
 				projectile.projectileCreateType = eProjectileCreateType.SKILLEFFECT_KILL;
 				projectile.transform.position = birdPos;
 				projectile.OwnDamage = num;
-				projectile.SetFire(isFire: true);
+				projectile.SetFire(act: true);
 			}
 		}
 		fire_bird = true;
@@ -395,8 +395,8 @@ public class EagleEyesState : TSkillState<eSKILL>
 			if (wait_anim_end <= 0f)
 			{
 				UnitControlManager.Instance.MainCharacter.ChangeCharacterScaleDownAnim(isScaleUPTime);
-				UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(isSkill: false);
-				UnitControlManager.Instance.SetAllUnitAction(isAction: true);
+				UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(act: false);
+				UnitControlManager.Instance.SetAllUnitAction(act: true);
 				UnitControlManager.Instance.TagAble = true;
 				UnitControlManager.Instance.MainCharacter.UnbeatableBySkill = true;
 				// Restarts the cut-in timer so the cut-in is closed again 3 s later.
@@ -430,7 +430,7 @@ public class EagleEyesState : TSkillState<eSKILL>
 		if (wait_transform_time <= 0f)
 		{
 			// This is called on every frame after the timer expires, not just once.
-			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, isCuSCeneName: false);
+			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, show: false);
 		}
 		if (blink_time <= 0f)
 		{

@@ -383,7 +383,7 @@ public class Enemy : BaseUnit
                 {
                     UseSkillImmediate((eSKILL)skill.SkillState, this);
 
-                    if (skill.SkillState == (int) eSKILL.TIME_ATTACK)
+                    if (skill.SkillState == (int) eSKILL.TRIGGER_BODYRUSH)
                         SkillActTime = (int)skill.RunTime;
                 }
             }
@@ -832,7 +832,7 @@ public class Enemy : BaseUnit
                 InitSkill(skill);
                 UseSkillImmediate((eSKILL)skill.SkillState, skill, this);
 
-                if (skill.SkillState == (int)eSKILL.CHARGE)
+                if (skill.SkillState == (int)eSKILL.BODY_RUSH)
                     SkillActDamage = (int)skill.Arg2[GetGameInfo.level - 1];
             }
 

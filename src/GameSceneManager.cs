@@ -20,10 +20,11 @@ public class GameSceneManager : MonoBehaviour
 	public GameSound gameSound;
 	public GameObject dieBack;
 	public GameObject storeBtn;
+	public GameObject holdObject;
 	public ResultUI resultUI;
 	public RespawnUI respawnUI;
 	public GameStoreUI gameStoreUI;
-	public GamePropertyStoreUI gamePropertyStoreUI;
+	public PropertyStore gamePropertyStoreUI;
 	public PhaseResultUI phaseResultUI;
 	public bool isClear;
 	bool stageEnd = false;
@@ -372,7 +373,7 @@ public class GameSceneManager : MonoBehaviour
 		{
 			return;
 		}
-		control.ShowSprite();
+		control.ShowSprite(true, true);
 	}
 
 	public void OpenBossRaidPopup()
@@ -600,7 +601,7 @@ public class GameSceneManager : MonoBehaviour
 			inputManager.IsHold = true;
 			dieBack.SetActive(true);
 			GameTimer.Pause = true;
-			gameStoreUI.ShowSprite();
+			gameStoreUI.ShowSprite(true);
 		}
 	}
 	
@@ -772,7 +773,7 @@ public class GameSceneManager : MonoBehaviour
 		gameSound.PlayAudio("Die_BigMonster", false, eSoundType.FX);
 		unitControlManager.MainCharacter.transform.position = pos;
 		
-		PopupManager.Instance.ShowBlockBox();
+		PopupManager.Instance.ShowBlockBox(true);
 		
 		ShowResultUI();
 	}
@@ -852,7 +853,7 @@ public class GameSceneManager : MonoBehaviour
 		gameSound.PlayAudio("Die_BigMonster", false, eSoundType.FX);
 		unitControlManager.MainCharacter.transform.position = pos;
 		
-		PopupManager.Instance.ShowBlockBox();
+		PopupManager.Instance.ShowBlockBox(true);
 		
 		ShowResultUI();
 	}

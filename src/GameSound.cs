@@ -123,7 +123,7 @@ public class GameSound : MonoBehaviour
     /// Returns the id that SoundManager hands back, which Stop(int) accepts. Returns -1 when the
     /// clip list was released or the name is unknown.
     /// </summary>
-    public int PlayAudio(string name, bool bLoop, eSoundType soundType = eSoundType.FX)
+    public int PlayAudio(string name, bool bLoop = false, eSoundType soundType = eSoundType.FX)
     {
         if (audioClipList == null)
             return -1;

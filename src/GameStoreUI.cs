@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using AssemblyCSharp;
 
 /// <summary>
 /// Shop popup shown while play is paused; picks up to three skills, charges gems or spends owned
@@ -59,7 +58,7 @@ public class GameStoreUI : MonoBehaviour {
     public tk2dUIToggleButton[]    toggleBtn;
 
     private PropertyStore          mainPropertyStore;
-    private GamePropertyStoreUI    gamePropertyStore;
+    private PropertyStore          gamePropertyStore;
     private int                    moneyValue;
     private bool                   check;
     private DataManager            dataManager;
@@ -509,11 +508,11 @@ public class GameStoreUI : MonoBehaviour {
         switch(index)
         {
             case 0:
-                return DataManager.Instance.GetShopItemPrice(1, GlobalData.eMoneyType.COIN);
+                return DataManager.Instance.GetShopItemPrice(1, GlobalData.eMoneyType.COIN, 1);
             case 1:
-                return DataManager.Instance.GetShopItemPrice(3, GlobalData.eMoneyType.COIN);
+                return DataManager.Instance.GetShopItemPrice(3, GlobalData.eMoneyType.COIN, 1);
             case 2:
-                return DataManager.Instance.GetShopItemPrice(4, GlobalData.eMoneyType.COIN);
+                return DataManager.Instance.GetShopItemPrice(4, GlobalData.eMoneyType.COIN, 1);
         }
 
         // Indexes outside 0–2 price at zero.
@@ -637,12 +636,12 @@ public class GameStoreUI : MonoBehaviour {
         return mainPropertyStore;
     }
 
-    private GamePropertyStoreUI GamePropertyStore()
+    private PropertyStore GamePropertyStore()
     {
         if (gamePropertyStore == null)
         {
             GameObject storeObject = GameObject.Find("GamePropertyStoreUI");
-            gamePropertyStore = storeObject.GetComponent<GamePropertyStoreUI>();
+            gamePropertyStore = storeObject.GetComponent<PropertyStore>();
         }
 
         return gamePropertyStore;

@@ -1,4 +1,3 @@
-using Monster;
 /// <summary>
 /// Skill state that fires the boss's fourth and fifth weapon slots together for the duration read
 /// from the skill row.

@@ -1,6 +1,5 @@
 using UnityEngine;
-using DataTable;
-using Monster;
+using static DataTable;
 
 /// <summary>
 /// Charge skill: the boss turns toward the player, rolls out along that line until it leaves the

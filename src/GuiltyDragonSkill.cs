@@ -131,10 +131,10 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 		if (wait_transform_time <= 0f && !log_wave)
 		{
 			log_wave = true;
-			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, isCuSCeneName: false);
+			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, show: false);
 			Vector3 position = UnitControlManager.Instance.MainCharacter.mainWeaponSlot.position;
 			position.y += 100f;
-			HFEffectManager.Instance.PlayEffect(effect1, isCutScene: true, null, position);
+			HFEffectManager.Instance.PlayEffect(effect1, autoRelease: true, null, position, Vector3.zero, Vector3.one);
 		}
 		if (blink_time <= 0f)
 		{
@@ -159,7 +159,7 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 				position2.y += UnityEngine.Random.Range(-35, 110);
 				position2.z -= 30f;
 				GameSceneManager.Instance.gameSound.PlayAudio("Hit");
-				HFEffectManager.Instance.PlayEffect("SkillExplosion", isCutScene: true, null, position2);
+				HFEffectManager.Instance.PlayEffect("SkillExplosion", autoRelease: true, null, position2, Vector3.zero, Vector3.one);
 				calCount++;
 				cut_in_timer = 0f;
 			}
@@ -179,7 +179,7 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 		if (!effect_shown)
 		{
 			Vector3 position = new Vector3(240f, 400f, 430f);
-			HFEffectManager.Instance.PlayEffect(effect2, isCutScene: true, null, position);
+			HFEffectManager.Instance.PlayEffect(effect2, autoRelease: true, null, position, Vector3.zero, Vector3.one);
 			effect_shown = true;
 		}
 	}
@@ -199,7 +199,7 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 	{
 		Vector3 position = pos;
 		position.z -= 50f;
-		HFEffectManager.Instance.PlayEffect("SkillExplosion", isCutScene: true, null, position);
+		HFEffectManager.Instance.PlayEffect("SkillExplosion", autoRelease: true, null, position, Vector3.zero, Vector3.one);
 		GameSceneManager.Instance.gameSound.PlayOneShotAudio("Hit");
 	}
 
@@ -300,10 +300,10 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 			if (wait_anim_end <= 0f)
 			{
 				UnitControlManager.Instance.MainCharacter.ChangeCharacterScaleDownAnim(isScaleUPTime);
-				UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(isSkill: false);
+				UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(act: false);
 				// ActSkill stays true from here until EndState clears it.
 				UnitControlManager.Instance.MainCharacter.ActSkill = true;
-				UnitControlManager.Instance.SetAllUnitAction(isAction: true);
+				UnitControlManager.Instance.SetAllUnitAction(act: true);
 				wait_transform_time = 3f;
 				UnitControlManager.Instance.TagAble = true;
 				UnitControlManager.Instance.MainCharacter.UnbeatableBySkill = true;
@@ -320,7 +320,7 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 		}
 		UnitControlManager.Instance.MainCharacter.ActSkill = false;
 		// Closes the cut-in here in case the wave timer never reached it.
-		UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, isCuSCeneName: false);
+		UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, show: false);
 		posUpdateMgr = null;
 		base.EndState();
 		m_caller.RemoveState(m_eState);

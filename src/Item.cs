@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataTable;
+using static DataTable;
 public class Item : BaseUnit {
 	private ST_ITEM itemInfo = null;
 	// 아이템도 다양한 형태의 이동로직으로 움직일수도 있기때문에 미리 만들어서 가지고 있는다. 
@@ -248,7 +248,7 @@ public class Item : BaseUnit {
 		}
 		
 		// 업그레이드스킬인경우
-		if (unitControlManagerInstance.GetSkill (itemInfo.SkillIndex).SkillState == (int)eSKILL.UPGRADE_LEVLE) {
+		if (unitControlManagerInstance.GetSkill (itemInfo.SkillIndex).SkillState == (int)eSKILL.UPGRADE_LV2) {
 			// 레벨이 최대 레벨 이상이면 업그레이드 먹지 말고 사라진다
 			if (dataManagerInstance.GetInGameData.mainOrignLevel >= dataManagerInstance.GetConstantValue().MaxLevel) {
 				return;

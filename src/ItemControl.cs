@@ -40,7 +40,7 @@ public class ItemControl : BasePopup
 	public List<GameObject> countObject = new List<GameObject>(); // 아이템 수량 표시
 
 	private PropertyStore mainProperty;
-	private GamePropertyStoreUI gameProperty;
+	private PropertyStore gameProperty;
 
 	/// <summary>
 	/// One slot per shop item index 0..2; holds the jewel price reserved for that item while it is
@@ -633,12 +633,12 @@ public class ItemControl : BasePopup
 		}
 		return mainProperty;
 	}
-	private GamePropertyStoreUI GamePropertyStore()
+	private PropertyStore GamePropertyStore()
 	{
 		if(gameProperty == null)
 		{
 			GameObject gamePropertyObject = GameObject.Find("GamePropertyStoreUI");
-			gameProperty = gamePropertyObject.GetComponent<GamePropertyStoreUI>();
+			gameProperty = gamePropertyObject.GetComponent<PropertyStore>();
 		}
 		return gameProperty;
 	}

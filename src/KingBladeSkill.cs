@@ -101,7 +101,7 @@ public class KingBladeSkill : TSkillState<eSKILL>
 				Fire();
 				fire = true;
 			}
-			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, isCuSCeneName: false);
+			UnitControlManager.Instance.ShowCutScene(UnitControlManager.Instance.MainCharacter.cutInIndex - 1, show: false);
 		}
 		if (blink_time <= 0f)
 		{
@@ -122,7 +122,7 @@ public class KingBladeSkill : TSkillState<eSKILL>
 		// With no target, the blade flies straight from the weapon slot. OwnDamageRate carries the
 		// scaling.
 		initData.targetObj = null;
-		Projectile projectile = UnitManager.Instance.CreateProjectile(initData, destroyOnTarget: true);
+		Projectile projectile = UnitManager.Instance.CreateProjectile(initData, addToList: true);
 		if (!(projectile == null))
 		{
 			Vector3 position = UnitControlManager.Instance.MainCharacter.mainWeaponSlot.position;
@@ -130,7 +130,7 @@ public class KingBladeSkill : TSkillState<eSKILL>
 			projectile.OwnDamage = damage;
 			projectile.OwnDamageRate = damage_rate;
 			projectile.transform.position = position;
-			projectile.SetFire(isFire: true);
+			projectile.SetFire(act: true);
 		}
 	}
 
@@ -145,8 +145,8 @@ public class KingBladeSkill : TSkillState<eSKILL>
 		// step.
 		UnitControlManager.Instance.MainCharacter.UnbeatableBySkill = true;
 		UnitControlManager.Instance.MainCharacter.ChangeCharacterScaleDownAnim(isScaleUPTime);
-		UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(isSkill: false);
-		UnitControlManager.Instance.SetAllUnitAction(isAction: true);
+		UnitControlManager.Instance.MainCharacter.ChangeCharacterSkillAnim(act: false);
+		UnitControlManager.Instance.SetAllUnitAction(act: true);
 		UnitControlManager.Instance.TagAble = true;
 		base.EndState();
 		m_caller.RemoveState(m_eState);

@@ -176,7 +176,7 @@ public class MainMenuScene : MonoBehaviour {
 		
 		buttonLock = true;
 		
-		CameraManager.Instance.ShowLoading();
+		CameraManager.Instance.ShowLoading(true);
 		lobbySound.PlayOneShotAudio("Button_01", eSoundType.FX);
 		
 		DataManager.Instance.GetInGameData.mainCharIndex = lowerViewManager.GetMainCharaterIndex();

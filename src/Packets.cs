@@ -29,6 +29,15 @@ public class PacketAttribute : Attribute
 }
 
 
+#region 계정 생성
+
+public class PK_CreateAccount : PK_Base
+{
+    public string account_id;
+}
+
+#endregion
+
 #region 유저 생성
 
 public class PK_CreateUsers : PK_Base

@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataTable;
+using static DataTable;
 
 public class Projectile : BaseUnit
 {
@@ -585,7 +585,7 @@ public class Projectile : BaseUnit
         position.z = position.z - 100.0f;
 
 
-        if (this.property != eProperty.NONE && targetUnit.property != eProperty.NONE && this.property != targetUnit.property)
+        if (this.property != eUnitProperty.NONE && targetUnit.property != eUnitProperty.NONE && this.property != targetUnit.property)
         {
             hfEffectManagerInstance.PlayEffect("FX_PropertyHit", true, null, position, Vector3.zero, scale);
 
@@ -1382,14 +1382,14 @@ public class Projectile : BaseUnit
                 // When both properties are set and match, damage is multiplied by PropertyDamage.
                 // When both are set and differ, damage is replaced by propertyPower. If either
                 // property is NONE, damage is left unchanged.
-                if (this.property != eProperty.NONE && targetUnit.property != eProperty.NONE && this.property == targetUnit.property)
+                if (this.property != eUnitProperty.NONE && targetUnit.property != eUnitProperty.NONE && this.property == targetUnit.property)
                 {
                     if(unitControlManagerInstance.MainCharacter != null)
                     {
                         collisionDamage *= unitControlManagerInstance.MainCharacter.CharacterInfo.PropertyDamage;
                     }
                 }
-                else if (this.property != eProperty.NONE && targetUnit.property != eProperty.NONE && this.property != targetUnit.property)
+                else if (this.property != eUnitProperty.NONE && targetUnit.property != eUnitProperty.NONE && this.property != targetUnit.property)
                 {
                     if(unitControlManagerInstance.MainCharacter != null)
                     {

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class PropertyStore : MonoBehaviour {
     public tk2dTextMesh myJewel;
+    public tk2dTextMesh myLevel;
 
     public void SetJewelCoinText(){
 		myJewel.text = DataManager.Instance.GetAccountData.jewel.Value.ToString();
@@ -11,10 +12,18 @@ public class PropertyStore : MonoBehaviour {
         myJewel.text = jewel;
     }
 
+    /// <summary>
+    /// The account level, shown by the game scene's store; a store without the text ignores it.
+    /// </summary>
+    public void SetLevel(int level){
+        if (myLevel != null)
+            myLevel.text = level.ToString();
+    }
+
     #region STORE
 	public void OnAccountJewel()
 	{
-		MainMenuScene.Instance.lobbySound.PlayOneShotAudio("Button_04", eSoundType.FX);
+		(MainMenuScene.Instance != null ? MainMenuScene.Instance.lobbySound : GameSceneManager.Instance.gameSound).PlayOneShotAudio("Button_04", eSoundType.FX);
   		GameObject savePopup = PopupManager.Instance.OpenPopup("PropertyShop", 0);
 		PropertyStorePopup storePopup = savePopup.GetComponent<PropertyStorePopup>();
 	}

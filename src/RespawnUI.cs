@@ -145,7 +145,7 @@ public class RespawnUI : MonoBehaviour
 
         DataManager data = DataManager.Instance;
 
-        freeText.text = data.GetString("ST_ITEM_DESCRIPTION_000004", DataManager.systemLanguage) + "X";
+        freeText.text = data.GetString("ST_ITEM_DESCRIPTION_000004") + "X";
 
         uint itemRespawnCount = data.GetAccountData.itemData.respawnCount.Value;
         // A held revive item is used before gems. The gem price is only looked up when no item is
@@ -167,8 +167,8 @@ public class RespawnUI : MonoBehaviour
             button.text = price.ToString();
         }
 
-        title.text = data.GetString("ST_REVIVE_POPUP_000001", DataManager.systemLanguage);
-        text.text = data.GetString("ST_REVIVE_POPUP_000002", DataManager.systemLanguage);
+        title.text = data.GetString("ST_REVIVE_POPUP_000001");
+        text.text = data.GetString("ST_REVIVE_POPUP_000002");
 
         // A full countdown starts from 'time' seconds. Tick values: 1 s per number, a first glass
         // crack after 1.5 s, a flash after 0.1 s lasting 0.5 s, and a first shake after 0.9 s
@@ -204,7 +204,7 @@ public class RespawnUI : MonoBehaviour
 
         UnitControlManager.Instance.pilotPopup.gameObject.SetActive(true);
         string textId = "ST_CHARACTERS_OFFER_MENT_00000" + (UnitControlManager.Instance.CurrentPilotFaceIndex + 1);
-        DataManager.Instance.GetInGameData.SetTextPopup(UnitControlManager.Instance.pilotPopup, UnitControlManager.Instance.pilotText, DataManager.Instance.GetString(textId, DataManager.systemLanguage));
+        DataManager.Instance.GetInGameData.SetTextPopup(UnitControlManager.Instance.pilotPopup, UnitControlManager.Instance.pilotText, DataManager.Instance.GetString(textId));
 
         UnitControlManager.Instance.appearanceFace.SetTrigger("FailMissionStart");
         UnitControlManager.Instance.CurrentCharacterFaceUIMissionFail(true);

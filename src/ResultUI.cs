@@ -43,7 +43,7 @@ public class ResultUI : MonoBehaviour
     public tk2dUIProgressBar expProgress;
     public NumUI stageNum;
     public Animator animator;
-    public GamePropertyStoreUI gamePropertyStoreUI;
+    public PropertyStore gamePropertyStoreUI;
     public tk2dSprite[] materialItem;
 
     public Action onExit;

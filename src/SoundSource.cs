@@ -7,9 +7,9 @@ public class SoundSource {
 	public AudioSource audio;
 	public bool bPause = false;
 	public float time;
-	public eSoundType type = eSoundType.SFX;
+	public eSoundType type = eSoundType.FX;
 
-	public eFadeType fadeType = eFadeType.Idle;
+	public eFadeType fadeType = eFadeType.NORMAL;
 	public float fadeTime = 0.0f;
 
 	public float CurrentFadeTime { get; set; }

@@ -107,9 +107,6 @@ public class SupportPopup : BasePopup
             case DataManager.MarketCode.基地:
                 subPopupText.text = manager.GetString("ST_ABOUT_0000001_JS");
                 break;
-            case DataManager.MarketCode.游戏基地:
-                subPopupText.text = manager.GetString("ST_ABOUT_0000001_JS");
-                break;
             case DataManager.MarketCode.联通:
                 subPopupText.text = manager.GetString("ST_ABOUT_0000001_LT");
                 break;

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using EasyAcceptance;
-using ETC.Utility;
 
 public class TSkillState<T> where T : IComparable, IConvertible, IFormattable
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using CaltaRiaLibrary;
 
 public class UnitControlManager : MonoBehaviour
 {
@@ -334,7 +333,7 @@ public class UnitControlManager : MonoBehaviour
 	/// Toggles a cut-in and triggers its Play animation when shown. Always returns 0. An index past
 	/// the array end is not guarded and will throw.
 	/// </summary>
-	public float ShowCutScene(int index, bool show)
+	public float ShowCutScene(int index, bool show = true)
 	{
 		float clipTime = 0f;
 		
@@ -1277,7 +1276,7 @@ public class UnitControlManager : MonoBehaviour
 		}
 		
 		bool attackAni = false;
-		if(move == eCharacterMoveType.STOP )
+		if(move == eCharacterMoveType.IDLE )
 		{
 			attackAni = mainCharacter.IsAttack;
 		}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DataTable;
+using static DataTable;
 
 /// <summary>
 /// Singleton that builds every unit from Resources prefabs, keeps removed units in per-key pools

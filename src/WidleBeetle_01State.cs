@@ -1,4 +1,3 @@
-using Monster;
 /// <summary>
 /// Skill state that fires weapon slots 0 and 1 after the casting delay and ends at the run time.
 /// </summary>

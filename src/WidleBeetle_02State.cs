@@ -1,4 +1,3 @@
-using Monster;
 /// <summary>
 /// Skill state for weapon slots 2 and 3. Here RunTime is the delay and CastingTime is the end.
 /// </summary>

@@ -76,6 +76,8 @@ public enum eUnitProperty
 	/// TOTAL is 3, the count of entries above it, and stays so only while it remains last.
 	/// </summary>
 	TOTAL,
+
+	NONE = NORMAL, ICE = BLUE, HELL = RED, MAXCOUNT = TOTAL,
 }
 
 public enum eSoundType

@@ -123,7 +123,7 @@ namespace FSM
         {
 			if(currentTime > 0.0f)
 			{
-				if(parentGroup.timeMode == StateGroup.TimeMode.Independent){
+				if(parentGroup.timeMode == StateGroup.TimeMode.LocalTime){
 					currentTime -= GameTimer.smoothDeltaTime;
 				}else{
 					if((GameTimer.time-parentGroup.startTime) > time){

@@ -203,7 +203,7 @@ namespace FSM
                     }
                     childInvoked = true;
 
-                    if (stateList[stateID].behaviourType == BaseState.BehaviourType.NormalExcute)
+                    if (stateList[stateID].behaviourType == BaseState.BehaviourType.SINGLE)
                     {
                         break;
                     }

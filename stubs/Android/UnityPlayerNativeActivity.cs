@@ -1,0 +1,21 @@
+// Stand-in for the game's Android player activity (the Java side of AndroidUtil): each call
+// logged, with plain answers.
+using UnityEngine;
+
+namespace Android
+{
+    [JavaClass("com.torrevik.qshooting.UnityPlayerNativeActivity")]
+    public class UnityPlayerNativeActivity
+    {
+        /// The operator ID that getOPID answers ("0": no known market); a test may set it.
+        public static string OperatorId = "0";
+
+        public void UnityInitSceneStart() { Debug.Log("Android: UnityInitSceneStart"); }
+
+        public void Umeng_Init() { Debug.Log("Android: Umeng_Init"); }
+
+        public string getDeviceInfo() { return "stand-in device"; }
+
+        public string getOPID() { return OperatorId; }
+    }
+}

@@ -1,0 +1,67 @@
+// Stand-in for the Unity engine's Bounds: an axis-aligned 3D box given by its centre and size.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    public struct Bounds : IEquatable<Bounds>
+    {
+        private Vector3 m_Center;
+        private Vector3 m_Extents;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            m_Center = center;
+            m_Extents = size * 0.5f;
+        }
+
+        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
+
+        // Full edge lengths (twice the extents).
+        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
+
+        // Half the size.
+        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
+
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
+
+        // Inside or on the surface.
+        public bool Contains(Vector3 point)
+        {
+            Vector3 lo = min, hi = max;
+            return point.x >= lo.x && point.x <= hi.x
+                && point.y >= lo.y && point.y <= hi.y
+                && point.z >= lo.z && point.z <= hi.z;
+        }
+
+        // True when the boxes overlap or touch.
+        public bool Intersects(Bounds bounds)
+        {
+            Vector3 lo = min, hi = max, oLo = bounds.min, oHi = bounds.max;
+            return lo.x <= oHi.x && hi.x >= oLo.x
+                && lo.y <= oHi.y && hi.y >= oLo.y
+                && lo.z <= oHi.z && hi.z >= oLo.z;
+        }
+
+        public bool Equals(Bounds other)
+        {
+            return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);
+        }
+
+        public override bool Equals(object other)
+        {
+            return other is Bounds && Equals((Bounds)other);
+        }
+
+        public override int GetHashCode()
+        {
+            return m_Center.GetHashCode() ^ (m_Extents.GetHashCode() << 2);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents);
+        }
+    }
+}

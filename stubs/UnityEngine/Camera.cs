@@ -1,0 +1,35 @@
+// Stand-in for the Unity engine's Camera: an orthographic camera's state (aspect, size) and its
+// screen-to-world mapping over the host's Screen.
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 1f;
+        public bool orthographic = true;
+
+        public float aspect { get { return (float)Screen.width / Screen.height; } }
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (GameObject go in Host.SceneObjects())
+                    if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() != null) return go.GetComponent<Camera>();
+                return null;
+            }
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float halfHeight = orthographicSize, halfWidth = orthographicSize * aspect;
+            Vector3 local = new Vector3((position.x / Screen.width * 2f - 1f) * halfWidth, (position.y / Screen.height * 2f - 1f) * halfHeight, position.z);
+            return transform.position + local;
+        }
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            Vector3 origin = ScreenToWorldPoint(position);
+            return new Ray(new Vector3(origin.x, origin.y, transform.position.z), transform.forward);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine's Debug: messages to standard output, errors to standard error.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message) { Console.Out.WriteLine(message); }
+        public static void LogWarning(object message) { Console.Out.WriteLine("Warning: " + message); }
+        public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+        public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the Unity engine's Material: named colors kept, no shading.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Material : Object
+    {
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+
+        public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
+
+        public Color GetColor(string propertyName)
+        {
+            Color c;
+            return colors.TryGetValue(propertyName, out c) ? c : Color.white;
+        }
+    }
+}

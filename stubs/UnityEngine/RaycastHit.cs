@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine's RaycastHit.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+    }
+}

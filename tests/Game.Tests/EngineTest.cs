@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Game.Tests
+{
+    /// Base of the tests: a fresh stand-in world with its PlayerPrefs and save folders in a
+    /// temporary folder of the test's own.
+    public abstract class EngineTest : IDisposable
+    {
+        protected readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+        protected EngineTest()
+        {
+            Directory.CreateDirectory(folder);
+            Host.SetPersistentDataPath(folder);
+            Host.SetDataPath(folder);
+            Host.SetPlayerPrefsFile(Path.Combine(folder, "PlayerPrefs.json"));
+            Host.Reset();
+        }
+
+        public virtual void Dispose()
+        {
+            Host.Reset();
+            Directory.Delete(folder, true);
+        }
+
+        protected static T Make<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
+    }
+}
