@@ -27,12 +27,11 @@ public class InitScene : MonoBehaviour
     public TimeLimitState timeLimitState;
 
     public float splashTime = 1.0f;
-    public bool initFinish = true;
+    public bool initFinish = false;
 
     /// <summary>
     /// Startup order: play-period check, resolution cap, short wait, analytics init, splash, then
-    /// data load. Update loads TitleScene whenever initFinish is true, and it starts true, so the
-    /// splash coroutine must clear it before the next frame.
+    /// data load. Update loads TitleScene once initFinish is true, which the splash sets at its end.
     /// </summary>
     private IEnumerator Start()
     {

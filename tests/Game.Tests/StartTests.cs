@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// J1-J6: the start, the title, attendance, the tutorial and the support menu.
+    public class StartTests : EngineTest
+    {
+        static AccountData.AccountDataInfo Account { get { return DataManager.Instance.GetAccountData; } }
+
+        /// The data manager as InitScene leaves it: tables loaded, the saved account loaded, kept across scenes.
+        static DataManager Data()
+        {
+            DataManager data = Scenes.Build<DataManager>("DataManager", d =>
+            {
+                d.dataTable = Resources.Load<DataTable>("DataTable");
+                d.stringTable = Resources.Load<StringTable>("StringTable");
+            });
+            UnityEngine.Object.DontDestroyOnLoad(data);
+            data.LoadToPlayerPrefabs();
+            return data;
+        }
+
+        /// The lobby objects the popups talk to, without running the main menu's own start.
+        static MainMenuScene Lobby()
+        {
+            Scenes.BuildCommon();
+            SoundManager manager;
+            GameSound sound;
+            Scenes.BuildSound(out manager, out sound, "Button_04");
+            manager.InstanceInit();
+            sound.Init();
+            MainMenuScene menu = Scenes.Build<MainMenuScene>("MainMenu", m =>
+            {
+                m.lobbySound = sound;
+                m.upperViewManager = new GameObject("Upper").AddComponent<UpperViewManager>();
+                m.upperViewManager.property = new GameObject("Property").AddComponent<PropertyStore>();
+                m.upperViewManager.property.myJewel = new GameObject("Jewel").AddComponent<tk2dTextMesh>();
+                m.enabled = false;
+            });
+            DataManager.Instance.GetGlobalGameData.currentSceneType = GlobalData.eSceneType.MAINUI_SCENE;
+            return menu;
+        }
+
+        static GameObject PopupPrefab(string key)
+        {
+            GameObject prefab = Host.NewPrefab("Popups/" + key);
+            PopupManager.Instance.prefabList.Add(new PopupManager.KeyPair { key = key, prefab = prefab });
+            return prefab;
+        }
+
+        static string Saved() { return PlayerPrefs.GetString("AccountData"); }
+
+        [Fact]
+        public void StartMakesAFreshAccountThenLoadsTheSavedOne()
+        {
+            Assert.Equal(0, Program.Main(new[] { "--data-dir", folder }));
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            uint jewels = Account.jewel.Value;
+            Assert.Equal(150000u + 10u, jewels);
+
+            Assert.Equal(0, Program.Main(new[] { "--data-dir", folder }));
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+            Assert.Equal(jewels, Account.jewel.Value);
+            Assert.True(Account.showIntro);
+            Assert.DoesNotContain(Host.AndroidCalls, c => c.EndsWith("ExitGame()"));
+        }
+
+        [Fact]
+        public void PastThePlayPeriodTheGameExitsBeforeTheTitle()
+        {
+            Assert.Equal(0, Program.Main(new[] { "--time-limit", "2000-01-01", "--data-dir", folder }));
+            Assert.True(Host.QuitRequested);
+            Assert.Contains(Host.AndroidCalls, c => c.EndsWith("ExitGame()"));
+            Assert.NotEqual("TitleScene", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void TitlePlaysTheIntroOnceThenTapLeadsOnAndEscapeExits()
+        {
+            Data();
+            Account.SaveDateTime();
+            TitleScene title = Scenes.BuildTitle();
+            Assert.True(title.animator.GetBool("Intro"));
+            Assert.Contains("\"showIntro\":true", Saved());
+            Assert.False(title.touchBtn.activeSelf);
+
+            title.introTouchBtn.GetComponent<tk2dUIItem>().SimulateClick();
+            Assert.True(title.touchBtn.activeSelf);
+            title.touchBtn.GetComponent<tk2dUIItem>().SimulateClick();
+            Host.Step();
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+
+            Account.dateData.day.Value = 0;
+            title = Scenes.BuildTitle();
+            Assert.True(title.touchBtn.activeSelf);
+            title.touchBtn.GetComponent<tk2dUIItem>().SimulateClick();
+            Host.Step();
+            Assert.Equal("AttendanceScene", Application.loadedLevelName);
+
+            title = Scenes.BuildTitle();
+            Host.Step();
+            Host.PressKey(KeyCode.Escape);
+            Host.Step();
+            Assert.True(Host.QuitRequested);
+        }
+
+        [Fact]
+        public void AttendanceGrantsTodaysRewardAndTheLobbyPopupPaysTheExtra()
+        {
+            Data();
+            Account.dateData.giftPresentIndex.Value = 1;
+            int materials = Account.GetMaterial(1);
+            Attendance attendance = Scenes.BuildAttendance();
+
+            Assert.Equal(materials + 2, Account.GetMaterial(1));
+            Assert.Equal(2u, Account.dateData.giftPresentIndex.Value);
+            Assert.Equal((uint)DateTime.Now.Day, Account.dateData.day.Value);
+            Assert.Contains("\"giftPresentIndex\"", Saved());
+            Assert.Equal("추가 보상 보석 5개", attendance.addReward.text);
+            attendance.transform.Find("Next").GetComponent<tk2dUIItem>().SimulateClick();
+            Host.Step();
+            Assert.Equal("MainMenu", Application.loadedLevelName);
+
+            Lobby();
+            Account.dateData.attendancePopup = true;
+            GameObject prefab = PopupPrefab("Attendance");
+            var popup = prefab.AddComponent<AttendancePopupManager>();
+            popup.addRewardPopup = new GameObject("AddReward").AddComponent<AddRewardPopup>();
+            popup.addRewardPopup.transform.parent = prefab.transform;
+            foreach (string text in new[] { "Title", "Ok", "Main", "Count" })
+                new GameObject(text).transform.parent = popup.addRewardPopup.transform;
+            AddRewardPopup reward = popup.addRewardPopup;
+            reward.titleText = reward.transform.Find("Title").gameObject.AddComponent<tk2dTextMesh>();
+            reward.ok = reward.transform.Find("Ok").gameObject.AddComponent<tk2dTextMesh>();
+            reward.mainText = reward.transform.Find("Main").gameObject.AddComponent<tk2dTextMesh>();
+            reward.cntText = reward.transform.Find("Count").gameObject.AddComponent<tk2dTextMesh>();
+            reward.back = new GameObject("Back");
+            reward.back.transform.parent = prefab.transform;
+            reward.gameObject.SetActive(false);
+            uint jewels = Account.jewel.Value;
+
+            GameObject opened = PopupManager.Instance.OpenPopup("Attendance");
+            Host.RunSeconds(0.3f);
+            reward = opened.GetComponent<AttendancePopupManager>().addRewardPopup;
+            Assert.True(reward.gameObject.activeSelf);
+            reward.SendMessage("OnClose");
+            Assert.Equal(jewels + 5u, Account.jewel.Value);
+            Assert.False(Account.dateData.attendancePopup);
+            Assert.Contains("\"attendancePopup\":false", Saved());
+        }
+
+        [Fact]
+        public void TutorialStepsChainToTheEndAndTheStepIsSaved()
+        {
+            Data();
+            Lobby();
+            GameObject prefab = PopupPrefab("Tutorial");
+            var tutorial = prefab.AddComponent<GameTutorial>();
+            var steps = new GameObject("Tutorial01");
+            steps.transform.parent = prefab.transform;
+            steps.SetActive(false);
+            steps.AddComponent<WaitTutorialStep>().time = 0.5f;
+            steps.AddComponent<AddItemStep>();
+            steps.AddComponent<StopStep>().stop = false;
+            tutorial.tutorialList = new List<GameTutorial.Tutorial> { new GameTutorial.Tutorial { tutorialName = "Tutorial01", stepObject = steps } };
+            uint items = Account.itemData.shopItem[0].Value;
+
+            GameObject opened = PopupManager.Instance.OpenPopup("Tutorial", 0, null, null, "Tutorial01");
+            GameTutorial.NextStep();
+            Assert.True(opened.activeSelf);
+            Assert.Equal(items, Account.itemData.shopItem[0].Value);
+            Host.RunSeconds(0.6f);
+
+            Assert.False(opened.activeSelf);
+            Assert.Equal(items + 1u, Account.itemData.shopItem[0].Value);
+            Assert.Equal(1u, Account.tutorialComplete.Value);
+            Assert.Contains("\"tutorialComplete\"", Saved());
+        }
+
+        [Fact]
+        public void SupportSwitchesSoundShowsTheAboutTextOfTheMarketAndExits()
+        {
+            Data();
+            MainMenuScene menu = Lobby();
+            GameObject prefab = PopupPrefab("Support");
+            var support = prefab.AddComponent<SupportPopup>();
+            Func<string, tk2dTextMesh> text = name =>
+            {
+                var go = new GameObject(name);
+                go.transform.parent = prefab.transform;
+                return go.AddComponent<tk2dTextMesh>();
+            };
+            Func<string, GameObject> child = name =>
+            {
+                var go = new GameObject(name);
+                go.transform.parent = prefab.transform;
+                return go;
+            };
+            support.title = text("Title"); support.sound1 = text("Sound1"); support.sound2 = text("Sound2");
+            support.about = text("About"); support.countsel = text("Counsel"); support.ok = text("Ok");
+            support.subOk = text("SubOk"); support.subText = text("SubText"); support.subPopupText = text("SubPopupText");
+            support.mainPopup = child("Main"); support.subPopup = child("Sub"); support.okBtn = child("OkBtn");
+            support.subPopup.SetActive(false);
+            support.slideStateList = new List<SupportPopup.SlideState>
+            {
+                new SupportPopup.SlideState { on = child("FxOn"), off = child("FxOff") },
+                new SupportPopup.SlideState { on = child("BgmOn"), off = child("BgmOff") },
+            };
+            menu.supportMenu = new GameObject("Support").AddComponent<SupportMenu>();
+            menu.supportMenu.otherGameObj = new GameObject("OtherGame");
+            DataManager.Instance.GetGlobalGameData.FXSound_On = true;
+            DataManager.Instance.GetGlobalGameData.BGMSound_On = true;
+
+            Android.UnityPlayerNativeActivity.OperatorId = ((int)DataManager.MarketCode.联通).ToString();
+            try
+            {
+                menu.supportMenu.Init();
+                Assert.False(menu.supportMenu.otherGameObj.activeSelf);
+                menu.supportMenu.SendMessage("OnSupportPopup");
+                GameObject opened = PopupManager.Instance.FindSavePrefab("Support");
+                Assert.True(opened.activeSelf);
+                opened.SendMessage("OnSoundButton_1");
+                Assert.False(DataManager.Instance.GetGlobalGameData.FXSound_On);
+                Assert.True(DataManager.Instance.GetGlobalGameData.BGMSound_On);
+                Assert.True(opened.GetComponent<SupportPopup>().slideStateList[0].off.activeSelf);
+                opened.SendMessage("OnAbout");
+                Assert.True(opened.GetComponent<SupportPopup>().subPopup.activeSelf);
+                Assert.Equal("연통 고객센터", opened.GetComponent<SupportPopup>().subPopupText.text);
+            }
+            finally
+            {
+                Android.UnityPlayerNativeActivity.OperatorId = "0";
+            }
+            menu.supportMenu.SendMessage("OnExit");
+            Assert.True(Host.QuitRequested);
+        }
+    }
+}
