@@ -110,7 +110,7 @@ public class UpgradeSlot : MonoBehaviour
 				// nothing matches, the previous value stays.
 				_materialSlot.slot1Index = i;
 			}
-			else if (Index == info.Material2[value])
+			if (Index == info.Material2[value])
 			{
 				_materialSlot.slot2Index = i;
 			}

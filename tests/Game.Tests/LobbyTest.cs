@@ -106,19 +106,18 @@ namespace Game.Tests
             Popup<StageInfoPopup>("StageInfoPopup");
             Popup<BossRaidPopup>("BossRaidPopup", p =>
             {
-                for (int i = 0; i < 4; i++) p.gradeMark[i] = Fill(new BossRaidPopup.GradeMark(), p.transform);
+                for (int i = 0; i < 4; i++) p.numSpriteList.Add(Child(p.transform, "Digit" + i).AddComponent<tk2dSprite>());
             });
             Popup<BossRaidRewardPopup>("BossRaidRewardPopup");
             Popup<StoreCoverPopup>("StoreCover");
             Popup<CharacterInfoPopup>("CharacterInfo");
             Popup<UpgradePopup>("Upgrade", p =>
             {
+                p.packageGoods.imgSprite = null; // the upgrade popup's goods buttons show no banner
                 p.upgradeMgr.materialMgr.accountMaterialList = new AccountMaterial[4];
                 for (int i = 0; i < 4; i++)
                 {
-                    AccountMaterial m = Build<AccountMaterial>("Material" + i, p.transform);
-                    Child(m.transform, "Icon");
-                    Texts(m.transform, 2);
+                    AccountMaterial m = Build<AccountMaterial>("Material" + i, p.transform, go => { Child(go.transform, "Icon"); Texts(go.transform, 2); });
                     p.upgradeMgr.materialMgr.accountMaterialList[i] = m;
                 }
                 UpgradeSlotMgr slots = p.upgradeMgr.slotMgr;
@@ -146,6 +145,12 @@ namespace Game.Tests
             button.sendMessageTarget = target.gameObject;
             button.SendMessageOnClickMethodName = method;
             button.SimulateClick();
+        }
+
+        /// The account as saved in PlayerPrefs.
+        protected static AccountData.AccountDataInfo Saved()
+        {
+            return LitJson.JsonMapper.ToObject<AccountData.AccountDataInfo>(PlayerPrefs.GetString("AccountData"));
         }
 
         protected T Open<T>(string key) where T : Component
@@ -192,19 +197,26 @@ namespace Game.Tests
                 {
                     if (value == null || (UnityEngine.Object)value == null) f.SetValue(target, Ref(t, f.Name, at));
                 }
-                else if (t.IsArray && IsRef(t.GetElementType()))
+                else if (t.IsArray && (IsRef(t.GetElementType()) || IsPlain(t.GetElementType())))
                 {
+                    Type e = t.GetElementType();
                     Array array = (Array)value;
-                    if (array == null || array.Length == 0) array = Array.CreateInstance(t.GetElementType(), 3);
+                    if (array == null || array.Length == 0) array = Array.CreateInstance(e, 3);
                     for (int i = 0; i < array.Length; i++)
-                        if (array.GetValue(i) == null) array.SetValue(Ref(t.GetElementType(), f.Name + i, at), i);
+                        if (array.GetValue(i) == null) array.SetValue(IsRef(e) ? Ref(e, f.Name + i, at) : Fill(Activator.CreateInstance(e), at), i);
                     f.SetValue(target, array);
                 }
-                else if (value == null && t.IsClass && t.IsSerializable && !t.IsArray && !t.IsGenericType && t != typeof(string)
-                         && t.GetConstructor(Type.EmptyTypes) != null && t.Assembly != Engine && !typeof(Delegate).IsAssignableFrom(t))
+                else if (value == null && IsPlain(t))
                     f.SetValue(target, Fill(Activator.CreateInstance(t), at));
             }
             return target;
+        }
+
+        /// A class the inspector shows inline: serializable, of the project's own.
+        static bool IsPlain(Type t)
+        {
+            return t.IsClass && t.IsSerializable && !t.IsArray && !t.IsGenericType && t != typeof(string)
+                && t.GetConstructor(Type.EmptyTypes) != null && t.Assembly != Engine && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         static bool IsRef(Type t)
