@@ -20,6 +20,7 @@ namespace Game.Tests
             data = Make<DataManager>("DataManager");
             data.dataTable = Resources.Load<DataTable>("DataTable");
             data.stringTable = Resources.Load<StringTable>("StringTable");
+            UnityEngine.Object.DontDestroyOnLoad(data.gameObject); // kept from the Init scene
             data.LoadToPlayerPrefabs();
             Account.tutorialComplete.Value = 10;
             if (setup != null) setup(Account);
@@ -66,6 +67,7 @@ namespace Game.Tests
                 lobby.stageStepManager.stageStep.parent.transStepsList.Add(new StageStepTransform.TransSteps { index = i, position = new Vector3(0, 100 * i, 0), scale = Vector3.one });
             lobby.upperViewManager.property.gameObject.name = "GamePropertyStoreUI";
             lobby.lobbySound.gameObject.name = "GameSound";
+            lobby.upperViewManager.property.myJewel.gameObject.name = "MyJewelText";
         }
 
         // ----- the popups the lobby opens, as prefabs -----
@@ -81,7 +83,10 @@ namespace Game.Tests
             Popup<PuchasePopup>("Purchase");
             Popup<PuchaseByCashPopup>("PuchaseByCash");
             Popup<PropertyStorePopup>("PropertyShop", p =>
-                p.jewelList.Add(new PropertyStorePopup.PropertyState { name = Texts(p.transform, 1)[0], jewel = Texts(p.transform, 1)[0], cash = Texts(p.transform, 1)[0] }));
+            {
+                p.jewelList.Add(new PropertyStorePopup.PropertyState { name = Texts(p.transform, 1)[0], jewel = Texts(p.transform, 1)[0], cash = Texts(p.transform, 1)[0] });
+                p.jewelToggle.AddNewToggleButtons(new[] { Child(p.jewelToggle.transform, "Jewel100").AddComponent<tk2dUIToggleButton>() });
+            });
             Popup<PackageStorePopup>("PackageStore", p =>
             {
                 p.groupPackage.itemList = new System.Collections.Generic.List<PackageItemBox>();
@@ -92,6 +97,7 @@ namespace Game.Tests
             Popup<ItemControl>("ItemShop", p =>
             {
                 p.skill = Objects(p.transform, 3);
+                p.toggleGroup.AddNewToggleButtons(Array.ConvertAll(Objects(p.toggleGroup.transform, 3), g => g.AddComponent<tk2dUIToggleButton>()));
                 p.cursor = Objects(p.transform, 3);
                 for (int i = 0; i < 3; i++)
                 {
@@ -151,6 +157,15 @@ namespace Game.Tests
         protected static AccountData.AccountDataInfo Saved()
         {
             return LitJson.JsonMapper.ToObject<AccountData.AccountDataInfo>(PlayerPrefs.GetString("AccountData"));
+        }
+
+        /// The stage map as its button and its animation's events open it.
+        protected void OpenStageMap()
+        {
+            Click(lobby.upperViewManager, "OnAnimStart");
+            lobby.upperViewManager.SendMessage("OnSpriteShowControl");
+            lobby.upperViewManager.SendMessage("OnBack");
+            Host.Step(2);
         }
 
         protected T Open<T>(string key) where T : Component

@@ -76,5 +76,124 @@ namespace Game.Tests
             Assert.Equal(9, Account.GetMaterial(2));
             Assert.Equal(100u, Account.jewel.Value);
         }
+    
+        [Fact]
+        public void J13_StageMapSelectsAClearedOrNextStageNotALockedOneAndPaysTheBossRaidReward()
+        {
+            Lobby(a =>
+            {
+                a.SaveMainCharacterSlot(1);
+                a.SaveClearStageIndex(1);
+                a.SaveStageScore(1, 500, 2);
+                a.bossRaidData.bossRaidCount.Value = 3;
+                a.bossRaidData.myPoint.Value = 700;
+                a.SetLastBossStageIndex(1);
+                a.SetBossRaidMyGrade(GlobalData.eBossRaidGrade.A_GRADE);
+            });
+            OpenStageMap();
+            StageStep map = lobby.stageStepManager.stageStep;
+            Assert.Equal(3, map.StepControlList.Count);
+            Assert.True(popups.IsOpenPopup("BossRaidRewardPopup"));
+            Assert.True(Saved().CheckBossRaidRewardTime());
+
+            map.toggleButton.SelectedIndex = 2;
+            lobby.stageStepManager.SendMessage("OnStageStep");
+            Assert.Equal(0, DataManager.Instance.GetInGameData.stageSelectIndex);
+
+            map.toggleButton.SelectedIndex = 1;
+            lobby.stageStepManager.SendMessage("OnStageStep");
+            Assert.Equal(2, DataManager.Instance.GetInGameData.stageSelectIndex);
+        }
+
+        [Fact]
+        public void J14_PreGameItemsUseOwnedItemsThenJewelsFillTheBuyListSaveAndLoadTheGame()
+        {
+            Host.RegisterScene("GameScene", () => { });
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.itemData.shopItem[1].Value = 0; a.itemData.shopItem[2].Value = 0; });
+            OpenStageMap();
+            lobby.stageStepManager.stageStep.toggleButton.SelectedIndex = 0;
+            lobby.stageStepManager.SendMessage("OnStageStep");
+            lobby.stageStepManager.lineEffect.SendMessage("OnLineEffectActive");
+            ItemControl items = Open<ItemControl>("ItemShop");
+
+            foreach (int i in new[] { 0, 1 })
+            {
+                items.toggleGroup.SelectedIndex = i;
+                Click(items, "OnSkillButtonDown");
+            }
+            Click(items, "OnGameStart");
+            Host.Step(3);
+
+            Assert.Equal(new[] { 43, 44 }, DataManager.Instance.GetInGameData.buyItemList);
+            Assert.Equal(150000u - 400, Saved().jewel.Value);
+            Assert.Equal(0u, Saved().itemData.shopItem[0].Value);
+            Assert.Equal("GameScene", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void J15_JewelShopUnpaidShowsTheFailureAndGrantsNothingThePaidAnswerGrantsAndSaves()
+        {
+            Lobby();
+            lobby.upperViewManager.property.OnAccountJewel();
+            Host.Step(1);
+            PropertyStorePopup shop = Open<PropertyStorePopup>("PropertyShop");
+            shop.jewelToggle.SelectedIndex = 0;
+            shop.OnJewelBuy();
+            Host.Step(2);
+
+            Assert.True(popups.IsOpenPopup("Default"));
+            Assert.Equal("결제 실패", Open<DefaultPopup>("Default").textList[2].textArray[0].text);
+            Assert.Equal(150000u, Account.jewel.Value);
+            Assert.Equal("", PlayerPrefs.GetString("AccountData"));
+
+            shop.jewelToggle.SelectedIndex = 0;
+            GallenexMgr.Instance.OnSuccess("{\"iq\":101,\"b\":\"\",\"c\":\"\"}");
+            Assert.Equal(150100u, Saved().jewel.Value);
+            Assert.Equal(600u, Saved().myPurchase.Value);
+        }
+
+        [Fact]
+        public void J15_PaidStageUnlockIsRefusedUnpaidAndOpensTheStageWhenPaid()
+        {
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.SaveClearStageIndex(1); a.SaveStageScore(1, 500, 2); });
+            OpenStageMap();
+            StepControl paid = lobby.stageStepManager.stageStep.StepControlList[1];
+            Assert.True(paid.locked.activeSelf);
+
+            Click(paid, "OnPurchase");
+            Click(Open<PuchaseByCashPopup>("PuchaseByCash"), "OnOk");
+            Host.Step(2);
+            Assert.True(popups.IsOpenPopup("Default"));
+            Assert.False(Account.newStageBuyState);
+
+            GallenexMgr.Instance.OnSuccess("{\"iq\":101,\"b\":\"\",\"c\":\"\"}");
+            Assert.True(Saved().newStageBuyState);
+            Assert.Equal(1999u, Saved().myPurchase.Value);
+        }
+
+        [Fact]
+        public void J16_BossRaidShowsAttemptsPointsAndGradeAndResetsOnANewDay()
+        {
+            Lobby(a =>
+            {
+                a.SaveClearStageIndex(9);
+                a.newStageBuyState = true;
+                a.SetBossRaidLastConnect(System.DateTime.Now);
+                a.SetBossRaidCount();
+                a.SetBossRaidMyPoint(700);
+            });
+            Click(lobby.lowerViewManager.slotView, "OnBossRaid");
+            BossRaidPopup raid = Open<BossRaidPopup>("BossRaidPopup");
+
+            Assert.EndsWith("1 / 3", raid.raidCountText.text);
+            Assert.True(raid.gradeMark[1].selected.activeSelf);
+            Assert.Equal((uint)GlobalData.eBossRaidGrade.A_GRADE, Saved().bossRaidData.lastMyGrade.Value);
+
+            raid.OnCancel();
+            Account.SetBossRaidLastConnect(System.DateTime.Now.AddDays(-1));
+            Click(lobby.lowerViewManager.slotView, "OnBossRaid");
+            Assert.Equal(0u, Saved().bossRaidData.bossRaidCount.Value);
+            Assert.Equal(0u, Saved().bossRaidData.myPoint.Value);
+        }
     }
 }
