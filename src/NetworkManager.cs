@@ -52,7 +52,7 @@ public class NetworkManager : MonoBehaviour {
     {
         //루트 경로 빼고 사용하자..
         FieldInfo info = typeof(eGameProtocol).GetField(type.ToString());
-        Attribute[] atts = (Attribute[])info.GetCustomAttributes(true);
+        Attribute[] atts = Attribute.GetCustomAttributes(info, true);
         string httpKey = ((PacketAttribute)atts[0]).GetHttpKey();
 
         StartCoroutine(sender.Send(type, adress +'/' + httpKey , json, this.OnRequest));
@@ -89,7 +89,7 @@ public class NetworkManager : MonoBehaviour {
         if (jData["code"].ToString() == sucessCode)
         {
             FieldInfo info = typeof(eGameProtocol).GetField(protocal.ToString());
-            Attribute[] atts = (Attribute[])info.GetCustomAttributes(true);
+            Attribute[] atts = Attribute.GetCustomAttributes(info, true);
 
             Type classType = ((PacketAttribute)atts[0]).GetClassType();
 
