@@ -1,0 +1,154 @@
+using System.Collections.Generic;
+using FSM;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// J32: the debug scenes, from their Awake and their buttons.
+    public class DebugSceneTests : EngineTest
+    {
+        [Fact]
+        public void DesignDataTableSeedsTheStageAndRewritesStage100InSelectMode()
+        {
+            GameObject stage = Host.NewPrefab("Prefabs/Stage/Stage100");
+            StageGroup group = stage.AddComponent<StageGroup>();
+            group.nodeNameList = new List<string> { "Old" };
+            StageNode phase = Host.NewPrefab("Prefabs/StagePhase/Phase7").AddComponent<StageNode>();
+
+            var go = new GameObject("DesignDataTable");
+            go.SetActive(false);
+            DesignDataTable design = go.AddComponent<DesignDataTable>();
+            design.data = Make<DataManager>("DataManager").gameObject;
+            design.mainPilotIndex = 2;
+            design.subPilotIndex = 3;
+            design.e = DesignDataTable.E.SELECT;
+            design.node = new[] { phase };
+            go.SetActive(true);
+
+            GlobalData.InGameData game = DataManager.Instance.GetInGameData;
+            Assert.Equal(2, game.mainCharIndex);
+            Assert.Equal(3, game.subCharIndex);
+            Assert.Equal(100, game.stageSelectIndex);
+            Assert.Equal(new[] { "Phase7" }, group.nodeNameList);
+        }
+
+        [Fact]
+        public void BackgroundTestStartsTheBackgroundAndChangesItsLoop()
+        {
+            GameObject bgPrefab = Host.NewPrefab("prefabs/StageBackGround/BG");
+            GameBackground bg = bgPrefab.AddComponent<GameBackground>();
+            bg.speedLine = new SpriteRenderer[0];
+            bg.map = new BackgroundNode[3];
+            for (int i = 0; i < 3; i++)
+            {
+                var tile = new GameObject("Tile" + i);
+                tile.SetActive(false);
+                bg.map[i] = tile.AddComponent<BackgroundNode>();
+                bg.map[i].height = 400;
+                bg.map[i].layer = new Transform[0];
+                bg.map[i].transform.parent = bgPrefab.transform;
+            }
+            bg.loopInfo = new List<GameBackground.BGLoopInfo> {
+                new GameBackground.BGLoopInfo { indexArray = new[] { 0, 1 } },
+                new GameBackground.BGLoopInfo { indexArray = new[] { 2 } } };
+
+            Make<GameTimer>("GameTimer");
+            var game = new GameObject("GameSceneManager");
+            game.SetActive(false);
+            GameSceneManager gsm = game.AddComponent<GameSceneManager>();
+            gsm.enabled = false;
+            gsm.unitControlManager = game.AddComponent<UnitControlManager>();
+            var ui = new GameObject("UI");
+            ui.SetActive(false);
+            gsm.respawnUI = ui.AddComponent<RespawnUI>();
+            gsm.resultUI = ui.AddComponent<ResultUI>();
+            game.SetActive(true);
+
+            StageManager manager = Make<StageManager>("StageManager");
+            manager.camera = Make<tk2dCamera>("Camera");
+            StageGroup group = new GameObject("Stage1").AddComponent<StageGroup>();
+            group.backGround = "BG";
+            group.nodeNameList = new List<string>();
+            group.enemyIndex = group.bigEnemyIndex = group.bossIndex = new List<int>();
+            manager.groupList = new[] { group };
+            Make<BackgroundTest>("BackgroundTest").manager = manager;
+            Host.Step();
+
+            Host.ClickGUI("Start");
+            Host.Step();
+            GameBackground shown = GameObject.Find("BG(Clone)").GetComponent<GameBackground>();
+            Assert.True(shown.gameObject.activeSelf);
+            Assert.True(shown.map[0].gameObject.activeSelf && shown.map[1].gameObject.activeSelf);
+
+            Host.ClickGUI("Change Index");
+            Assert.True(Host.RunUntil(() => shown.map[2].gameObject.activeSelf, 120));
+            Host.ClickGUI("PlayEventStage");
+            Host.Step();
+            Assert.True(shown.map[2].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TestMachineButtonsAddRemoveAndReleaseItsGroup()
+        {
+            StateManager states = Make<StateManager>("StateManager");
+            var template = new GameObject("StateTest");
+            template.transform.parent = states.transform;
+            StateGroup group = template.AddComponent<StateGroup>();
+            group.root.Add(0);
+            group.stateList.Add(new BaseState { childIndex = new List<int> { 1 } });
+            group.stateList.Add(new BaseState { conditionList = new List<BaseCondition> { template.AddComponent<BaseCondition>() } });
+            var go = new GameObject("Machine");
+            StateMachine machine = go.AddComponent<StateMachine>();
+            go.AddComponent<TestMachine>().machine = machine;
+            Host.Step();
+
+            Host.ClickGUI("State Start");
+            Host.Step(3);
+            Assert.Equal(1, machine.GetStateCount());
+            Assert.Equal(10, machine.GetIntValue("TestValue".GetHashCode()));
+            Assert.Same(go.transform, machine.FindStateGroup("StateTest").transform.parent);
+
+            Host.ClickGUI("Remove");
+            Host.Step(2);
+            Assert.Equal(0, machine.GetStateCount());
+
+            Host.ClickGUI("State Start");
+            Host.Step(2);
+            StateGroup running = machine.FindStateGroup("StateTest");
+            Host.ClickGUI("Release");
+            Host.Step();
+            Assert.Equal(0, machine.GetStateCount());
+            Assert.Equal(0, machine.GetIntValue("TestValue".GetHashCode()));
+            Assert.False(running.gameObject.activeSelf);
+            Assert.Same(states.transform, running.transform.parent);
+        }
+
+        [Fact]
+        public void Demo2ControllerStepsThroughItsLayoutPresets()
+        {
+            Make<tk2dCamera>("Camera");
+            tk2dUILayout layout = Make<tk2dUILayout>("Window");
+            Vector3 startMin = layout.GetMinBounds(), startMax = layout.GetMaxBounds();
+            tk2dUIDemo2Controller demo = Make<tk2dUIDemo2Controller>("Demo");
+            demo.windowLayout = layout;
+            tk2dUIItem next = Make<tk2dUIItem>("Next");
+            next.sendMessageTarget = demo.gameObject;
+            next.SendMessageOnClickMethodName = "NextButtonPressed";
+            Host.Step();
+
+            next.SimulateClick();
+            next.SimulateClick();
+            Host.Step(30);
+            Assert.Equal(new Vector3(-0.8f, -0.7f, 0), layout.GetMinBounds());
+            Assert.Equal(new Vector3(0.8f, 0.7f, 0), layout.GetMaxBounds());
+
+            for (int i = 0; i < 4; i++) { next.SimulateClick(); Host.Step(30); }
+            Assert.Equal(new Vector3(960, 640, 0), layout.GetMaxBounds());
+            next.SimulateClick();
+            Host.Step(30);
+            Assert.Equal(startMin, layout.GetMinBounds());
+            Assert.Equal(startMax, layout.GetMaxBounds());
+        }
+    }
+}
