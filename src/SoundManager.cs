@@ -1268,6 +1268,7 @@ public class SoundManager : MonoBehaviour {
 				else {
 					//지속시간이 끝기전에 재생이 끝났으면 끝낸다.
 					if( multyPlayerList[i].audio.isPlaying == false || multyPlayerList[i].audio.clip == null ) {
+						OnMultyPlayEnd( i );
 						continue;
 					}
 					

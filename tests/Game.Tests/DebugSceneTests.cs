@@ -54,17 +54,7 @@ namespace Game.Tests
                 new GameBackground.BGLoopInfo { indexArray = new[] { 2 } } };
 
             Make<GameTimer>("GameTimer");
-            var game = new GameObject("GameSceneManager");
-            game.SetActive(false);
-            GameSceneManager gsm = game.AddComponent<GameSceneManager>();
-            gsm.enabled = false;
-            gsm.unitControlManager = game.AddComponent<UnitControlManager>();
-            var ui = new GameObject("UI");
-            ui.SetActive(false);
-            gsm.respawnUI = ui.AddComponent<RespawnUI>();
-            gsm.resultUI = ui.AddComponent<ResultUI>();
-            game.SetActive(true);
-
+            Issue7Fixtures.GameSceneManager();
             StageManager manager = Make<StageManager>("StageManager");
             manager.camera = Make<tk2dCamera>("Camera");
             StageGroup group = new GameObject("Stage1").AddComponent<StageGroup>();
@@ -92,12 +82,7 @@ namespace Game.Tests
         public void TestMachineButtonsAddRemoveAndReleaseItsGroup()
         {
             StateManager states = Make<StateManager>("StateManager");
-            var template = new GameObject("StateTest");
-            template.transform.parent = states.transform;
-            StateGroup group = template.AddComponent<StateGroup>();
-            group.root.Add(0);
-            group.stateList.Add(new BaseState { childIndex = new List<int> { 1 } });
-            group.stateList.Add(new BaseState { conditionList = new List<BaseCondition> { template.AddComponent<BaseCondition>() } });
+            Issue7Fixtures.RunningGroup("StateTest").transform.parent = states.transform;
             var go = new GameObject("Machine");
             StateMachine machine = go.AddComponent<StateMachine>();
             go.AddComponent<TestMachine>().machine = machine;
