@@ -64,8 +64,8 @@ namespace FSM
             int len = conditionList.Count;
             for (int i = 0; i < len; i++)
             {
-                conditionList[i].InitCondition();
 				conditionList[i].parentState = this;
+                conditionList[i].InitCondition();
 				conditionList[i].enabled = false;
             }
             len = actionList.Count;
