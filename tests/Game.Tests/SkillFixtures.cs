@@ -53,5 +53,93 @@ namespace Game.Tests
             foreach (Vector3 _ in points) { p.transRot.Add(Quaternion.identity); p.transScale.Add(Vector3.one); }
             return p;
         }
+
+        /// A component on a new object, its inspector fields set before Awake as a scene holds them.
+        public static T Comp<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            if (parent != null) go.transform.parent = parent;
+            T c = go.AddComponent<T>();
+            if (set != null) set(c);
+            go.SetActive(true);
+            return c;
+        }
+
+        /// A weapon prefab under Prefabs/Weapon/ with one firing slot a level.
+        public static void WeaponPrefab(string name)
+        {
+            GameObject p = Host.NewPrefab("Prefabs/Weapon/" + name);
+            Weapon w = p.AddComponent<Weapon>();
+            w.actSlotCount = new[] { 0, 0, 0, 0, 0 };
+            w.projectileSlotData = new Weapon.ProjectileSlotData[0];
+        }
+
+        /// The game scene's managers and UI as the scene file holds them, and a main pilot created
+        /// from the pilot row (level 1 of 5) with the given main skill row.
+        public static Character GameScene(int mainSkill = 0)
+        {
+            GameTimer.Pause = false;
+            new GameObject("GameTimer").AddComponent<GameTimer>();
+            DataManager data = Comp<DataManager>("DataManager", d => d.dataTable = Resources.Load<DataTable>("DataTable"));
+            data.LoadToPlayerPrefabs();
+            data.dataTable.st_constant_value.Add(new DataTable.ST_CONSTANT_VALUE { MaxLevel = 5, SkillPrice = 30 });
+            var five = new List<int> { 1, 1, 1, 1, 1 };
+            var pilot = new DataTable.ST_CHARACTER { Index = 1, Life = new List<int> { 100, 100, 100, 100, 100 }, AttackPower = new List<int> { 10, 20, 30, 40, 50 },
+                AttackSpeed = new List<float> { 1, 1, 1, 1, 1 }, WeaponName = "Gun", ShotType = 1, ShotCount = five, SkipTime = new List<float> { 0, 0, 0, 0, 0 }, MainSkillIndex = mainSkill };
+            data.dataTable.st_character.Add(pilot);
+            var none = new UpgradeInfo { Value = new double[] { 0, 0, 0, 0, 0 } };
+            data.dataTable.st_upgrade_pilot.Add(new DataTable.ST_UPGRADE_PILOT { Index = 1, Fuel = none, Power = none, Property = none, StarSkill = new List<StarSkillInfo>() });
+            WeaponPrefab("Gun");
+            new GameObject("UnitManager").AddComponent<UnitManager>();
+            new GameObject("HFEffectManager").AddComponent<HFEffectManager>();
+            new GameObject("StageManager").AddComponent<StageManager>();
+            new GameObject("SoundManager").AddComponent<SoundManager>().InstanceInit();
+            GameSound sound = new GameObject("GameSound").AddComponent<GameSound>();
+            UnitControlManager ucm = Comp<UnitControlManager>("UnitControlManager", u =>
+            {
+                u.lifeUI = Comp<LifeUI>("LifeUI", l => { l.gauge = Make<tk2dUIProgressBar>("Gauge"); l.graph = new GameObject("Graph"); l.curHPText = Make<tk2dTextMesh>("HP"); l.maxHPText = Make<tk2dTextMesh>("MaxHP"); l.storeBtnAnimator = Make<Animator>("Store"); });
+                u.chainUI = Comp<ChainUI>("ChainUI", c =>
+                {
+                    c.skillBtn = Make<tk2dUIItem>("SkillBtn"); c.skillBuyBtn = Make<tk2dUIItem>("SkillBuyBtn"); c.chainStepText = Make<tk2dTextMesh>("ChainStep");
+                    c.skillPurchase = Comp<SkillPurchase>("SkillPurchase", sp =>
+                    {
+                        sp.titleText = Make<tk2dTextMesh>("T"); sp.descriptionText = Make<tk2dTextMesh>("D"); sp.priceText = Make<tk2dTextMesh>("P");
+                        sp.conutText = Make<tk2dTextMesh>("C"); sp.freeText = Make<tk2dTextMesh>("F"); sp.priceObject = new GameObject("Price"); sp.countObject = new GameObject("Count");
+                    });
+                });
+                u.charChangeUI = Make<CharacterChange>("CharacterChange");
+                u.coinNumUI = Hidden<NumUI>("Coin"); u.scoreNumUI = Hidden<NumUI>("Score");
+            });
+            Comp<GameSceneManager>("GameSceneManager", g =>
+            {
+                g.enabled = false;
+                g.unitControlManager = ucm; g.gameSound = sound; g.stageManager = StageManager.Instance;
+                g.respawnUI = Hidden<RespawnUI>("RespawnUI"); g.resultUI = Hidden<ResultUI>("ResultUI");
+            });
+            ucm.Init();
+
+            NewGroup(NewStateManager(), "CharacterMove");
+            Host.Step();
+            Character main = Comp<Character>("Pilot", c => { c.gameObject.AddComponent<MovableObject>(); c.mainWeaponSlot = new GameObject("Slot").transform; c.unitObject = c.gameObject.AddComponent<Animator>(); });
+            main.Create(pilot, eUnitType.MAINCHARACTER, 0);
+            ucm.MainCharacter = main;
+            data.GetInGameData.MaxLife();
+            main.Show(true);
+            main.SetAttack(true);
+            return main;
+        }
+
+        static T Hidden<T>(string name) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            return go.AddComponent<T>();
+        }
+
+        static T Make<T>(string name) where T : Component
+        {
+            return new GameObject(name).AddComponent<T>();
+        }
     }
 }
