@@ -86,7 +86,7 @@ namespace Game.Tests
             data.dataTable.st_constant_value.Add(new DataTable.ST_CONSTANT_VALUE { MaxLevel = 5, SkillPrice = 30 });
             var five = new List<int> { 1, 1, 1, 1, 1 };
             var pilot = new DataTable.ST_CHARACTER { Index = 1, Life = new List<int> { 100, 100, 100, 100, 100 }, AttackPower = new List<int> { 10, 20, 30, 40, 50 },
-                AttackSpeed = new List<float> { 1, 1, 1, 1, 1 }, WeaponName = "Gun", ShotType = 1, ShotCount = five, SkipTime = new List<float> { 0, 0, 0, 0, 0 }, MainSkillIndex = mainSkill };
+                AttackSpeed = new List<float> { 1, 1, 1, 1, 1 }, WeaponName = "Gun", ShotType = 1, ShotCount = five, SkipTime = new List<float> { 0, 0, 0, 0, 0 }, MainSkillIndex = mainSkill, PropertyDamage = 2 };
             data.dataTable.st_character.Add(pilot);
             var none = new UpgradeInfo { Value = new double[] { 0, 0, 0, 0, 0 } };
             data.dataTable.st_upgrade_pilot.Add(new DataTable.ST_UPGRADE_PILOT { Index = 1, Fuel = none, Power = none, Property = none, StarSkill = new List<StarSkillInfo>() });
@@ -118,8 +118,14 @@ namespace Game.Tests
                 g.respawnUI = Hidden<RespawnUI>("RespawnUI"); g.resultUI = Hidden<ResultUI>("ResultUI");
             });
             ucm.Init();
+            GameObject cam = new GameObject("Camera");
+            cam.AddComponent<Camera>();
+            ucm.gameCamera = cam.AddComponent<tk2dCamera>();
+            new GameObject("InputManager").AddComponent<InputManager>().Init();
 
-            NewGroup(NewStateManager(), "CharacterMove");
+            StateManager states = NewStateManager();
+            NewGroup(states, "CharacterMove");
+            NewGroup(states, "EnemyMove");
             Host.Step();
             Character main = Comp<Character>("Pilot", c => { c.gameObject.AddComponent<MovableObject>(); c.mainWeaponSlot = new GameObject("Slot").transform; c.unitObject = c.gameObject.AddComponent<Animator>(); });
             main.Create(pilot, eUnitType.MAINCHARACTER, 0);
@@ -128,6 +134,25 @@ namespace Game.Tests
             main.Show(true);
             main.SetAttack(true);
             return main;
+        }
+
+        /// An enemy from its prefab under Prefabs/Enemy/ and its row, created by UnitManager at pos.
+        public static Enemy NewEnemy(Vector3 pos, int life = 100)
+        {
+            if (Resources.Load("Prefabs/Enemy/Drone") == null)
+            {
+                GameObject p = Host.NewPrefab("Prefabs/Enemy/Drone");
+                p.AddComponent<StateMachine>(); p.AddComponent<MovableObject>(); Enemy pe = p.AddComponent<Enemy>();
+                pe.unitObject = p.AddComponent<Animator>(); pe.aiName = "EnemyMove";
+                p.AddComponent<CircleCollider2D>();
+            }
+            var one = new List<int> { 1 };
+            var row = new DataTable.ST_ENEMY { Index = 1, PrefabName = "Drone", Life = new List<int> { life }, AttackPower = one, AttackSpeed = new List<float> { 1 },
+                ShotCount = one, SkipTime = new List<float> { 0 }, DashSpeed = new List<float> { 0 }, Item = new List<int>(), GainExp = one, GainScore = one };
+            Enemy e = UnitManager.Instance.CreateEnemy(row, eUnitType.ENEMY);
+            e.transform.position = pos;
+            e.gameObject.SetActive(true);
+            return e;
         }
 
         static T Hidden<T>(string name) where T : Component
