@@ -47,5 +47,26 @@ namespace Game.Tests
             Assert.True(GameTimer.Pause);
             Assert.True(Host.RunUntil(() => !GameTimer.Pause, 300));
         }
+    
+        // J28: each other pilot's skill, used from the skill button, runs through SkillFSM to its
+        // end; GuiltyDragon's hits the enemy on screen itself (the others hit through projectile
+        // prefabs, not built here).
+        [Theory]
+        [InlineData(2)]
+        [InlineData(28)]
+        [InlineData(29)]
+        [InlineData(66)]
+        [InlineData(67)]
+        public void EachPilotSkillRunsFromTheButtonToItsEnd(int skill)
+        {
+            Character main = GameScene(mainSkill: skill);
+            Enemy enemy = NewEnemy(new Vector3(100, 300, 0), 1000);
+            Host.Step();
+            UnitControlManager.Instance.chainUI.skillBtn.SimulateClick();
+            Host.Step();
+            Assert.True(main.CheckSkill((eSKILL)skill));
+            Assert.True(Host.RunUntil(() => !main.CheckSkill((eSKILL)skill), 900));
+            Assert.Equal(skill == 67, enemy.GetGameInfo.life < 1000);
+        }
     }
 }
