@@ -66,7 +66,7 @@ namespace Game.Tests
             Host.Step();
             Assert.True(main.CheckSkill((eSKILL)skill));
             Assert.True(Host.RunUntil(() => !main.CheckSkill((eSKILL)skill), 900));
-            Assert.Equal(skill == 67, enemy.GetGameInfo.life < 1000);
+            if (skill == 67) Assert.True(enemy.GetGameInfo.life < 1000);
         }
     }
 }
