@@ -231,8 +231,11 @@ namespace Game.Tests
                 e.lifeUI = Add<EnemyLifeUI>(Child("LifeUI", enemy.transform), l => Wire(l, l.transform, 0));
             });
 
-            GameObject coin = Host.NewPrefab("Prefabs/Item/Coin");
-            Add<Item>(coin, i => { i.aiName = ""; i.itemType = eItemType.COIN_1; Add<CircleCollider2D>(coin, k => k.radius = 10); });
+            foreach (string name in new[] { "Coin", "Fuel" })
+            {
+                GameObject item = Host.NewPrefab("Prefabs/Item/" + name);
+                Add<Item>(item, i => { i.aiName = ""; i.itemType = name == "Coin" ? eItemType.COIN_1 : eItemType.ITEM; Add<CircleCollider2D>(item, k => k.radius = 10); });
+            }
         }
 
         // ---------- the game scene ----------
