@@ -271,6 +271,7 @@ namespace Game.Tests
                     g.soundManager = sound;
                     g.gameSound = gameSound;
                     Wire(g, g.transform);
+                    g.respawnUI.time = 9;
                 });
             });
             return game;

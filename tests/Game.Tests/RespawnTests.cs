@@ -1,0 +1,42 @@
+using UnityEngine;
+using Xunit;
+using static Game.Tests.StageFixtures;
+
+namespace Game.Tests
+{
+    public class RespawnTests : EngineTest
+    {
+        static void Die(GameSceneManager game)
+        {
+            DataManager.Instance.GetInGameData.currentLife = 1;
+            Player.HarmDamage(5);
+        }
+
+        [Fact]
+        public void DeathRevivesWithAnOwnedReviveThenJewelsAtMostThreeTimesThenFails()
+        {
+            Phase("Phase1", Enemies(1));
+            GameSceneManager game = StartStage("Phase1");
+            AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
+            uint jewels = account.jewel.Value;
+
+            for (int death = 0; death < 3; death++)
+            {
+                Die(game);
+                Assert.True(Host.RunUntil(() => game.respawnUI.gameObject.activeSelf && GameTimer.Pause, 120));
+                game.respawnUI.OnRespawn();
+                Assert.False(game.respawnUI.gameObject.activeSelf);
+                Assert.Equal(200, DataManager.Instance.GetInGameData.currentLife);
+                Assert.Equal(death + 1, game.CurrentRespawnCount);
+                Host.RunSeconds(2);                        // past the respawn's grace period
+            }
+            Assert.Equal(0u, account.itemData.respawnCount.Value);
+            Assert.Equal(jewels - 200 - 300, account.jewel.Value);
+
+            Die(game);
+            Assert.True(Host.RunUntil(() => game.resultUI.gameObject.activeSelf, 600));
+            Assert.False(game.isClear);
+            Assert.False(game.respawnUI.gameObject.activeSelf);
+        }
+    }
+}
