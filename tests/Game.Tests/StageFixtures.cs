@@ -51,6 +51,8 @@ namespace Game.Tests
         static bool Makeable(Type t)
         {
             if (t == typeof(GameObject) || t == typeof(Transform)) return true;
+            if (t.IsClass && t.IsSerializable && t.Assembly == typeof(GameSceneManager).Assembly && !typeof(Component).IsAssignableFrom(t)
+                && t.GetConstructor(Type.EmptyTypes) != null) return true;
             if (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract) return false;
             // Units, colliders, state machines and managers are built on purpose, never by default.
             return !typeof(BaseUnit).IsAssignableFrom(t) && !typeof(Collider2D).IsAssignableFrom(t)
@@ -60,6 +62,12 @@ namespace Game.Tests
 
         static object Make(Type t, string name, Transform under, int depth)
         {
+            if (!typeof(Component).IsAssignableFrom(t) && t != typeof(GameObject))
+            {
+                object plain = Activator.CreateInstance(t);
+                Wire(plain, under, depth - 1);
+                return plain;
+            }
             GameObject go = Child(name, under);
             if (t == typeof(GameObject)) return go;
             if (t == typeof(Transform)) return go.transform;
@@ -272,6 +280,9 @@ namespace Game.Tests
                     g.gameSound = gameSound;
                     Wire(g, g.transform);
                     g.respawnUI.time = 9;
+                    // Shown only when opened.
+                    foreach (Component c in new Component[] { g.gameStoreUI, g.rewardPopup, g.countImage, g.confirmPopup.transform })
+                        c.gameObject.SetActive(false);
                 });
             });
             return game;
