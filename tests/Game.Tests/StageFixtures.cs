@@ -230,6 +230,9 @@ namespace Game.Tests
             GameObject bullet = Host.NewPrefab("Prefabs/Projectile/Bullet");
             Add<Projectile>(bullet, b => { b.aiName = ""; b.mainCollider = Add<CircleCollider2D>(bullet, k => k.radius = 5); });
 
+            GameObject scoreItem = Host.NewPrefab("Prefabs/Projectile/FX_ScoreItem");
+            Add<Projectile>(scoreItem, b => { b.aiName = ""; b.unitObject = Add<Animator>(Child("Body", scoreItem.transform)); });
+
             GameObject enemy = Host.NewPrefab("Prefabs/Enemy/Enemy1");
             enemy.layer = EnemyLayer;
             Add<Enemy>(enemy, e =>
