@@ -22,7 +22,7 @@ namespace Game.Tests
 
             PopupManager.Instance.FindSavePrefab("Pause").GetComponent<PausePopup>().OnCancel();
             Assert.True(GameTimer.Pause);                  // the countdown runs first
-            Assert.True(Host.RunUntil(() => !GameTimer.Pause, 2000));
+            Assert.True(RunPaced(() => !GameTimer.Pause, 200));
 
             Host.PressKey(KeyCode.Escape);
             Host.Step();

@@ -19,8 +19,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => game.phaseResultUI.gameObject.activeSelf, 120));
             Assert.True(game.phaseResultUI.gradeTextObj[0].gameObject.activeSelf);   // EXCELLENT
             Assert.Equal(1, play.excellentCount);
-            // The bonus counts on the wall clock (DateTime ticks): frames are paced as the engine's.
-            Assert.True(Host.RunUntil(() => { System.Threading.Thread.Sleep(16); return !game.phaseResultUI.gameObject.activeSelf; }, 600));
+            Assert.True(RunPaced(() => !game.phaseResultUI.gameObject.activeSelf, 600));   // the bonus counts on the wall clock
             Assert.Equal(50 + 50 * 3, play.gainScore);     // phase score times the combo of 3
         }
     }

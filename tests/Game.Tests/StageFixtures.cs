@@ -16,7 +16,7 @@ namespace Game.Tests
 
         /// Sets a component's inspector references that are still empty to new child objects of
         /// the field's type, as a scene file would hold them (arrays and lists get four).
-        public static void Wire(object target, Transform under, int depth = 2)
+        public static void Wire(object target, Transform under, int depth = 2, int count = 4)
         {
             foreach (FieldInfo f in target.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
@@ -31,14 +31,14 @@ namespace Game.Tests
                 }
                 else if (t.IsArray && Makeable(t.GetElementType()) && v == null)
                 {
-                    Array a = Array.CreateInstance(t.GetElementType(), 4);
-                    for (int i = 0; i < 4; i++) a.SetValue(Make(t.GetElementType(), f.Name + i, under, depth), i);
+                    Array a = Array.CreateInstance(t.GetElementType(), count);
+                    for (int i = 0; i < count; i++) a.SetValue(Make(t.GetElementType(), f.Name + i, under, depth), i);
                     f.SetValue(target, a);
                 }
                 else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Makeable(t.GetGenericArguments()[0]))
                 {
                     IList list = (IList)(v ?? Activator.CreateInstance(t));
-                    for (int i = list.Count; i < 4; i++) list.Add(Make(t.GetGenericArguments()[0], f.Name + i, under, depth));
+                    for (int i = list.Count; i < count; i++) list.Add(Make(t.GetGenericArguments()[0], f.Name + i, under, depth));
                     f.SetValue(target, list);
                 }
                 else if (v == null && Makeable(t))
@@ -118,7 +118,7 @@ namespace Game.Tests
                 Add<GameTimer>(Child("GameTimer", r));
                 Add<CameraManager>(Child("CameraManager", r), c => Wire(c, c.transform, 0));
                 GameObject pm = Child("PopupManager", r);
-                Child("BlockBox", pm.transform);
+                Child("BlockBox", pm.transform).SetActive(false);
                 Add<PopupManager>(pm, p => Wire(p, pm.transform, 0));
             });
             UnityEngine.Object.DontDestroyOnLoad(data.transform.parent.gameObject);
@@ -281,7 +281,21 @@ namespace Game.Tests
                     g.effectManager = effects;
                     g.soundManager = sound;
                     g.gameSound = gameSound;
+                    g.gameStoreUI = Add<GameStoreUI>(Child("GameStoreUI", g.transform), s =>
+                    {
+                        Wire(s, s.transform, 1, 3);            // the shop's three items
+                        for (int i = 0; i < 3; i++)
+                        {
+                            s.skillInfo[i].skillIndex = 43 + i;
+                            s.toggleBtn[i].onStateGO = s.skillInfo[i].skill;
+                        }
+                        // The group's own press areas pick the index; the item toggles show the choice.
+                        var areas = new tk2dUIToggleButton[3];
+                        for (int i = 0; i < 3; i++) areas[i] = Add<tk2dUIToggleButton>(Child("Area" + i, s.toggleGroup.transform));
+                        s.toggleGroup.AddNewToggleButtons(areas);
+                    });
                     Wire(g, g.transform);
+                    g.gamePropertyStoreUI.name = "GamePropertyStoreUI";
                     g.respawnUI.time = 9;
                     // Shown only when opened.
                     foreach (Component c in new Component[] { g.gameStoreUI, g.rewardPopup, g.countImage, g.confirmPopup.transform })
@@ -300,6 +314,13 @@ namespace Game.Tests
             GameSceneManager game = GameScene();
             Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
             return game;
+        }
+
+        /// Frames at the engine's pace (1/60 s of wall clock each), for the countdowns the game
+        /// times with DateTime ticks.
+        public static bool RunPaced(Func<bool> condition, int maxFrames)
+        {
+            return Host.RunUntil(() => { System.Threading.Thread.Sleep(16); return condition(); }, maxFrames);
         }
 
         public static StageNode Node { get { return StageManager.Instance.CurrentGroup.CurrentNode; } }

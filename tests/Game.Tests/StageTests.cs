@@ -28,7 +28,8 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => Node != first && Node != null && Node.CreatedEnemyCount == 1, 1200));
             Assert.Equal(1, clears);
             Assert.Equal(2, first.KilledEnemyCount);
-            Assert.True(game.phaseResultUI.gameObject.activeSelf);
+            Assert.Equal(2, DataManager.Instance.GetInGameData.killEnemyCount);   // counted by the phase result
+            Assert.Equal(1, DataManager.Instance.GetInGameData.excellentCount);
 
             KillAll();
             Assert.True(Host.RunUntil(() => game.resultUI.gameObject.activeSelf, 3000));
