@@ -984,9 +984,9 @@ public class Boss : BaseUnit
     }
 
     /// <summary>
-    /// Life is pushed to the boss HP bar before base.HarmDamage applies the hit, so the bar shows
-    /// the value from before this hit. The death branch runs on every hit that lands while life is
-    /// at or below zero, as long as the object is still active.
+    /// Life is pushed to the boss HP bar after base.HarmDamage applies the hit. The death branch
+    /// runs on every hit that lands while life is at or below zero, as long as the object is still
+    /// active.
     /// </summary>
     public override void HarmDamage(int nDamage)
     {
@@ -994,11 +994,11 @@ public class Boss : BaseUnit
             unitControlManagerInstance == null)
             return;
 
-        unitControlManagerInstance.SetBossHP(GetGameInfo.life);
-
         SetHitEffectColor();
 
         base.HarmDamage(nDamage);
+
+        unitControlManagerInstance.SetBossHP(GetGameInfo.life);
 
         if(GetGameInfo.life <= 0)
         {

@@ -12,7 +12,7 @@ namespace Game.Tests
     public static class StageFixtures
     {
         // Layers of the prefabs (eUnitType numbering, GAPS.md).
-        public const int PlayerLayer = 10, EnemyLayer = 12, ItemCatchLayer = 20;
+        public const int PlayerLayer = 10, EnemyLayer = 12, BossLayer = 15, ItemCatchLayer = 20;
 
         /// Sets a component's inspector references that are still empty to new child objects of
         /// the field's type, as a scene file would hold them (arrays and lists get four).
@@ -187,6 +187,11 @@ namespace Game.Tests
             };
         }
 
+        public static Action<GameObject> ABoss()
+        {
+            return go => Add<CreateBossAction>(go, a => { a.bossIndex = 1; a.level = 1; a.stateValueKey.hashKey = "Boss".GetHashCode(); a.enemyType = BaseAction.EnemyType.GROUP; });
+        }
+
         public static void UnitPrefabs()
         {
             foreach (string pilot in new[] { "Pilot1", "Pilot2" })
@@ -229,6 +234,22 @@ namespace Game.Tests
 
             GameObject bullet = Host.NewPrefab("Prefabs/Projectile/Bullet");
             Add<Projectile>(bullet, b => { b.aiName = ""; b.mainCollider = Add<CircleCollider2D>(bullet, k => k.radius = 5); });
+
+            GameObject boss = Host.NewPrefab("Prefabs/Boss/Boss1");
+            boss.layer = BossLayer;
+            Add<Boss>(boss, b =>
+            {
+                b.aiName = "";
+                b.enemyPart = new Boss.PartInfo[0];
+                b.bossWeaponInfo = new Boss.BossWeaponInfo[0];
+                b.boosterInfo = new Boss.BoosterInfo[0];
+                b.actChangeGoalCount = new int[0];
+                b.skillIndex = new int[0];
+                b.itemIndex = new List<int>();
+                b.itemCount = new List<int>();
+                b.collisionCollider = new Collider2D[] { Add<BoxCollider2D>(boss, k => k.size = new Vector2(100, 100)) };
+                b.unitObject = Add<Animator>(Child("Body", boss.transform));
+            });
 
             GameObject scoreItem = Host.NewPrefab("Prefabs/Projectile/FX_ScoreItem");
             Add<Projectile>(scoreItem, b => { b.aiName = ""; b.unitObject = Add<Animator>(Child("Body", scoreItem.transform)); });
