@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using UnityEngine;
 
-namespace Player
+namespace GamePlayer
 {
     /// The start: plays the engine's part for the first scene and no more. It builds the Init
     /// scene, registers the title and attendance scenes, runs frames, taps the title's buttons and

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace Player
+namespace GamePlayer
 {
     /// Builds the scenes' objects as their scene files would (scene files are engine assets and
     /// are not part of the sources): the Init scene, the title and the attendance scene.

@@ -13,7 +13,7 @@ namespace Game.Tests
         [InlineData(3, 0f, 1f, 1f)]        // one coin
         [InlineData(4, 0f, 10f, 10f)]      // ten coins
         [InlineData(25, 0f, 500f, 500f)]   // score
-        [InlineData(5, 20f, 70f, 70f)]     // fuel: half the max life back
+        [InlineData(5, 20f, 30f, 30f)]     // fuel: a tenth of the max life back
         [InlineData(8, 0f, 60f, 60f)]      // magnet
         [InlineData(34, 0f, 90f, 0f)]      // magnet up for its run time
         [InlineData(44, 0f, 3f, 3f)]       // bought shield

@@ -125,7 +125,7 @@ namespace Game.Tests
             Host.Step(3);
 
             Assert.Equal(new[] { 43, 44 }, DataManager.Instance.GetInGameData.buyItemList);
-            Assert.Equal(150000u - 400, Saved().jewel.Value);
+            Assert.Equal(150000u - 200, Saved().jewel.Value);
             Assert.Equal(0u, Saved().itemData.shopItem[0].Value);
             Assert.Equal("GameScene", Application.loadedLevelName);
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Player;
+using GamePlayer;
 using UnityEngine;
 using Xunit;
 
