@@ -7,7 +7,7 @@ namespace Game.Tests
     public class ResultTests : EngineTest
     {
         [Fact]
-        public void AClearedStageSavesItsResultsAndRewardThenExitsToTheMainMenu()
+        public void AClearedStageSavesItsResultsAndRewardThenRetryNextAndExitLeadOn()
         {
             Phase("Phase1", Enemies(1));
             GameSceneManager game = StartStage("Phase1");
@@ -29,6 +29,17 @@ namespace Game.Tests
             Assert.True(play.gainScore >= 100000);         // perfect: every phase excellent
             Assert.Equal(play.gainScore, account.GetStageHighScore(1));
             Assert.Equal(play.gainScore, PlayerPrefsScore());
+
+            Popup<ItemControl>("ItemShop", 3);            // three shop items
+            game.resultUI.Retry();
+            GameObject shop = PopupManager.Instance.FindSavePrefab("ItemShop");
+            Assert.True(shop.activeSelf);                  // the item shop, whose start loads the stage
+            Assert.Equal(1, play.stageSelectIndex);
+            shop.SetActive(false);
+            account.newStageBuyState = true;               // stage 2 is a paid stage
+            game.resultUI.NextStage();
+            Assert.True(shop.activeSelf);
+            Assert.Equal(2, play.stageSelectIndex);
 
             game.resultUI.Exit();
             Assert.True(Host.RunUntil(() => Application.loadedLevelName == "MainMenu", 60));

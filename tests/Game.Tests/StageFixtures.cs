@@ -134,11 +134,11 @@ namespace Game.Tests
         }
 
         /// A popup prefab the PopupManager opens by key.
-        public static T Popup<T>(string key) where T : Component
+        public static T Popup<T>(string key, int count = 4) where T : Component
         {
             GameObject p = Host.NewPrefab("Popups/" + key);
             T c = p.AddComponent<T>();
-            Wire(c, p.transform, 1);
+            Wire(c, p.transform, 1, count);
             PopupManager.Instance.prefabList.Add(new PopupManager.KeyPair { key = key, prefab = p });
             return c;
         }
