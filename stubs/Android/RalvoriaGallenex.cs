@@ -5,7 +5,6 @@ using UnityEngine;
 
 namespace Android
 {
-    [JavaClass("com.torrevik.qshooting.RalvoriaGallenex")]
     public class RalvoriaGallenex
     {
         /// The SDK's code for a failed payment.

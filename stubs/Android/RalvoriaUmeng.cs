@@ -3,7 +3,6 @@ using UnityEngine;
 
 namespace Android
 {
-    [JavaClass("com.torrevik.qshooting.RalvoriaUmeng")]
     public class RalvoriaUmeng
     {
         static void Event(string name, params object[] args) { Debug.Log("Analytics: " + name + " " + string.Join(", ", args)); }

@@ -4,7 +4,6 @@ using UnityEngine;
 
 namespace Android
 {
-    [JavaClass("com.torrevik.qshooting.UnityPlayerNativeActivity")]
     public class UnityPlayerNativeActivity
     {
         /// The operator ID that getOPID answers ("0": no known market); a test may set it.

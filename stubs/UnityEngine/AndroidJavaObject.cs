@@ -1,9 +1,8 @@
 // Stand-in for the Unity engine's AndroidJavaObject: each call goes to the stand-in of that Java
-// class in stubs/Android (a class with the Java class's full name in the Android namespace's
-// registry); an unknown method is logged and returns the default.
+// class in stubs/Android (the class of the Java class's simple name in the namespace Android); an
+// unknown method is logged and returns the default.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -21,8 +20,7 @@ namespace UnityEngine
         {
             object side;
             if (sides.TryGetValue(className, out side)) return side;
-            Type type = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes())
-                .FirstOrDefault(t => t.GetCustomAttributes(typeof(JavaClassAttribute), false).Cast<JavaClassAttribute>().Any(j => j.name == className));
+            Type type = typeof(AndroidJavaObject).Assembly.GetType("Android." + className.Substring(className.LastIndexOf('.') + 1));
             side = type == null ? null : Activator.CreateInstance(type);
             sides[className] = side;
             return side;

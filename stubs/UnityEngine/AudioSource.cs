@@ -8,7 +8,6 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         public bool mute;
-        public bool playOnAwake = true;
         bool playing;
         float startedAt;
         float pausedElapsed = -1f;

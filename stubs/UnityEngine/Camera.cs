@@ -9,16 +9,6 @@ namespace UnityEngine
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject go in Host.SceneObjects())
-                    if (go.tag == "MainCamera" && go.activeInHierarchy && go.GetComponent<Camera>() != null) return go.GetComponent<Camera>();
-                return null;
-            }
-        }
-
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
             float halfHeight = orthographicSize, halfWidth = orthographicSize * aspect;

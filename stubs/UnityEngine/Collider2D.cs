@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
         public Vector2 offset = Vector2.zero;
 
         public virtual Bounds bounds { get { return new Bounds(Center, Vector3.zero); } }

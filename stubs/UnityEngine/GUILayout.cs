@@ -15,7 +15,5 @@ namespace UnityEngine
             Host.ShownText.Add(text);
             return text;
         }
-
-        public static void Label(string text, params GUILayoutOption[] options) { Host.ShownText.Add(text); }
     }
 }

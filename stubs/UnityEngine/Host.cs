@@ -461,22 +461,16 @@ namespace UnityEngine
             internal MonoBehaviour owner;
             internal string method;
             internal float due;
-            internal float repeat;
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            invokes.Add(new InvokeCall { owner = owner, method = method, due = Time.time + delay, repeat = repeat });
+            invokes.Add(new InvokeCall { owner = owner, method = method, due = Time.time + delay });
         }
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
         {
             invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return invokes.Any(i => i.owner == owner && i.method == method);
         }
 
         static void RunInvokes()
@@ -485,8 +479,7 @@ namespace UnityEngine
             {
                 if (call.owner.isDestroyed) { invokes.Remove(call); continue; }
                 if (Time.time < call.due) continue;
-                if (call.repeat > 0f) call.due += call.repeat;
-                else invokes.Remove(call);
+                invokes.Remove(call);
                 Messages.Call(call.owner, call.method, null);
             }
         }

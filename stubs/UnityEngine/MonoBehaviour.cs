@@ -11,8 +11,6 @@ namespace UnityEngine
         internal bool started;
         internal bool enableCalled;
 
-        public bool useGUILayout = true;
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
@@ -41,16 +39,7 @@ namespace UnityEngine
 
         public void StopAllCoroutines() { Host.StopCoroutines(this, c => true); }
 
-        public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time, -1f); }
+        public void Invoke(string methodName, float time) { Host.AddInvoke(this, methodName, time); }
 
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Host.AddInvoke(this, methodName, time, repeatRate); }
-
-        public void CancelInvoke() { Host.CancelInvoke(this, null); }
-
-        public void CancelInvoke(string methodName) { Host.CancelInvoke(this, methodName); }
-
-        public bool IsInvoking(string methodName) { return Host.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

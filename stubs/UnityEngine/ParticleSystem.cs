@@ -6,7 +6,6 @@ namespace UnityEngine
     {
         public float duration = 1f;
         public bool loop;
-        public bool playOnAwake = true;
         float startedAt = -1f;
 
         public bool isPlaying { get { return startedAt >= 0f && (loop || Time.time - startedAt < duration); } }

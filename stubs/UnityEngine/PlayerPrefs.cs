@@ -55,12 +55,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out value) && int.TryParse(value, out result) ? result : defaultValue;
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { Values.Remove(key); }
-
-        public static void DeleteAll() { Values.Clear(); }
-
         public static void Save()
         {
             string dir = Path.GetDirectoryName(File);

@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public Material material;
-        public int sortingOrder;
 
         public Bounds bounds
         {

@@ -8,9 +8,7 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float unscaledDeltaTime { get { return FrameSeconds; } }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get; private set; }
         public static float timeScale = 1f;
 
         internal static void Advance()
@@ -18,13 +16,11 @@ namespace UnityEngine
             deltaTime = FrameSeconds * timeScale;
             time += deltaTime;
             realtimeSinceStartup += FrameSeconds;
-            frameCount++;
         }
 
         internal static void Reset()
         {
             time = deltaTime = realtimeSinceStartup = 0f;
-            frameCount = 0;
             timeScale = 1f;
         }
     }
