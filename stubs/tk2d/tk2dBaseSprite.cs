@@ -46,12 +46,6 @@ public abstract class tk2dBaseSprite : MonoBehaviour
         set { _scale.y = value ? -Math.Abs(_scale.y) : Math.Abs(_scale.y); }
     }
 
-    // Name of the current sprite in the collection, or null when the collection does not hold the id.
-    public string CurrentSpriteName
-    {
-        get { return collection == null ? null : collection.GetSpriteName(_spriteId); }
-    }
-
     public void SetSprite(int newSpriteId)
     {
         _spriteId = newSpriteId;

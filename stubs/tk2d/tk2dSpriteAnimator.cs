@@ -26,12 +26,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
         set { library = value; }
     }
 
-    public int DefaultClipId
-    {
-        get { return defaultClipId; }
-        set { defaultClipId = value; }
-    }
-
     public tk2dSpriteAnimationClip DefaultClip
     {
         get { return library == null ? null : library.GetClipById(defaultClipId); }
@@ -46,24 +40,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
         get { return paused; }
         set { paused = value; }
     }
-
-    public float ClipFps
-    {
-        get { return clipFps; }
-        set { if (currentClip != null) clipFps = value > 0f ? value : currentClip.fps; }
-    }
-
-    public float ClipTimeSeconds
-    {
-        get
-        {
-            if (clipFps > 0f) return clipTime / clipFps;
-            if (currentClip != null && currentClip.fps > 0f) return clipTime / currentClip.fps;
-            return clipTime;
-        }
-    }
-
-    public int CurrentFrame { get { return previousFrame < 0 ? 0 : previousFrame; } }
 
     public tk2dBaseSprite Sprite { get { return gameObject == null ? null : GetComponent<tk2dBaseSprite>(); } }
 

@@ -6,14 +6,9 @@ public class tk2dTextMesh : MonoBehaviour
 {
     string _text = "";
     Color _color = Color.white;
-    Color _color2 = Color.white;
-    bool _useGradient = false;
-    int _maxChars = 16;
-    bool _inlineStyling = false;
-    bool _formatting = false;
     Vector3 _scale = new Vector3(1f, 1f, 1f);
 
-    // The raw text as set (inline ^c colour codes included); only drawing would cut it to maxChars.
+    // The raw text as set (inline ^c colour codes included).
     public string text
     {
         get { return _text; }
@@ -24,36 +19,6 @@ public class tk2dTextMesh : MonoBehaviour
     {
         get { return _color; }
         set { _color = value; }
-    }
-
-    public Color color2
-    {
-        get { return _color2; }
-        set { _color2 = value; }
-    }
-
-    public bool useGradient
-    {
-        get { return _useGradient; }
-        set { _useGradient = value; }
-    }
-
-    public int maxChars
-    {
-        get { return _maxChars; }
-        set { _maxChars = value; }
-    }
-
-    public bool inlineStyling
-    {
-        get { return _inlineStyling; }
-        set { _inlineStyling = value; }
-    }
-
-    public bool formatting
-    {
-        get { return _formatting; }
-        set { _formatting = value; }
     }
 
     public Vector3 scale

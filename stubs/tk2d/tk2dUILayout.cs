@@ -30,11 +30,6 @@ public class tk2dUILayout : MonoBehaviour
         return new Vector3(p.x + Math.Max(bMin.x, bMax.x), p.y + Math.Max(bMin.y, bMax.y), p.z + Math.Max(bMin.z, bMax.z));
     }
 
-    public Vector3 GetSize()
-    {
-        return GetMaxBounds() - GetMinBounds();
-    }
-
     // Moves the layout to the given world-space corners.
     public void SetBounds(Vector3 pMin, Vector3 pMax)
     {
