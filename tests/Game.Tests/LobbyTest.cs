@@ -65,6 +65,7 @@ namespace Game.Tests
             dot.offStateGO = Child(dots.button.transform, "Off");
             for (int i = 0; i < data.dataTable.st_stage_info.Count; i++)
                 lobby.stageStepManager.stageStep.parent.transStepsList.Add(new StageStepTransform.TransSteps { index = i, position = new Vector3(0, 100 * i, 0), scale = Vector3.one });
+            lobby.unitControlManager.gameCamera = Child(lobby.transform, "GameCamera").AddComponent<tk2dCamera>();
             lobby.upperViewManager.property.gameObject.name = "GamePropertyStoreUI";
             lobby.lobbySound.gameObject.name = "GameSound";
             lobby.upperViewManager.property.myJewel.gameObject.name = "MyJewelText";
@@ -115,8 +116,13 @@ namespace Game.Tests
                 for (int i = 0; i < 4; i++) p.numSpriteList.Add(Child(p.transform, "Digit" + i).AddComponent<tk2dSprite>());
             });
             Popup<BossRaidRewardPopup>("BossRaidRewardPopup");
-            Popup<StoreCoverPopup>("StoreCover");
-            Popup<CharacterInfoPopup>("CharacterInfo");
+            Popup<StoreCoverPopup>("StoreCover", p => Array.ForEach(p.stateMgr.pilot, card => card.AddComponent<tk2dSprite>()));
+            Popup<CharacterInfoPopup>("CharacterInfo", p =>
+            {
+                var banners = Child(p.transform, "Banners").AddComponent<tk2dSpriteCollectionData>();
+                data.dataTable.st_package.ForEach(row => banners.AddSprite(row.NameKey));
+                p.infoManager.packageGoods.imgSprite.Collection = banners;
+            });
             Popup<UpgradePopup>("Upgrade", p =>
             {
                 p.packageGoods.imgSprite = null; // the upgrade popup's goods buttons show no banner
@@ -140,6 +146,25 @@ namespace Game.Tests
             Fill(popup, prefab.transform);
             if (configure != null) configure(popup);
             popups.prefabList.Add(new PopupManager.KeyPair { key = key, prefab = prefab });
+        }
+
+        /// The scene's state manager and the pilot, weapon and parts prefabs the lobby's previews load.
+        protected static void UnitPrefabs()
+        {
+            StageFixtures.Root("StateManager", r => { StageFixtures.Add<FSM.StateGroup>(StageFixtures.Child("CharacterMove", r)); r.gameObject.AddComponent<FSM.StateManager>(); });
+            StageFixtures.UnitPrefabs();
+            StageFixtures.PilotPrefab("Pilot3");
+            foreach (string name in new[] { "Parts1", "Parts2" })
+            {
+                GameObject p = Host.NewPrefab("Prefabs/WeaponParts/" + name);
+                StageFixtures.Add<WeaponParts>(p, w =>
+                {
+                    w.aiName = "";
+                    w.weaponSlot = new[] { StageFixtures.Child("Slot", p.transform).transform };
+                    w.leftAnimController = StageFixtures.Child("Left", p.transform).AddComponent<Animator>();
+                    w.rightAnimController = StageFixtures.Child("Right", p.transform).AddComponent<Animator>();
+                });
+            }
         }
 
         // ----- handlers, as a tk2d button calls them -----
@@ -166,6 +191,17 @@ namespace Game.Tests
             lobby.upperViewManager.SendMessage("OnSpriteShowControl");
             lobby.upperViewManager.SendMessage("OnBack");
             Host.Step(2);
+        }
+
+        /// A finger drawn right to left over the store cover's swipe area.
+        protected static void Swipe(StoreCoverInput area)
+        {
+            foreach (var (x, message) in new[] { (300f, "OnSlideDown"), (100f, "OnSlideUp") })
+            {
+                Host.ClickMouse(new Vector3(x, 100, 0));
+                Host.Step(1);
+                Click(area, message);
+            }
         }
 
         protected T Open<T>(string key) where T : Component

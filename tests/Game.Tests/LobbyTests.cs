@@ -34,6 +34,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J9_BuyAPilotWithJewelsTooFewOpenTheJewelShop()
+        {
+            UnitPrefabs();
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 1999; });
+            lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.LEFT);
+            Click(lobby.lowerViewManager.slotView, "OnCharacterStatePopup");
+            PropertyButton buy = Open<CharacterInfoPopup>("CharacterInfo").infoManager.propertyButton;
+
+            Click(buy, "OnPurchase");
+            Click(Open<PuchasePopup>("Purchase"), "OnButton");
+            Assert.True(popups.IsOpenPopup("PropertyShop"));
+            Assert.False(Account.FindCharacterFromList(2));
+            Assert.Equal(1999u, Account.jewel.Value);
+
+            Account.jewel.Value = 5000;
+            Click(buy, "OnPurchase");
+            Click(Open<PuchasePopup>("Purchase"), "OnButton");
+            Assert.True(Saved().FindCharacterFromList(2));
+            Assert.Equal(3000u, Saved().jewel.Value);
+        }
+
+        [Fact]
         public void J10_UpgradeTakesJewelsAndBothMaterialsAndAddsAStarAndIsRefusedWithoutMaterials()
         {
             Lobby(a => a.SaveMainCharacterSlot(1));
@@ -77,6 +99,29 @@ namespace Game.Tests
             Assert.Equal(100u, Account.jewel.Value);
         }
     
+        [Fact]
+        public void J12_WeaponPartsBrowseEquipAnOwnedPartAndBuyTheNextWithJewels()
+        {
+            UnitPrefabs();
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.AddWeaponPartsList(1); });
+            Click(lobby.lowerViewManager.slotView, "OnWeaponPartsStorePopup");
+            StoreCoverPopup cover = Open<StoreCoverPopup>("StoreCover");
+            WeaponPartsDetail parts = cover.weaponPartsDetail;
+
+            Click(parts, "OnEquip");
+            Assert.Equal(1u, Saved().mainWeaponParts.Value);
+            Assert.True(parts.equipImg.activeSelf);
+
+            Swipe(cover.input);
+            Assert.Equal(1, parts.currentIndex);
+            Assert.False(parts.equipImg.activeSelf);
+            Click(parts, "OnEquip");
+            Click(Open<PuchasePopup>("Purchase"), "OnButton");
+            Assert.True(Saved().FindWeaponPartsList(2));
+            Assert.Equal(2u, Saved().mainWeaponParts.Value);
+            Assert.Equal(150000u - 1500, Saved().jewel.Value);
+        }
+
         [Fact]
         public void J13_StageMapSelectsAClearedOrNextStageNotALockedOneAndPaysTheBossRaidReward()
         {
@@ -194,6 +239,27 @@ namespace Game.Tests
             Click(lobby.lowerViewManager.slotView, "OnBossRaid");
             Assert.Equal(0u, Saved().bossRaidData.bossRaidCount.Value);
             Assert.Equal(0u, Saved().bossRaidData.myPoint.Value);
+        }
+
+        [Fact]
+        public void J17_StoreCoverShowsTheOwnedPilotsStarsTheUnownedOneDimmedAndThePackageBanner()
+        {
+            UnitPrefabs();
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.FindCharacter(1).power.Value = 1; });
+            Click(lobby.lowerViewManager.slotView, "OnCharacterStatePopup");
+            StoreCoverPopup cover = Open<StoreCoverPopup>("StoreCover");
+            CoverStateMgr card = cover.stateMgr;
+
+            Assert.True(card.pilot[0].activeSelf);
+            Assert.True(card.star[0].activeSelf);
+            Assert.False(card.star[1].activeSelf);
+            Assert.Equal("ST_PACKAGE_02", Open<CharacterInfoPopup>("CharacterInfo").infoManager.packageGoods.imgSprite.CurrentSpriteName);
+
+            Swipe(cover.input);
+            Assert.Equal(1, lobby.pilotManager.CurrentPilot);
+            Assert.False(card.pilot[0].activeSelf);
+            Assert.Equal(Color.black, card.pilot[1].GetComponent<tk2dSprite>().color);
+            Assert.False(card.star[0].activeSelf);
         }
     }
 }

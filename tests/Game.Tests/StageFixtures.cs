@@ -194,31 +194,35 @@ namespace Game.Tests
             return go => Add<CreateBossAction>(go, a => { a.bossIndex = 1; a.level = 1; a.stateValueKey.hashKey = "Boss".GetHashCode(); a.enemyType = BaseAction.EnemyType.GROUP; });
         }
 
+        /// A pilot prefab (Prefabs/Character/name) with its slots and colliders.
+        public static void PilotPrefab(string pilot)
+        {
+            GameObject p = Host.NewPrefab("Prefabs/Character/" + pilot);
+            p.layer = PlayerLayer;
+            GameObject slot = Child("MainWeaponSlot", p.transform);
+            GameObject catcher = Child("ItemCatch", p.transform, ItemCatchLayer);
+            Add<Character>(p, c =>
+            {
+                c.aiName = "";
+                c.cutInIndex = 1;
+                c.mainPosition = new Vector3(240, 100, 0);
+                c.subPosition = new Vector3(200, 80, 0);
+                c.mainWeaponSlot = slot.transform;
+                c.rushEffectSlot = Child("RushSlot", p.transform).transform;
+                c.boosterSlot = Child("BoosterSlot", p.transform).transform;
+                Child("Booster", c.boosterSlot);
+                c.unitObject = Add<Animator>(Child("Body", p.transform));
+                c.addWeaponSlot = Child("AddWeaponSlot", p.transform).transform;
+                c.collisionCollider = Add<CircleCollider2D>(p, k => k.radius = 20);
+                c.itemCollisionCollider = Add<CircleCollider2D>(catcher, k => k.radius = 40);
+                c.subWeaponSlot = new Transform[0];
+            });
+        }
+
         public static void UnitPrefabs()
         {
             foreach (string pilot in new[] { "Pilot1", "Pilot2" })
-            {
-                GameObject p = Host.NewPrefab("Prefabs/Character/" + pilot);
-                p.layer = PlayerLayer;
-                GameObject slot = Child("MainWeaponSlot", p.transform);
-                GameObject catcher = Child("ItemCatch", p.transform, ItemCatchLayer);
-                Add<Character>(p, c =>
-                {
-                    c.aiName = "";
-                    c.cutInIndex = 1;
-                    c.mainPosition = new Vector3(240, 100, 0);
-                    c.subPosition = new Vector3(200, 80, 0);
-                    c.mainWeaponSlot = slot.transform;
-                    c.rushEffectSlot = Child("RushSlot", p.transform).transform;
-                    c.boosterSlot = Child("BoosterSlot", p.transform).transform;
-                    Child("Booster", c.boosterSlot);
-                    c.unitObject = Add<Animator>(Child("Body", p.transform));
-                    c.addWeaponSlot = Child("AddWeaponSlot", p.transform).transform;
-                    c.collisionCollider = Add<CircleCollider2D>(p, k => k.radius = 20);
-                    c.itemCollisionCollider = Add<CircleCollider2D>(catcher, k => k.radius = 40);
-                    c.subWeaponSlot = new Transform[0];
-                });
-            }
+                PilotPrefab(pilot);
 
             GameObject gun = Host.NewPrefab("Prefabs/Weapon/PilotGun");
             GameObject muzzle = Child("Muzzle", gun.transform);
