@@ -217,6 +217,45 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J15_PackageAndBossRaidRetryUnpaidShowTheFailureAndGrantNothingPaidGrantAndSave()
+        {
+            Lobby(a =>
+            {
+                a.SaveClearStageIndex(9);
+                a.newStageBuyState = true;
+                a.SetBossRaidLastConnect(System.DateTime.Now);
+                for (int i = 0; i < 3; i++) a.SetBossRaidCount();
+                a.SetBossRaidMyPoint(700);
+            });
+            PackageItemBox package = Open<PackageStorePopup>("PackageStore").groupPackage.itemList[0];
+            Click(package, "OnBuyButton");
+            Host.Step(2);
+            Assert.Equal("결제 실패", Open<DefaultPopup>("Default").textList[2].textArray[0].text);
+            Assert.Equal(150000u, Account.jewel.Value);
+            Assert.Equal("", PlayerPrefs.GetString("AccountData"));
+
+            GallenexMgr.Instance.OnSuccess("{\"iq\":101,\"b\":\"\",\"c\":\"\"}");
+            Assert.Equal(150500u, Saved().jewel.Value);
+            Assert.Equal(6, Saved().GetMaterial(1));
+            Assert.Equal(600u, Saved().myPurchase.Value);
+
+            Click(Open<DefaultPopup>("Default"), "OnCancel");
+            Click(lobby.lowerViewManager.slotView, "OnBossRaid");
+            BossRaidPopup raid = Open<BossRaidPopup>("BossRaidPopup");
+            Click(raid, "ReTry");
+            Click(Open<PuchaseByCashPopup>("PuchaseByCash"), "OnOk");
+            Host.Step(2);
+            Assert.Equal("결제 실패", Open<DefaultPopup>("Default").textList[2].textArray[0].text);
+            Assert.True(raid.reTryBtn.activeSelf);
+            Assert.Equal(700u, Saved().bossRaidData.myPoint.Value);
+
+            GallenexMgr.Instance.OnSuccess("{\"iq\":101,\"b\":\"\",\"c\":\"\"}");
+            Assert.False(raid.reTryBtn.activeSelf);
+            Assert.Equal(0u, Saved().bossRaidData.myPoint.Value);
+            Assert.Equal(1200u, Saved().myPurchase.Value);
+        }
+
+        [Fact]
         public void J16_BossRaidShowsAttemptsPointsAndGradeAndResetsOnANewDay()
         {
             Lobby(a =>
