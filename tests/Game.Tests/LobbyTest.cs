@@ -120,7 +120,7 @@ namespace Game.Tests
             Popup<CharacterInfoPopup>("CharacterInfo", p =>
             {
                 var banners = Child(p.transform, "Banners").AddComponent<tk2dSpriteCollectionData>();
-                data.dataTable.st_package.ForEach(row => banners.AddSprite(row.NameKey));
+                data.dataTable.st_package.ForEach(row => banners.spriteNames.Add(row.NameKey));
                 p.infoManager.packageGoods.imgSprite.Collection = banners;
             });
             Popup<UpgradePopup>("Upgrade", p =>

@@ -292,7 +292,8 @@ namespace Game.Tests
             Assert.True(card.pilot[0].activeSelf);
             Assert.True(card.star[0].activeSelf);
             Assert.False(card.star[1].activeSelf);
-            Assert.Equal("ST_PACKAGE_02", Open<CharacterInfoPopup>("CharacterInfo").infoManager.packageGoods.imgSprite.CurrentSpriteName);
+            tk2dSprite banner = Open<CharacterInfoPopup>("CharacterInfo").infoManager.packageGoods.imgSprite;
+            Assert.Equal("ST_PACKAGE_02", banner.Collection.spriteNames[banner.spriteId]);
 
             Swipe(cover.input);
             Assert.Equal(1, lobby.pilotManager.CurrentPilot);
