@@ -1,3 +1,4 @@
+using FSM;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.SkillFixtures;
@@ -48,25 +49,56 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => !GameTimer.Pause, 300));
         }
     
-        // J28: each other pilot's skill, used from the skill button, runs through SkillFSM to its
-        // end; GuiltyDragon's hits the enemy on screen itself (the others hit through projectile
-        // prefabs, not built here).
+        // J28 (J27's projectile moves): each other pilot's skill, used from the skill button, runs
+        // through SkillFSM to its end and damages the enemy on screen: GuiltyDragon itself, the
+        // others through their projectile prefabs, which fly straight up (ProjectileChangeMove) or
+        // home in on their target (ProjectileGuidAction) in state groups as the editor holds them.
         [Theory]
         [InlineData(2)]
         [InlineData(28)]
         [InlineData(29)]
         [InlineData(66)]
         [InlineData(67)]
-        public void EachPilotSkillRunsFromTheButtonToItsEnd(int skill)
+        public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill)
         {
-            Character main = GameScene(mainSkill: skill);
+            Character main = GameScene(skill, states =>
+            {
+                ProjectileChangeMove move = Flight<ProjectileChangeMove>(states, "ProjectileMove");
+                move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
+                ProjectileGuidAction guide = Flight<ProjectileGuidAction>(states, "ProjectileGuid");
+                guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
+            });
+            DataManager.Instance.GetGlobalGameData.currentSceneType = GlobalData.eSceneType.INGAME_SCENE;
+            Shot("FX_A", "ProjectileMove");
+            Shot("FX_B", "ProjectileGuid");
+            main.mainWeaponSlot.position = new Vector3(100, 0, 0);
             Enemy enemy = NewEnemy(new Vector3(100, 300, 0), 1000);
+            enemy.Show(true);
             Host.Step();
             UnitControlManager.Instance.chainUI.skillBtn.SimulateClick();
             Host.Step();
             Assert.True(main.CheckSkill((eSKILL)skill));
             Assert.True(Host.RunUntil(() => !main.CheckSkill((eSKILL)skill), 900));
-            if (skill == 67) Assert.True(enemy.GetGameInfo.life < 1000);
+            // Hit (life down) or, by the killing shots, killed (its experience gained).
+            Assert.True(Host.RunUntil(() => enemy.GetGameInfo.life < 1000 || DataManager.Instance.GetInGameData.gainExp > 0, 600));
+        }
+
+        /// A group whose state flies the projectile until a hit-count child takes over.
+        static T Flight<T>(StateManager states, string name) where T : BaseAction
+        {
+            StateGroup g = NewGroup(states, name);
+            T a = Part<T>(g);
+            AddState(g, true, a).childIndex.Add(1);
+            AddState(g, false, Part<HitCountCondition>(g));
+            return a;
+        }
+
+        static void Shot(string name, string ai)
+        {
+            Projectile p = StageFixtures.ProjectilePrefab(name, 30);
+            p.aiName = ai;
+            p.gameObject.AddComponent<StateMachine>();
+            p.gameObject.AddComponent<MovableObject>();
         }
     }
 }

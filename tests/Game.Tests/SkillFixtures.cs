@@ -77,7 +77,7 @@ namespace Game.Tests
 
         /// The game scene's managers and UI as the scene file holds them, and a main pilot created
         /// from the pilot row (level 1 of 5) with the given main skill row.
-        public static Character GameScene(int mainSkill = 0)
+        public static Character GameScene(int mainSkill = 0, System.Action<StateManager> groups = null)
         {
             GameTimer.Pause = false;
             new GameObject("GameTimer").AddComponent<GameTimer>();
@@ -129,6 +129,7 @@ namespace Game.Tests
             StateManager states = NewStateManager();
             NewGroup(states, "CharacterMove");
             NewGroup(states, "EnemyMove");
+            if (groups != null) groups(states);
             Host.Step();
             Character main = Comp<Character>("Pilot", c => { c.gameObject.AddComponent<MovableObject>(); c.mainWeaponSlot = new GameObject("Slot").transform; c.unitObject = c.gameObject.AddComponent<Animator>(); });
             main.Create(pilot, eUnitType.MAINCHARACTER, 0);
@@ -146,8 +147,8 @@ namespace Game.Tests
             {
                 GameObject p = Host.NewPrefab("Prefabs/Enemy/Drone");
                 p.AddComponent<StateMachine>(); p.AddComponent<MovableObject>(); Enemy pe = p.AddComponent<Enemy>();
-                pe.unitObject = p.AddComponent<Animator>(); pe.aiName = "EnemyMove";
-                p.AddComponent<CircleCollider2D>();
+                pe.unitObject = p.AddComponent<Animator>(); pe.aiName = "EnemyMove"; p.layer = StageFixtures.EnemyLayer;
+                p.AddComponent<CircleCollider2D>().radius = 20;
             }
             var one = new List<int> { 1 };
             var row = new DataTable.ST_ENEMY { Index = 1, PrefabName = "Drone", Life = new List<int> { life }, AttackPower = one, AttackSpeed = new List<float> { 1 },

@@ -234,8 +234,7 @@ namespace Game.Tests
                 } };
             });
 
-            GameObject bullet = Host.NewPrefab("Prefabs/Projectile/Bullet");
-            Add<Projectile>(bullet, b => { b.aiName = ""; b.mainCollider = Add<CircleCollider2D>(bullet, k => k.radius = 5); });
+            ProjectilePrefab("Bullet", 5);
 
             GameObject boss = Host.NewPrefab("Prefabs/Boss/Boss1");
             boss.layer = BossLayer;
@@ -270,6 +269,13 @@ namespace Game.Tests
                 GameObject item = Host.NewPrefab("Prefabs/Item/" + name);
                 Add<Item>(item, i => { i.aiName = ""; i.itemType = name == "Coin" ? eItemType.COIN_1 : eItemType.ITEM; Add<CircleCollider2D>(item, k => k.radius = 10); });
             }
+        }
+
+        /// A projectile prefab under Prefabs/Projectile/ with a hit circle of that radius.
+        public static Projectile ProjectilePrefab(string name, float radius)
+        {
+            GameObject p = Host.NewPrefab("Prefabs/Projectile/" + name);
+            return Add<Projectile>(p, b => { b.aiName = ""; b.mainCollider = Add<CircleCollider2D>(p, k => k.radius = radius); });
         }
 
         // ---------- the game scene ----------
