@@ -355,8 +355,8 @@ public class BaseUnit : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Scaling applies only to an ENEMY whose buff list holds MAKE_SHIELD and whose current skill
-	/// is MAKE_SHIELD. Any other case returns the damage unchanged.
+	/// Scaling applies only to an ENEMY whose buff list holds MAKE_SHIELD and whose skill is the
+	/// TRIGGER_SHIELD that raised it. Any other case returns the damage unchanged.
 	/// </summary>
 	public int CheckShield(int damage)
 	{
@@ -367,7 +367,7 @@ public class BaseUnit : MonoBehaviour
 			if(enemy == null)	return damage;
 			
 			if(enemy.Skill == null)	return damage;
-			if(enemy.Skill.SkillState != (int)eSKILL.MAKE_SHIELD)	return damage;
+			if(enemy.Skill.SkillState != (int)eSKILL.TRIGGER_SHIELD)	return damage;
 			
 			// The skill row id comes from the running skill's Arg2[0]. The row's Arg2[0] is the
 			// damage multiplier.
