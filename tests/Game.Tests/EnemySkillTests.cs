@@ -49,6 +49,58 @@ namespace Game.Tests
             if (shows == "rush") Assert.False(unit.gameObject.activeSelf);
         }
 
+        // J30 WP absorber: the main pilot's weapon part, its skill timer run out while attacking
+        // (CheckActSkillTime), starts WPAbsorberSkillState: the part moves out to its offset, draws
+        // in an enemy shot within reach and destroys it, then comes back, and the state ends,
+        // handing the part its movement back.
+        [Fact]
+        public void WeaponPartAbsorberStartsFromItsTimerDrawsInAnEnemyShotAndEnds()
+        {
+            DataManager data = KeptManagers();
+            UnitPrefabs();
+            StagePrefabs("Phase1");
+            Phase("Phase1", Enemies(1));
+            PartsPrefab();
+            data.GetAccountData.SaveSlotMainWeaponParts(1);
+            GameScene();
+            Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
+            WeaponParts part = UnitControlManager.Instance.AddWeapon;
+            Vector3 home = part.transform.localPosition;
+
+            Assert.True(Host.RunUntil(() => part.CheckSkill(eSKILL.WP_ABSORBER_SKILL), 300));
+            Assert.True(part.skillInfo.actSkill);
+            Assert.True(Host.RunUntil(() => part.transform.localPosition == new Vector3(0, 150, 0), 60));
+            Projectile shot = UnitManager.Instance.CreateProjectile(new Projectile.InitData { prefabName = "Bullet" });
+            shot.SetFire(true);
+            shot.transform.position = part.leftAnimController.transform.position + new Vector3(0, 60, 0);
+            Host.Step(5);
+            Assert.True(Vector3.Distance(shot.transform.position, part.leftAnimController.transform.position) < 60);
+            Assert.True(Host.RunUntil(() => !shot.gameObject.activeSelf, 60));
+
+            Assert.True(Host.RunUntil(() => !part.CheckSkill(eSKILL.WP_ABSORBER_SKILL), 300));
+            Assert.False(part.skillInfo.actSkill);
+            Assert.True(part.Move);
+            Assert.NotEqual(new Vector3(0, 150, 0), part.transform.localPosition);
+        }
+
+        /// The weapon part prefab of st_weapon_parts row 1, with its absorber skill (row 169).
+        static void PartsPrefab()
+        {
+            GameObject p = Host.NewPrefab("Prefabs/WeaponParts/Parts1");
+            Add<WeaponParts>(p, w =>
+            {
+                w.aiName = "";
+                w.attatchedToCharacter = true;
+                w.skillInfo = new WeaponParts.SkillInfo { hasSkill = true, skillIndex = 169, skillActTime = new[] { 0.5f } };
+                w.weaponSlot = new[] { Child("WeaponSlot", p.transform).transform };
+                w.effectSlot = new[] { Child("EffectL", p.transform), Child("EffectR", p.transform) };
+                w.leftAnimController = Add<Animator>(Child("Left", p.transform));
+                w.rightAnimController = Add<Animator>(Child("Right", p.transform));
+                w.leftAnimController.transform.localPosition = new Vector3(-30, 0, 0);
+                w.rightAnimController.transform.localPosition = new Vector3(30, 0, 0);
+            });
+        }
+
         static Enemy Spawn(int row, float x)
         {
             Enemy e = UnitManager.Instance.CreateEnemy(DataManager.Instance.GetEnemyTable(row), eUnitType.ENEMY);

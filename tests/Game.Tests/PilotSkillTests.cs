@@ -49,10 +49,11 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => !GameTimer.Pause, 300));
         }
     
-        // J28 (J27's projectile moves): each other pilot's skill, used from the skill button, runs
-        // through SkillFSM to its end and damages the enemy on screen: GuiltyDragon itself, the
-        // others through their projectile prefabs, which fly straight up (ProjectileChangeMove) or
-        // home in on their target (ProjectileGuidAction) in state groups as the editor holds them.
+        // J28 (J27's projectile moves): on a stage, each other pilot's skill (the pilot row's main
+        // skill), used from the skill button, runs through SkillFSM to its end and hits or kills the
+        // enemy beyond the gun's reach: GuiltyDragon itself, the others through their projectile
+        // prefabs, which fly straight up (ProjectileChangeMove) or home in on their target
+        // (ProjectileGuidAction) in state groups as the editor holds them.
         [Theory]
         [InlineData(2)]
         [InlineData(28)]
@@ -61,26 +62,32 @@ namespace Game.Tests
         [InlineData(67)]
         public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill)
         {
-            Character main = GameScene(skill, states =>
-            {
-                ProjectileChangeMove move = Flight<ProjectileChangeMove>(states, "ProjectileMove");
-                move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
-                ProjectileGuidAction guide = Flight<ProjectileGuidAction>(states, "ProjectileGuid");
-                guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
-            });
-            DataManager.Instance.GetGlobalGameData.currentSceneType = GlobalData.eSceneType.INGAME_SCENE;
+            DataTable.ST_CHARACTER pilot = StageFixtures.KeptManagers().GetCharacterUnitData(1);
+            pilot.MainSkillIndex = skill;
+            pilot.PropertyDamage = 2;
+            StageFixtures.UnitPrefabs();
+            StageFixtures.StagePrefabs("Phase1");
+            StageFixtures.Phase("Phase1", StageFixtures.Enemies(1));
             Shot("FX_A", "ProjectileMove");
             Shot("FX_B", "ProjectileGuid");
-            main.mainWeaponSlot.position = new Vector3(100, 0, 0);
-            Enemy enemy = NewEnemy(new Vector3(100, 300, 0), 1000);
+            StateManager states = StageFixtures.GameScene().transform.parent.GetComponentInChildren<StateManager>();
+            ProjectileChangeMove move = Flight<ProjectileChangeMove>(states, "ProjectileMove");
+            move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
+            ProjectileGuidAction guide = Flight<ProjectileGuidAction>(states, "ProjectileGuid");
+            guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
+            Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
+            Character main = StageFixtures.Player;
+            Enemy enemy = UnitManager.Instance.CreateEnemy(DataManager.Instance.GetEnemyTable(1), eUnitType.ENEMY);
+            enemy.transform.position = main.mainWeaponSlot.position + new Vector3(0, 400, 0);
             enemy.Show(true);
+            int life = enemy.GetGameInfo.life;
             Host.Step();
             UnitControlManager.Instance.chainUI.skillBtn.SimulateClick();
             Host.Step();
             Assert.True(main.CheckSkill((eSKILL)skill));
             Assert.True(Host.RunUntil(() => !main.CheckSkill((eSKILL)skill), 900));
-            // Hit (life down) or, by the killing shots, killed (its experience gained).
-            Assert.True(Host.RunUntil(() => enemy.GetGameInfo.life < 1000 || DataManager.Instance.GetInGameData.gainExp > 0, 600));
+            // Hit (life down) or killed.
+            Assert.True(Host.RunUntil(() => enemy.GetGameInfo.life < life, 600));
         }
 
         /// A group whose state flies the projectile until a hit-count child takes over.

@@ -101,5 +101,36 @@ namespace Game.Tests
             Assert.False(playing.gameObject.activeSelf);
             Assert.NotSame(manager.GetStateGroup("StateTest"), manager.GetStateGroup("StateTest"));
         }
+
+        // J27: an enemy's AI group with the paths of its PathSystem (SetStateMachineByPath, as a
+        // summon gets them) moves it along the first path by time (CharacterMove), then along the
+        // second as offsets from where it stands (SummonEnemyMove); both pick points by FSM.Util.
+        [Fact]
+        public void EnemyAIMovesItAlongItsPathsWithCharacterMoveThenSummonEnemyMove()
+        {
+            PathManager paths = new GameObject("PathManager").AddComponent<PathManager>();
+            paths.pathList.Add(NewPath("Down", new Vector3(100, 400, 0), new Vector3(100, 300, 0), new Vector3(100, 200, 0)));
+            paths.pathList.Add(NewPath("Side", Vector3.zero, new Vector3(50, 0, 0), new Vector3(100, 0, 0)));
+            GameScene(groups: states =>
+            {
+                StateGroup g = states.transform.Find("EnemyMove").GetComponent<StateGroup>();
+                g.gameObject.AddComponent<PathSystem>().pathIndexList = new System.Collections.Generic.List<int> { 0, 1 };
+                CharacterMove down = Part<CharacterMove>(g);
+                down.moveType = CharacterMove.MoveType.BossPathMove; down.unitKey = Key("Unit"); down.pathKey = Key("Down");
+                down.pathSpeedType = CharacterMove.ePathSpeedType.TIME; down.pathMoveType = CharacterMove.ePathType.ONCE; down.pathSpeedTime = 0.5f;
+                BaseState first = AddState(g, true, down);
+                first.waitToFinish = true;
+                first.childIndex.Add(1);
+                SummonEnemyMove side = Part<SummonEnemyMove>(g);
+                side.unitKey = Key("Unit"); side.pathKey = Key("Side"); side.time = 0.5f;
+                AddState(g, false, side).waitToFinish = true;
+            });
+            Enemy enemy = NewEnemy(Vector3.zero);
+            enemy.SetStateMachineByPath();
+            Host.Step();
+            Assert.Equal(new Vector3(100, 400, 0), enemy.transform.position);
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(100, 300, 0), 30));
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(150, 300, 0), 60));
+        }
     }
 }
