@@ -23,7 +23,7 @@ namespace Game.Tests
         {
             Phase("Phase1", Enemies(1));
             StartStage("Phase1");
-            Resources.Load<GameObject>("Prefabs/Enemy/Enemy1").AddComponent<BoxCollider>();
+            Resources.Load<GameObject>("Prefabs/Enemy/Enemy1").AddComponent<BoxCollider>();   // the split reads its width
             BaseUnit unit = row > 0 ? Spawn(row, 100) : BigEnemy();
             Enemy neighbour = Spawn(1, 150);
             Host.Step();
@@ -47,6 +47,35 @@ namespace Game.Tests
                 return saw && !unit.CheckSkill(act) && !unit.BuffType.Contains(act);
             }, 600));
             if (shows == "rush") Assert.False(unit.gameObject.activeSelf);
+        }
+
+        // J30 guided rush: a phase's GuidBodyRushAction, beside the create action that made its
+        // enemy, starts GUID_BODY_RUSH: after its delay the enemy turns to the pilot and dashes at
+        // it, and at the end of its run it is taken out (ForceDieByTimeLimit).
+        [Fact]
+        public void PhaseGuidBodyRushDashesItsEnemyAtThePilotAndEnds()
+        {
+            GameObject p = Host.NewPrefab("Prefabs/Enemy/Rusher");
+            Add<Enemy>(p, e => { e.aiName = ""; p.AddComponent<MovableObject>(); });
+            Phase("Phase1", go =>
+            {
+                Add<CreateEnemyAction>(go, a => { a.enemyIndex = 16; a.level = 1; a.stateValueKey.hashKey = "Rusher".GetHashCode(); a.enemyType = FSM.BaseAction.EnemyType.GROUP; });
+                Add<GuidBodyRushAction>(go, a => { a.enemySlot.hashKey = "Rusher".GetHashCode(); a.startDelay = 0.3f; a.moveTime = 1f; });
+            });
+            StartStage("Phase1");
+            Enemy rusher = UnitControlManager.Instance.EnemyList.First(e => e.EnemyInfo.Index == 16);
+            rusher.transform.position = Player.transform.position + new Vector3(150, 400, 0);
+            rusher.Show(true);
+            float far = Vector3.Distance(rusher.transform.position, Player.transform.position), nearest = far;
+
+            Assert.True(Host.RunUntil(() => rusher.CheckSkill(eSKILL.GUID_BODY_RUSH), 10));
+            Assert.True(Host.RunUntil(() =>
+            {
+                nearest = Math.Min(nearest, Vector3.Distance(rusher.transform.position, Player.transform.position));
+                return !rusher.CheckSkill(eSKILL.GUID_BODY_RUSH);
+            }, 300));
+            Assert.True(nearest < far - 300);
+            Assert.False(rusher.gameObject.activeSelf);
         }
 
         // J30 WP absorber: the main pilot's weapon part, its skill timer run out while attacking
