@@ -9,6 +9,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool isAsset;
+        internal bool keepOnLoad;
         bool active = true;
         Transform transformComponent;
 
@@ -17,16 +18,14 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
 
-        public GameObject(string name) : this(name, false) { Host.Activate(this); }
+        public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool quiet)
         {
             this.name = name;
             transformComponent = new Transform();
             transformComponent.Attach(this);
-            if (quiet) return;
-            isAsset = Host.buildingAsset;
-            Host.Register(this);
+            if (!quiet) Host.Register(this);
         }
 
         public GameObject gameObject { get { return this; } }

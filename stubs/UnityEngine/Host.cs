@@ -25,7 +25,6 @@ namespace UnityEngine
         static string pendingLevel;
         static AsyncOperation pendingLoad;
         static bool inEndOfFrame;
-        internal static bool buildingAsset;
         internal static string pendingGuiClick;
         internal static string activeGuiClick;
 

@@ -1,9 +1,6 @@
 // Stand-in for the Unity engine's Object: names, instantiation (deep clone of a hierarchy),
 // destruction at the end of the frame, and Unity's "destroyed equals null" comparison.
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -13,7 +10,6 @@ namespace UnityEngine
         readonly int instanceId = nextInstanceId++;
         string objectName = "";
         internal bool isDestroyed;
-        internal bool keepOnLoad;
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
@@ -59,7 +55,6 @@ namespace UnityEngine
             if (IsNull(target)) return;
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
-            else target.keepOnLoad = true;
         }
 
         public static Object Instantiate(Object original)
@@ -100,7 +95,5 @@ namespace UnityEngine
                 return clone.GetComponent(original.GetType());
             return clone;
         }
-
-        internal Object ShallowCopy() { return (Object)MemberwiseClone(); }
     }
 }
