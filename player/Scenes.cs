@@ -64,16 +64,22 @@ namespace GamePlayer
             });
         }
 
-        /// The first scene: the common objects, the data manager with its two data assets, and
-        /// InitScene with its splash, camera and play-period settings.
-        public static InitScene BuildInit(InitScene.TimeLimitState timeLimit)
+        /// The Init scene's data manager with its two data assets.
+        public static DataManager BuildData()
         {
-            BuildCommon();
-            DataManager data = Build<DataManager>("DataManager", d =>
+            return Build<DataManager>("DataManager", d =>
             {
                 d.dataTable = Resources.Load<DataTable>("DataTable");
                 d.stringTable = Resources.Load<StringTable>("StringTable");
             });
+        }
+
+        /// The first scene: the common objects, the data manager, and InitScene with its splash,
+        /// camera and play-period settings.
+        public static InitScene BuildInit(InitScene.TimeLimitState timeLimit)
+        {
+            BuildCommon();
+            DataManager data = BuildData();
             return Build<InitScene>("InitScene", s =>
             {
                 s.dataManager = data;

@@ -17,9 +17,7 @@ namespace Game.Tests
         /// The scene's objects; setup changes the saved account before the scene starts.
         protected void Lobby(Action<AccountData.AccountDataInfo> setup = null)
         {
-            data = Make<DataManager>("DataManager");
-            data.dataTable = Resources.Load<DataTable>("DataTable");
-            data.stringTable = Resources.Load<StringTable>("StringTable");
+            data = GamePlayer.Scenes.BuildData();
             UnityEngine.Object.DontDestroyOnLoad(data.gameObject); // kept from the Init scene
             data.LoadToPlayerPrefabs();
             Account.tutorialComplete.Value = 10;

@@ -15,11 +15,7 @@ namespace Game.Tests
         /// The data manager as InitScene leaves it: tables loaded, the saved account loaded, kept across scenes.
         static DataManager Data()
         {
-            DataManager data = Scenes.Build<DataManager>("DataManager", d =>
-            {
-                d.dataTable = Resources.Load<DataTable>("DataTable");
-                d.stringTable = Resources.Load<StringTable>("StringTable");
-            });
+            DataManager data = Scenes.BuildData();
             UnityEngine.Object.DontDestroyOnLoad(data);
             data.LoadToPlayerPrefabs();
             return data;
