@@ -232,14 +232,13 @@ public class EagleEyesState : TSkillState<eSKILL>
 				// If every BigEnemy entry is null, num never drops and this loop does not exit.
 				while (num > 0)
 				{
-					// Offsets inserts past Count. Because Count grows with each insert, the index
-					// is always beyond the end; at most it equals the end.
+					// Each big enemy is appended after the last target.
 					int num2 = 0;
 					foreach (BigEnemy bigEnemy in UnitControlManager.Instance.BigEnemyList)
 					{
 						if (!(bigEnemy == null))
 						{
-							skill_targets.Insert(skill_targets.Count + num2, bigEnemy);
+							skill_targets.Add(bigEnemy);
 							num2++;
 							num--;
 						}

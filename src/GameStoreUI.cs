@@ -461,7 +461,6 @@ public class GameStoreUI : MonoBehaviour {
         if (toggleBtn[index].IsOn)
         {
             // 돈이 없다
-            moneyValue = (int)this.dataManager.GetAccountData.jewel.Value;
             if (buyMoney[index] > moneyValue)
             {
                 if (GameSceneManager.Instance != null)

@@ -125,8 +125,8 @@ public class InitScene : MonoBehaviour
 	
     /// <summary>
     /// Each splash group fades from fully transparent to opaque and back over splashTime. F runs
-    /// from 1 to 0; the else branch handles only F at or above 1.5, which is never reached, so
-    /// alpha is 2F clamped to 1 and the fade-out happens in the second half.
+    /// from 1 to 0; while F is at or above 0.5 the else branch fades in, then alpha is 2F, the
+    /// fade-out of the second half.
     /// </summary>
     public IEnumerator StartSplash()
     {
@@ -142,7 +142,7 @@ public class InitScene : MonoBehaviour
 
                 float F = alpha / splashTime;
 
-                if (1.5f > F)
+                if (0.5f > F)
                 {
                     F *= 2.0f;
                     float estimatedAlpha = Mathf.Lerp (0f, 1f,F);

@@ -134,9 +134,9 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
         }
 
         // A burst of two blasts fires when the timer runs out. With the timer reset to 0.3, bursts
-        // come every 0.3 seconds, and the first one comes on the first frame.
+        // come every 0.3 seconds, the first one 0.3 seconds in.
         runSkillTime -= GameTimer.smoothDeltaTime;
-        if (runSkillTime > 0f)
+        if (runSkillTime <= 0f)
         {
             // 데미지 이펙트
             for (int i = 0; i < 2; ++i)

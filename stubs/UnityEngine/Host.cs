@@ -19,7 +19,7 @@ namespace UnityEngine
         static readonly List<Object> pendingDestroys = new List<Object>();
         static readonly List<KeyValuePair<Object, float>> timedDestroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Action> sceneBuilders = new Dictionary<string, Action>();
-        static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
+        static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static readonly HashSet<(int, int)> touching = new HashSet<(int, int)>();
         static readonly Dictionary<int, Collider2D> lastColliders = new Dictionary<int, Collider2D>();
         static string pendingLevel;

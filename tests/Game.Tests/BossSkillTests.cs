@@ -10,7 +10,8 @@ namespace Game.Tests
         // J30: a boss pattern, picked by the AI's "skillIndex" value, runs from Boss.CallUseSkill:
         // while it runs the boss shows what the pattern does (parts or the boss play its animation,
         // its weapons are equipped, it moves, shoots or summons), and at its end UseSkillend hands
-        // the boss back to its AI (UseSkill false, Move true).
+        // the boss back to its AI (UseSkill false, Move true). WidleBeetle's grenade bursts come
+        // 0.3 s apart, eleven of them.
         [Theory]
         [InlineData(18, "part:LegAttack1")]   // Kraken
         [InlineData(19, "equip:0")]
@@ -32,7 +33,7 @@ namespace Game.Tests
         [InlineData(38, "move")]
         [InlineData(44, "equip:0")]           // WidleBeetle
         [InlineData(45, "equip:3")]
-        [InlineData(46, "hurt")]
+        [InlineData(46, "hurt", 3.3f)]
         [InlineData(47, "move")]
         [InlineData(61, "boss:FrontFire")]    // BattleShip
         [InlineData(62, "boss:MiddleFire")]
@@ -40,7 +41,7 @@ namespace Game.Tests
         [InlineData(64, "summon")]
         [InlineData(65, "summon")]
         [InlineData(68, "shot")]
-        public void BossPatternRunsFromCallUseSkillToUseSkillend(int state, string shows)
+        public void BossPatternRunsFromCallUseSkillToUseSkillend(int state, string shows, float lasts = 0)
         {
             BossPrefab(100 + state);
             Phase("Phase1", Enemies(1));
@@ -52,12 +53,14 @@ namespace Game.Tests
             Host.Step();
             Func<bool> seen = Shows(boss, shows);
             bool saw = false;
+            float start = Time.time;
 
             boss.CallUseSkill();
             Assert.True(boss.BuseSkill);
             Assert.True(boss.CheckSkill((eSKILL)state));
             Assert.True(Host.RunUntil(() => { saw |= seen(); return !boss.CheckSkill((eSKILL)state); }, 900));
             Assert.True(saw);
+            Assert.True(Time.time - start >= lasts);
             Assert.False(boss.BuseSkill);
             Assert.True(boss.Move);
         }

@@ -31,6 +31,7 @@ namespace Game.Tests
             Assert.Equal(3, game.subCharIndex);
             Assert.Equal(100, game.stageSelectIndex);
             Assert.Equal(new[] { "Phase7" }, group.nodeNameList);
+            Assert.Same(stage, Resources.Load("prefabs/Stage/Stage100"));   // as StageManager.Init loads it
         }
 
         [Fact]

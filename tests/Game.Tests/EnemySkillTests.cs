@@ -137,15 +137,5 @@ namespace Game.Tests
             e.Show(true);
             return e;
         }
-
-        static BigEnemy BigEnemy()
-        {
-            GameObject p = Host.NewPrefab("Prefabs/BigEnemy/BigOne");
-            Add<BigEnemy>(p, b => { b.aiName = ""; b.bigEnemyWeaponInfo = new BigEnemy.BigEnemyWeaponInfo[0]; Add<BoxCollider2D>(p, k => k.size = new Vector2(60, 60)); });
-            BigEnemy big = UnitManager.Instance.CreateBigEnemy(DataManager.Instance.GetBigEnemyTable(1));
-            big.transform.position = new Vector3(400, 500, 0);
-            big.Show(true);
-            return big;
-        }
     }
 }

@@ -53,14 +53,15 @@ namespace Game.Tests
         // skill), used from the skill button, runs through SkillFSM to its end and hits or kills the
         // enemy beyond the gun's reach: GuiltyDragon itself, the others through their projectile
         // prefabs, which fly straight up (ProjectileChangeMove) or home in on their target
-        // (ProjectileGuidAction) in state groups as the editor holds them.
+        // (ProjectileGuidAction) in state groups as the editor holds them. Eagle Eyes sends the
+        // arrows left after the enemy to the big enemies.
         [Theory]
         [InlineData(2)]
         [InlineData(28)]
-        [InlineData(29)]
+        [InlineData(29, 2)]
         [InlineData(66)]
         [InlineData(67)]
-        public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill)
+        public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill, int bigEnemies = 0)
         {
             DataTable.ST_CHARACTER pilot = StageFixtures.KeptManagers().GetCharacterUnitData(1);
             pilot.MainSkillIndex = skill;
@@ -80,6 +81,7 @@ namespace Game.Tests
             Enemy enemy = UnitManager.Instance.CreateEnemy(DataManager.Instance.GetEnemyTable(1), eUnitType.ENEMY);
             enemy.transform.position = main.mainWeaponSlot.position + new Vector3(0, 400, 0);
             enemy.Show(true);
+            for (int i = 0; i < bigEnemies; i++) StageFixtures.BigEnemy();
             int life = enemy.GetGameInfo.life;
             Host.Step();
             UnitControlManager.Instance.chainUI.skillBtn.SimulateClick();
@@ -88,6 +90,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => !main.CheckSkill((eSKILL)skill), 900));
             // Hit (life down) or killed.
             Assert.True(Host.RunUntil(() => enemy.GetGameInfo.life < life, 600));
+            Assert.True(UnitControlManager.Instance.TagAble);            // the units act again
         }
 
         /// A group whose state flies the projectile until a hit-count child takes over.

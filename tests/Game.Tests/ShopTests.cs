@@ -19,13 +19,7 @@ namespace Game.Tests
             game.OnGameShopBtnDown();
             Assert.True(GameTimer.Pause);
             Assert.True(shop.gameObject.activeSelf);
-            foreach (int item in new[] { 1, 2 })           // shield and score bonus
-            {
-                shop.toggleBtn[item].IsOn = true;          // a press on the item
-                shop.toggleGroup.SelectedIndex = item;
-                shop.OnSkillButtonDown();
-                shop.OnSkillButtonUp();
-            }
+            Choose(shop, 1, 2);                            // shield and score bonus
             shop.OnGameStart();
             Assert.Equal(jewels - 200 - 300, account.jewel.Value);
             Assert.Equal(new[] { 44, 45 }, DataManager.Instance.GetInGameData.buyItemList);
@@ -36,6 +30,37 @@ namespace Game.Tests
             Assert.Contains(eSKILL.BUY_SHIELD, Player.BuffType);
             Assert.Equal(3, Player.ProtectedDamage);
             Assert.Equal(1.5f, UnitControlManager.Instance.ScoreRate);
+        }
+
+        // Two unowned items that together cost more than the balance: the second is refused and
+        // the selection cleared, so nothing is charged.
+        [Fact]
+        public void AnItemPastWhatTheChosenItemsLeaveIsRefused()
+        {
+            Phase("Phase1", Enemies(1));
+            GameSceneManager game = StartStage("Phase1");
+            AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
+            for (int i = 0; i < 3; i++) account.itemData.shopItem[i].Value = 0;
+            account.jewel.Value = 350;
+            Popup<PropertyStorePopup>("PropertyShop");
+
+            game.OnGameShopBtnDown();
+            Choose(game.gameStoreUI, 1, 2);
+            Assert.True(PopupManager.Instance.IsOpenPopup("PropertyShop"));
+            game.gameStoreUI.OnGameStart();
+            Assert.Equal(350u, account.jewel.Value);
+            Assert.Empty(DataManager.Instance.GetInGameData.buyItemList);
+        }
+
+        static void Choose(GameStoreUI shop, params int[] items)
+        {
+            foreach (int item in items)
+            {
+                shop.toggleBtn[item].IsOn = true;          // a press on the item
+                shop.toggleGroup.SelectedIndex = item;
+                shop.OnSkillButtonDown();
+                shop.OnSkillButtonUp();
+            }
         }
     }
 }

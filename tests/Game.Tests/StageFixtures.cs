@@ -282,6 +282,17 @@ namespace Game.Tests
             return Add<Projectile>(p, b => { b.aiName = ""; b.mainCollider = Add<CircleCollider2D>(p, k => k.radius = radius); });
         }
 
+        /// A big enemy of row 1, shown on the stage.
+        public static BigEnemy BigEnemy()
+        {
+            GameObject p = Host.NewPrefab("Prefabs/BigEnemy/BigOne");
+            Add<BigEnemy>(p, b => { b.aiName = ""; b.bigEnemyWeaponInfo = new BigEnemy.BigEnemyWeaponInfo[0]; Add<BoxCollider2D>(p, k => k.size = new Vector2(60, 60)); });
+            BigEnemy big = UnitManager.Instance.CreateBigEnemy(DataManager.Instance.GetBigEnemyTable(1));
+            big.transform.position = new Vector3(400, 500, 0);
+            big.Show(true);
+            return big;
+        }
+
         // ---------- the game scene ----------
 
         public static GameSceneManager GameScene()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using GamePlayer;
 using UnityEngine;
 using Xunit;
@@ -73,6 +74,17 @@ namespace Game.Tests
             Assert.True(Host.QuitRequested);
             Assert.Contains(Host.AndroidCalls, c => c.EndsWith("ExitGame()"));
             Assert.NotEqual("TitleScene", Application.loadedLevelName);
+        }
+
+        // J1: the splash logo fades in from transparent, then out, before the title.
+        [Fact]
+        public void TheSplashLogoFadesInThenOutBeforeTheTitle()
+        {
+            SpriteRenderer logo = Scenes.BuildInit(new InitScene.TimeLimitState()).splash[0].splash[0];
+            var alphas = new List<float>();
+            Assert.True(Host.RunUntil(() => { alphas.Add(logo.color.a); return Application.loadedLevelName == "TitleScene"; }, 600));
+            Assert.Contains(alphas.Skip(1).Zip(alphas, (a, before) => a - before), rise => rise > 0.01f);
+            Assert.True(alphas[alphas.Count - 1] < 0.1f);
         }
 
         [Fact]
