@@ -37,7 +37,8 @@ namespace Game.Tests
         public void J9_BuyAPilotWithJewelsTooFewOpenTheJewelShop()
         {
             UnitPrefabs();
-            Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 1999; });
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 2999; });
+            lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.LEFT);
             lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.LEFT);
             Click(lobby.lowerViewManager.slotView, "OnCharacterStatePopup");
             PropertyButton buy = Open<CharacterInfoPopup>("CharacterInfo").infoManager.propertyButton;
@@ -45,14 +46,14 @@ namespace Game.Tests
             Click(buy, "OnPurchase");
             Click(Open<PuchasePopup>("Purchase"), "OnButton");
             Assert.True(popups.IsOpenPopup("PropertyShop"));
-            Assert.False(Account.FindCharacterFromList(2));
-            Assert.Equal(1999u, Account.jewel.Value);
+            Assert.False(Account.FindCharacterFromList(3));
+            Assert.Equal(2999u, Account.jewel.Value);
 
             Account.jewel.Value = 5000;
             Click(buy, "OnPurchase");
             Click(Open<PuchasePopup>("Purchase"), "OnButton");
-            Assert.True(Saved().FindCharacterFromList(2));
-            Assert.Equal(3000u, Saved().jewel.Value);
+            Assert.True(Saved().FindCharacterFromList(3));
+            Assert.Equal(2000u, Saved().jewel.Value);
         }
 
         [Fact]

@@ -65,7 +65,6 @@ namespace Game.Tests
         {
             DataTable.ST_CHARACTER pilot = StageFixtures.KeptManagers().GetCharacterUnitData(1);
             pilot.MainSkillIndex = skill;
-            pilot.PropertyDamage = 2;
             StageFixtures.UnitPrefabs();
             StageFixtures.StagePrefabs("Phase1");
             StageFixtures.Phase("Phase1", StageFixtures.Enemies(1));

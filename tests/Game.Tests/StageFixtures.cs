@@ -268,10 +268,11 @@ namespace Game.Tests
                 e.lifeUI = Add<EnemyLifeUI>(Child("LifeUI", enemy.transform), l => Wire(l, l.transform, 0));
             });
 
-            foreach (string name in new[] { "Coin", "Fuel" })
+            foreach (string name in new[] { "Coin", "Fuel", "Score", "PowerUp", "FullPower", "WideLaser", "Magnet" })
             {
                 GameObject item = Host.NewPrefab("Prefabs/Item/" + name);
-                Add<Item>(item, i => { i.aiName = ""; i.itemType = name == "Coin" ? eItemType.COIN_1 : eItemType.ITEM; Add<CircleCollider2D>(item, k => k.radius = 10); });
+                eItemType type = name == "Coin" ? eItemType.COIN_1 : name == "Score" ? eItemType.SCORE : eItemType.ITEM;
+                Add<Item>(item, i => { i.aiName = ""; i.itemType = type; Add<CircleCollider2D>(item, k => k.radius = 10); });
             }
         }
 
