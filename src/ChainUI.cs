@@ -11,12 +11,10 @@ public class ChainUI : MonoBehaviour
 	public tk2dUIItem				skillBtn;
 	public tk2dUIItem				skillBuyBtn;
 	public tk2dTextMesh				chainStepText;
-	public tk2dUIProgressBar		coolGauge;
 	public tk2dSprite				countText;
 	public SkillPurchase			skillPurchase;
 
 	private float					coolTime;
-	private float					coolTimeMax;
 
 	/// <summary>
 	/// Seconds left before the main skill can be used again; above 0 blocks it.
@@ -50,7 +48,6 @@ public class ChainUI : MonoBehaviour
 	public void Init()
 	{
 		coolTime			= 0f;
-		coolTimeMax			= 0f;
 		pauseCoolCount		= false;
 		pauseSkillBuyCount	= false;
 
@@ -63,8 +60,6 @@ public class ChainUI : MonoBehaviour
 		{
 			skillPurchase.gameObject.SetActive(false);
 		}
-
-		UpdateCoolGauge();
 
 		// Taken off first so that calling Init again does not hook the handlers twice.
 		if(skillBtn != null)
@@ -119,8 +114,6 @@ public class ChainUI : MonoBehaviour
 		{
 			coolTime = UnitControlManager.Instance.MainCharacter.MainSkill.CoolTime;
 		}
-		coolTimeMax = coolTime;
-		UpdateCoolGauge();
 
 		while(coolTime > 0f)
 		{
@@ -136,21 +129,9 @@ public class ChainUI : MonoBehaviour
 			{
 				coolTime = 0f;
 			}
-			UpdateCoolGauge();
 		}
 
 		coolTime = 0f;
-		UpdateCoolGauge();
-	}
-
-	void UpdateCoolGauge()
-	{
-		if(coolGauge == null)
-		{
-			return;
-		}
-
-		coolGauge.Value = (coolTimeMax > 0f) ? Mathf.Clamp01(coolTime / coolTimeMax) : 0f;
 	}
 
 	#region Buttons

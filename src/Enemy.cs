@@ -377,7 +377,7 @@ public class Enemy : BaseUnit
             {
                 InitSkill(skill);
 
-                // SkillType 0 fires the skill at spawn. For TIME_ATTACK, RunTime becomes the delay
+                // SkillType 0 fires the skill at spawn. For TRIGGER_BODYRUSH, RunTime becomes the delay
                 // that ActSkillTimer waits before acting.
                 if (skill.SkillType == 0)
                 {

@@ -14,19 +14,6 @@ public class StageNode : MonoBehaviour
 {
     public delegate void OnStageNodeClearDelegate();
 
-    #region Inspector
-    /// <summary>
-    /// The machine the phase's groups run on. Created enemies are parented under it. Empty means
-    /// the StateMachine on this object.
-    /// </summary>
-    public StateMachine         stateMachine;
-
-    /// <summary>
-    /// The groups started by PlayStage. Empty means every StateGroup under this phase.
-    /// </summary>
-    public StateGroup[]         stateGroups;
-    #endregion
-
     public OnStageNodeClearDelegate onStageNodeClear;
 
     /// <summary>
@@ -159,8 +146,8 @@ public class StageNode : MonoBehaviour
 
         Subscribe();
 
-        StateMachine machine = GetMachine();
-        StateGroup[] groups = GetGroups();
+        StateMachine machine = GetComponent<StateMachine>();
+        StateGroup[] groups = GetComponentsInChildren<StateGroup>(true);
         for (int x = 0; x < groups.Length; ++x)
         {
             if (null == groups[ x ]) continue;
@@ -243,7 +230,7 @@ public class StageNode : MonoBehaviour
         isPlaying = false;
         enemyList.Clear();
 
-        StateMachine machine = (null != stateMachine) ? stateMachine : GetComponent<StateMachine>();
+        StateMachine machine = GetComponent<StateMachine>();
         if (null != machine)
         {
             machine.Release();
@@ -268,7 +255,7 @@ public class StageNode : MonoBehaviour
             return;
         }
 
-        StateMachine machine = (null != stateMachine) ? stateMachine : GetComponent<StateMachine>();
+        StateMachine machine = GetComponent<StateMachine>();
         if (null != machine && machine.GetStateCount() > 0) return;
 
         RemoveGoneEnemies();
@@ -424,26 +411,4 @@ public class StageNode : MonoBehaviour
         unit.gameObject.SetActive(true);
     }
     #endregion
-
-    StateMachine GetMachine()
-    {
-        if (null == stateMachine)
-        {
-            stateMachine = GetComponent<StateMachine>();
-        }
-        if (null == stateMachine)
-        {
-            stateMachine = gameObject.AddComponent<StateMachine>();
-        }
-        return stateMachine;
-    }
-
-    StateGroup[] GetGroups()
-    {
-        if (null == stateGroups || 0 == stateGroups.Length)
-        {
-            stateGroups = GetComponentsInChildren<StateGroup>(true);
-        }
-        return stateGroups;
-    }
 }

@@ -77,7 +77,10 @@ public enum eUnitProperty
 	/// </summary>
 	TOTAL,
 
-	NONE = NORMAL, ICE = BLUE, HELL = RED, MAXCOUNT = TOTAL,
+	NONE = NORMAL,
+	ICE = BLUE,
+	HELL = RED,
+	MAXCOUNT = TOTAL,
 }
 
 public enum eSoundType

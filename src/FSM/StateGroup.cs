@@ -163,7 +163,7 @@ namespace FSM
         }
 
         /// <summary>
-        /// In NormalExcute mode only the first child whose condition passes runs; other modes try
+        /// In SINGLE mode only the first child whose condition passes runs; other modes try
         /// every child. The parent ends when any child runs.
         /// </summary>
         void ConditionCheck(int stateID)

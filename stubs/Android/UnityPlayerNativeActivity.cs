@@ -6,15 +6,12 @@ namespace Android
 {
     public class UnityPlayerNativeActivity
     {
-        /// The operator ID that getOPID answers ("0": no known market); a test may set it.
-        public static string OperatorId = "0";
-
         public void UnityInitSceneStart() { Debug.Log("Android: UnityInitSceneStart"); }
 
         public void Umeng_Init() { Debug.Log("Android: Umeng_Init"); }
 
         public string getDeviceInfo() { return "stand-in device"; }
 
-        public string getOPID() { return OperatorId; }
+        public string getOPID() { return Host.OperatorId; }
     }
 }

@@ -7,7 +7,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         static readonly Dictionary<string, object> sides = new Dictionary<string, object>();
         readonly string className;
@@ -47,9 +47,6 @@ namespace UnityEngine
 
         public void CallStatic(string methodName, params object[] args) { Dispatch(methodName, args); }
         public T CallStatic<T>(string methodName, params object[] args) { return As<T>(Dispatch(methodName, args)); }
-        public void Call(string methodName, params object[] args) { Dispatch(methodName, args); }
         public T Call<T>(string methodName, params object[] args) { return As<T>(Dispatch(methodName, args)); }
-
-        public void Dispose() { }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Animation: plays for its clip's length (one second unless the
-// host says otherwise through Host.SetAnimationLength), then stops; nothing moves.
+// Stand-in for the Unity engine's Animation: plays for its clip's length (one second), then stops;
+// nothing moves.
 namespace UnityEngine
 {
     public class Animation : Behaviour

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Animator: keeps its parameters, the state it was told to play,
-// and its speed; nothing is animated.
+// Stand-in for the Unity engine's Animator: keeps its parameters and its speed; nothing is
+// animated.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,9 +9,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1f;
 
-        /// The state last given to Play (stand-in only: what a test reads).
-        internal string playing;
-
         public void SetTrigger(string name) { parameters[name] = true; }
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool b && b; }
@@ -19,9 +16,9 @@ namespace UnityEngine
         public float GetFloat(string name) { object v; return parameters.TryGetValue(name, out v) && v is float f ? f : 0f; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
         public int GetInteger(string name) { object v; return parameters.TryGetValue(name, out v) && v is int i ? i : 0; }
-        public void Play(string stateName) { playing = stateName; }
-        public void Play(string stateName, int layer) { playing = stateName; }
-        public void Play(string stateName, int layer, float normalizedTime) { playing = stateName; }
-        public void StopPlayback() { playing = null; }
+        public void Play(string stateName) { }
+        public void Play(string stateName, int layer) { }
+        public void Play(string stateName, int layer, float normalizedTime) { }
+        public void StopPlayback() { }
     }
 }

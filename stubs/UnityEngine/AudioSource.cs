@@ -7,7 +7,6 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        public bool mute;
         bool playing;
         float startedAt;
         float pausedElapsed = -1f;
@@ -45,6 +44,5 @@ namespace UnityEngine
             pausedElapsed = -1f;
         }
 
-        public void PlayOneShot(AudioClip oneShot) { }
     }
 }

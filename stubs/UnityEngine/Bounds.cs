@@ -35,15 +35,6 @@ namespace UnityEngine
                 && point.z >= lo.z && point.z <= hi.z;
         }
 
-        // True when the boxes overlap or touch.
-        public bool Intersects(Bounds bounds)
-        {
-            Vector3 lo = min, hi = max, oLo = bounds.min, oHi = bounds.max;
-            return lo.x <= oHi.x && hi.x >= oLo.x
-                && lo.y <= oHi.y && hi.y >= oLo.y
-                && lo.z <= oHi.z && hi.z >= oLo.z;
-        }
-
         public bool Equals(Bounds other)
         {
             return m_Center.Equals(other.m_Center) && m_Extents.Equals(other.m_Extents);

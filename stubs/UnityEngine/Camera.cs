@@ -5,7 +5,6 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public float orthographicSize = 1f;
-        public bool orthographic = true;
 
         public float aspect { get { return (float)Screen.width / Screen.height; } }
 

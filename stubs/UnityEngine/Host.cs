@@ -87,6 +87,7 @@ namespace UnityEngine
             AndroidCalls.Clear();
             OpenedUrls.Clear();
             QuitRequested = false;
+            OperatorId = "0";
             FrameCount = 0;
             Time.Reset();
             Input.Reset();
@@ -173,15 +174,29 @@ namespace UnityEngine
             return new AudioClip { name = name, clipLength = length };
         }
 
-        /// How long an Animation plays before it stops.
-        public static void SetAnimationLength(Animation animation, float seconds) { animation.clipLength = seconds; }
+        /// Adds a clip of frameCount frames to a sprite animator's library (made on first use) and returns it.
+        public static tk2dSpriteAnimationClip AddClip(tk2dSpriteAnimator animator, string name, float fps, int frameCount, tk2dSpriteAnimationClip.WrapMode wrapMode)
+        {
+            if (animator.Library == null)
+                animator.Library = animator.gameObject != null ? animator.gameObject.AddComponent<tk2dSpriteAnimation>() : new tk2dSpriteAnimation();
+            var clip = new tk2dSpriteAnimationClip();
+            clip.name = name;
+            clip.fps = fps;
+            clip.wrapMode = wrapMode;
+            clip.frames = new tk2dSpriteAnimationFrame[Math.Max(0, frameCount)];
+            for (int i = 0; i < clip.frames.Length; ++i) clip.frames[i] = new tk2dSpriteAnimationFrame();
+            var clips = animator.Library.clips ?? new tk2dSpriteAnimationClip[0];
+            Array.Resize(ref clips, clips.Length + 1);
+            clips[clips.Length - 1] = clip;
+            animator.Library.clips = clips;
+            return clip;
+        }
 
-        /// The state an Animator was last told to play.
-        public static string AnimatorState(Animator animator) { return animator.playing; }
+        /// The operator ID that the Android player activity's getOPID answers ("0": no known market).
+        public static string OperatorId = "0";
 
         public static void SetDataPath(string path) { Application.dataPathValue = path; }
         public static void SetPersistentDataPath(string path) { Application.persistentDataPathValue = path; }
-        public static void SetResourcesPath(string path) { Resources.folder = path; }
         public static void SetPlayerPrefsFile(string path) { PlayerPrefs.SetFile(path); }
 
         // ----- input and GUI -----

@@ -14,7 +14,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; private set; }
         public static Touch[] touches { get { return frameTouches.ToArray(); } }
-        public static int touchCount { get { return frameTouches.Count; } }
 
         public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }

@@ -7,8 +7,6 @@ namespace UnityEngine
     {
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
-        public const float Rad2Deg = 180f / PI;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f)
         {
@@ -44,13 +42,6 @@ namespace UnityEngine
         public static float Lerp(float a, float b, float t)
         {
             return a + (b - a) * Clamp01(t);
-        }
-
-        // True when a and b differ by less than a millionth of the larger magnitude (or a few float epsilons).
-        public static bool Approximately(float a, float b)
-        {
-            float tolerance = Math.Max(0.000001f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-            return Math.Abs(b - a) < tolerance;
         }
     }
 }

@@ -46,15 +46,6 @@ namespace UnityEngine
             return Values.TryGetValue(key, out value) ? value : defaultValue;
         }
 
-        public static void SetInt(string key, int value) { Values[key] = value.ToString(); }
-
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            string value;
-            int result;
-            return Values.TryGetValue(key, out value) && int.TryParse(value, out result) ? result : defaultValue;
-        }
-
         public static void Save()
         {
             string dir = Path.GetDirectoryName(File);

@@ -5,6 +5,5 @@ namespace UnityEngine
     {
         public string text = "";
         public int fontSize;
-        public Font font;
     }
 }

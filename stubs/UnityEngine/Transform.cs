@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's Transform: parent and children, local and world position,
-// rotation and scale, Find, Translate, Rotate and enumeration of the children.
+// rotation and scale, Find, Rotate and enumeration of the children.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -112,17 +112,6 @@ namespace UnityEngine
             Vector3 p = parentTransform == null ? point : parentTransform.InverseTransformPoint(point);
             p = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(Div(p.x, localScale.x), Div(p.y, localScale.y), Div(p.z, localScale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-
-        public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
 
         public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }

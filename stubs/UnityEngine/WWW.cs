@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
         readonly Task<(string text, string error)> request;
@@ -40,7 +40,5 @@ namespace UnityEngine
         public bool isDone { get { return request.IsCompleted; } }
         public string text { get { return isDone ? request.Result.text : ""; } }
         public string error { get { return isDone ? request.Result.error : null; } }
-
-        public void Dispose() { }
     }
 }

@@ -8,9 +8,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
     int defaultClipId = 0;
     public bool playAutomatically = false;
 
-    // Called when a non-looping (Once) clip reaches its end.
-    public Action<tk2dSpriteAnimator, tk2dSpriteAnimationClip> AnimationCompleted;
-
     [NonSerialized] tk2dSpriteAnimationClip currentClip;
     [NonSerialized] float clipTime;
     [NonSerialized] float clipFps = -1f;
@@ -42,24 +39,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
     }
 
     public tk2dBaseSprite Sprite { get { return gameObject == null ? null : GetComponent<tk2dBaseSprite>(); } }
-
-    // Host helper: adds a clip of frameCount frames to the library (made on first use) and returns it.
-    public tk2dSpriteAnimationClip AddClip(string name, float fps, int frameCount, tk2dSpriteAnimationClip.WrapMode wrapMode)
-    {
-        if (library == null)
-            library = gameObject != null ? gameObject.AddComponent<tk2dSpriteAnimation>() : new tk2dSpriteAnimation();
-        var clip = new tk2dSpriteAnimationClip();
-        clip.name = name;
-        clip.fps = fps;
-        clip.wrapMode = wrapMode;
-        clip.frames = new tk2dSpriteAnimationFrame[Math.Max(0, frameCount)];
-        for (int i = 0; i < clip.frames.Length; ++i) clip.frames[i] = new tk2dSpriteAnimationFrame();
-        var clips = library.clips ?? new tk2dSpriteAnimationClip[0];
-        Array.Resize(ref clips, clips.Length + 1);
-        clips[clips.Length - 1] = clip;
-        library.clips = clips;
-        return clip;
-    }
 
     public tk2dSpriteAnimationClip GetClipByName(string name)
     {
@@ -239,6 +218,5 @@ public class tk2dSpriteAnimator : MonoBehaviour
     void OnAnimationCompleted()
     {
         previousFrame = -1;
-        if (AnimationCompleted != null) AnimationCompleted(this, currentClip);
     }
 }

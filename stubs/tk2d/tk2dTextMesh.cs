@@ -27,8 +27,5 @@ public class tk2dTextMesh : MonoBehaviour
         set { _scale = value; }
     }
 
-    // Applies pending changes to the mesh; there is no mesh here, so the state is already current.
-    public void Commit() { }
-
     public void ForceBuild() { }
 }

@@ -1,40 +1,19 @@
-// Stand-in for 2D Toolkit's tk2dUIItem: a touchable UI item raising down/up/click/release events and messages.
+// Stand-in for 2D Toolkit's tk2dUIItem: a touchable UI item raising its click event and message.
 using UnityEngine;
 
 public class tk2dUIItem : MonoBehaviour
 {
-    public event System.Action OnDown;
-    public event System.Action OnUp;
     public event System.Action OnClick;
-    public event System.Action OnRelease;
 
-    // Target GameObject to SendMessage to, with the method name for each event ("" sends nothing).
+    // Target GameObject to SendMessage to, with the method name for a click ("" sends nothing).
     public GameObject sendMessageTarget = null;
-    public string SendMessageOnDownMethodName = "";
-    public string SendMessageOnUpMethodName = "";
     public string SendMessageOnClickMethodName = "";
-    public string SendMessageOnReleaseMethodName = "";
 
-    // Raises, as a full tap would, down, up, click and release in that order; each fires its event
-    // and then sends its message.
+    // Raises, as a full tap would, the click event and then the click message.
     public void SimulateClick()
     {
-        if (OnDown != null) OnDown();
-        DoSendMessage(SendMessageOnDownMethodName);
-
-        if (OnUp != null) OnUp();
-        DoSendMessage(SendMessageOnUpMethodName);
-
         if (OnClick != null) OnClick();
-        DoSendMessage(SendMessageOnClickMethodName);
-
-        if (OnRelease != null) OnRelease();
-        DoSendMessage(SendMessageOnReleaseMethodName);
-    }
-
-    void DoSendMessage(string methodName)
-    {
-        if (sendMessageTarget != null && !string.IsNullOrEmpty(methodName))
-            sendMessageTarget.SendMessage(methodName, this, SendMessageOptions.DontRequireReceiver);
+        if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnClickMethodName))
+            sendMessageTarget.SendMessage(SendMessageOnClickMethodName, this, SendMessageOptions.DontRequireReceiver);
     }
 }

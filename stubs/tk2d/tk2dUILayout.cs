@@ -11,11 +11,6 @@ public class tk2dUILayout : MonoBehaviour
 
     public List<tk2dUILayoutItem> layoutItems = new List<tk2dUILayoutItem>();
 
-    // Raised after a reshape with the change of the min and max corners.
-    public event Action<Vector3, Vector3> OnReshape;
-
-    public int ItemCount { get { return layoutItems.Count; } }
-
     // World-space lower-left corner.
     public Vector3 GetMinBounds()
     {
@@ -67,8 +62,6 @@ public class tk2dUILayout : MonoBehaviour
                 item.gameObj.transform.position = item.gameObj.transform.position + cMin;
             }
         }
-
-        if (OnReshape != null) OnReshape(dMin, dMax);
     }
 
     static void EdgeDelta(bool snapLow, bool snapHigh, float dLow, float dHigh, out float cLow, out float cHigh)

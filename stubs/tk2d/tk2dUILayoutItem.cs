@@ -14,8 +14,6 @@ public class tk2dUILayoutItem
     public bool snapBottom = false;
 
     public bool fixedSize = false;
-    public float fillPercentage = -1f;
-    public float sizeProportion = 1f;
 
     public bool inLayoutList = false;
     public Vector3 oldPos = Vector3.zero;

@@ -10,9 +10,6 @@ public class tk2dUIToggleButton : MonoBehaviour
     public GameObject offStateGO;
     public GameObject onStateGO;
 
-    // Toggle on press (OnDown) rather than on click.
-    public bool activateOnPress = false;
-
     bool isOn = true;
 
     [NonSerialized] bool isInToggleGroup = false;
@@ -62,27 +59,15 @@ public class tk2dUIToggleButton : MonoBehaviour
         if (uiItem == null && gameObject != null) uiItem = GetComponent<tk2dUIItem>();
         if (uiItem == null || ReferenceEquals(subscribedItem, uiItem)) return;
         Unsubscribe();
-        if (activateOnPress) uiItem.OnDown += ButtonDown;
-        else uiItem.OnClick += ButtonClick;
+        uiItem.OnClick += ButtonToggle;
         subscribedItem = uiItem;
     }
 
     void Unsubscribe()
     {
         if (ReferenceEquals(subscribedItem, null)) return;
-        subscribedItem.OnDown -= ButtonDown;
-        subscribedItem.OnClick -= ButtonClick;
+        subscribedItem.OnClick -= ButtonToggle;
         subscribedItem = null;
-    }
-
-    void ButtonClick()
-    {
-        if (!activateOnPress) ButtonToggle();
-    }
-
-    void ButtonDown()
-    {
-        if (activateOnPress) ButtonToggle();
     }
 
     void ButtonToggle()

@@ -10,8 +10,6 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour
     [NonSerialized] tk2dUIToggleButton selectedToggleButton;
     [NonSerialized] bool isSetup;
 
-    public event Action<tk2dUIToggleButtonGroup> OnChange;
-
     public tk2dUIToggleButton[] ToggleBtns { get { return toggleBtns; } }
 
     // Setting an index turns that button on and the others off; -1 (or out of range) turns all off.
@@ -92,8 +90,6 @@ public class tk2dUIToggleButtonGroup : MonoBehaviour
             selectedToggleButton = null;
             selectedIndex = -1;
         }
-
-        if (OnChange != null) OnChange(this);
     }
 
     void ButtonToggle(tk2dUIToggleButton toggleButton)

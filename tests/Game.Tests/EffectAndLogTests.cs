@@ -17,7 +17,7 @@ namespace Game.Tests
             fx.AddComponent<HFAutoRelease>();
             GameObject hit = Host.NewPrefab("Effects/HitFx");
             tk2dSpriteAnimator sprite = hit.AddComponent<tk2dSpriteAnimator>();
-            sprite.AddClip("Hit", 24, 24, tk2dSpriteAnimationClip.WrapMode.Once);
+            Host.AddClip(sprite, "Hit", 24, 24, tk2dSpriteAnimationClip.WrapMode.Once);
             hit.AddComponent<HFAutoRelease>();
             HFEffectManager effects = Make<HFEffectManager>("HFEffectManager");
             effects.hfEffectSystems = new List<HFEffectSystem> { new HFEffectSystem {

@@ -224,26 +224,19 @@ namespace Game.Tests
             DataManager.Instance.GetGlobalGameData.FXSound_On = true;
             DataManager.Instance.GetGlobalGameData.BGMSound_On = true;
 
-            Android.UnityPlayerNativeActivity.OperatorId = ((int)DataManager.MarketCode.联通).ToString();
-            try
-            {
-                menu.supportMenu.Init();
-                Assert.False(menu.supportMenu.otherGameObj.activeSelf);
-                menu.supportMenu.SendMessage("OnSupportPopup");
-                GameObject opened = PopupManager.Instance.FindSavePrefab("Support");
-                Assert.True(opened.activeSelf);
-                opened.SendMessage("OnSoundButton_1");
-                Assert.False(DataManager.Instance.GetGlobalGameData.FXSound_On);
-                Assert.True(DataManager.Instance.GetGlobalGameData.BGMSound_On);
-                Assert.True(opened.GetComponent<SupportPopup>().slideStateList[0].off.activeSelf);
-                opened.SendMessage("OnAbout");
-                Assert.True(opened.GetComponent<SupportPopup>().subPopup.activeSelf);
-                Assert.Equal("연통 고객센터", opened.GetComponent<SupportPopup>().subPopupText.text);
-            }
-            finally
-            {
-                Android.UnityPlayerNativeActivity.OperatorId = "0";
-            }
+            Host.OperatorId = ((int)DataManager.MarketCode.联通).ToString();
+            menu.supportMenu.Init();
+            Assert.False(menu.supportMenu.otherGameObj.activeSelf);
+            menu.supportMenu.SendMessage("OnSupportPopup");
+            GameObject opened = PopupManager.Instance.FindSavePrefab("Support");
+            Assert.True(opened.activeSelf);
+            opened.SendMessage("OnSoundButton_1");
+            Assert.False(DataManager.Instance.GetGlobalGameData.FXSound_On);
+            Assert.True(DataManager.Instance.GetGlobalGameData.BGMSound_On);
+            Assert.True(opened.GetComponent<SupportPopup>().slideStateList[0].off.activeSelf);
+            opened.SendMessage("OnAbout");
+            Assert.True(opened.GetComponent<SupportPopup>().subPopup.activeSelf);
+            Assert.Equal("연통 고객센터", opened.GetComponent<SupportPopup>().subPopupText.text);
             menu.supportMenu.SendMessage("OnExit");
             Assert.True(Host.QuitRequested);
         }
