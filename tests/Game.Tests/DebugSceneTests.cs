@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using FSM;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// J32: the debug scenes, from their Awake and their buttons.
+    /// J32: the debug scenes, from their Awake and their buttons (TestMachine's in StateMachineTests).
     public class DebugSceneTests : EngineTest
     {
         [Fact]
@@ -77,37 +76,6 @@ namespace Game.Tests
             Host.ClickGUI("PlayEventStage");
             Host.Step();
             Assert.True(shown.map[2].gameObject.activeSelf);
-        }
-
-        [Fact]
-        public void TestMachineButtonsAddRemoveAndReleaseItsGroup()
-        {
-            StateManager states = Make<StateManager>("StateManager");
-            Issue7Fixtures.RunningGroup("StateTest").transform.parent = states.transform;
-            var go = new GameObject("Machine");
-            StateMachine machine = go.AddComponent<StateMachine>();
-            go.AddComponent<TestMachine>().machine = machine;
-            Host.Step();
-
-            Host.ClickGUI("State Start");
-            Host.Step(3);
-            Assert.Equal(1, machine.GetStateCount());
-            Assert.Equal(10, machine.GetIntValue("TestValue".GetHashCode()));
-            Assert.Same(go.transform, machine.FindStateGroup("StateTest").transform.parent);
-
-            Host.ClickGUI("Remove");
-            Host.Step(2);
-            Assert.Equal(0, machine.GetStateCount());
-
-            Host.ClickGUI("State Start");
-            Host.Step(2);
-            StateGroup running = machine.FindStateGroup("StateTest");
-            Host.ClickGUI("Release");
-            Host.Step();
-            Assert.Equal(0, machine.GetStateCount());
-            Assert.Equal(0, machine.GetIntValue("TestValue".GetHashCode()));
-            Assert.False(running.gameObject.activeSelf);
-            Assert.Same(states.transform, running.transform.parent);
         }
 
         [Fact]

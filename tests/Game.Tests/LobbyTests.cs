@@ -81,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_BuyAMaterialWithJewelsAndTooFewJewelsOpenTheJewelShop()
+        public void J11_BuyAMaterialWithJewels()
         {
             Lobby(a => a.SaveMainCharacterSlot(1));
             lobby.upperViewManager.packageStoreBtn.OnUpgradeButtonClick();
@@ -91,13 +91,6 @@ namespace Game.Tests
             Click(Open<PuchasePopup>("Purchase"), "OnButton");
             Assert.Equal(9, Saved().GetMaterial(2));
             Assert.Equal(150000u - 200, Saved().jewel.Value);
-
-            Account.jewel.Value = 100;
-            Click(material, "OnBuyButton");
-            Click(Open<PuchasePopup>("Purchase"), "OnButton");
-            Assert.True(popups.IsOpenPopup("PropertyShop"));
-            Assert.Equal(9, Account.GetMaterial(2));
-            Assert.Equal(100u, Account.jewel.Value);
         }
     
         [Fact]

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class RespawnTests : EngineTest
     {
-        static void Die(GameSceneManager game)
+        static void Die()
         {
             DataManager.Instance.GetInGameData.currentLife = 1;
             Player.HarmDamage(5);
@@ -22,7 +22,7 @@ namespace Game.Tests
 
             for (int death = 0; death < 3; death++)
             {
-                Die(game);
+                Die();
                 Assert.True(Host.RunUntil(() => game.respawnUI.gameObject.activeSelf && GameTimer.Pause, 120));
                 game.respawnUI.OnRespawn();
                 Assert.False(game.respawnUI.gameObject.activeSelf);
@@ -33,7 +33,7 @@ namespace Game.Tests
             Assert.Equal(0u, account.itemData.respawnCount.Value);
             Assert.Equal(jewels - 200 - 300, account.jewel.Value);
 
-            Die(game);
+            Die();
             Assert.True(Host.RunUntil(() => game.resultUI.gameObject.activeSelf, 600));
             Assert.False(game.isClear);
             Assert.False(game.respawnUI.gameObject.activeSelf);

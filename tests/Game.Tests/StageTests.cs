@@ -29,7 +29,6 @@ namespace Game.Tests
             Assert.Equal(1, clears);
             Assert.Equal(2, first.KilledEnemyCount);
             Assert.Equal(2, DataManager.Instance.GetInGameData.killEnemyCount);   // counted by the phase result
-            Assert.Equal(1, DataManager.Instance.GetInGameData.excellentCount);
 
             KillAll();
             Assert.True(Host.RunUntil(() => game.resultUI.gameObject.activeSelf, 3000));

@@ -8,11 +8,12 @@ namespace Game.Tests
 {
     public class StateMachineTests : EngineTest
     {
-        // J27: TestMachine's "State Start" plays the pooled group "StateTest": its root state sets
-        // a value and moves the unit along a path; once there, the child whose conditions pass
-        // (value compare, dice, method call; not the hit count) sets an animator trigger and moves
-        // the unit linearly to a second path; the group ends and goes back to the pool. "Remove"
-        // and "Release" hand a playing group back too.
+        // J27, J32: TestMachine's "State Start" plays the pooled group "StateTest" under its
+        // machine: its root state sets a value and moves the unit along a path; once there, the
+        // child whose conditions pass (value compare on the button's TestValue, dice, method call;
+        // not the hit count) sets an animator trigger and moves the unit linearly to a second path;
+        // the group ends and goes back to the pool. "Remove" and "Release" hand a playing group
+        // back too; "Release" also clears the machine's values.
         [Fact]
         public void TestMachineButtonsPlayAPooledGroupThroughItsStatesAndBackToThePool()
         {
@@ -70,7 +71,7 @@ namespace Game.Tests
             Host.ClickGUI("State Start");
             Host.Step(2);
             StateGroup playing = machine.FindStateGroup("StateTest");
-            Assert.NotNull(playing);
+            Assert.Same(stage.transform, playing.transform.parent);
             Assert.Equal(7, machine.GetIntValue("Step".GetHashCode()));
             Host.RunSeconds(0.3f);
             Assert.InRange(mover.transform.localPosition.y, 1f, 99f);
@@ -98,6 +99,7 @@ namespace Game.Tests
             Host.ClickGUI("Release");
             Host.Step(2);
             Assert.Equal(0, machine.GetStateCount());
+            Assert.Equal(0, machine.GetIntValue("TestValue".GetHashCode()));
             Assert.False(playing.gameObject.activeSelf);
             Assert.NotSame(manager.GetStateGroup("StateTest"), manager.GetStateGroup("StateTest"));
         }
