@@ -85,14 +85,9 @@ namespace Game.Tests
         [Fact]
         public void WeaponPartAbsorberStartsFromItsTimerDrawsInAnEnemyShotAndEnds()
         {
-            DataManager data = KeptManagers();
-            UnitPrefabs();
-            StagePrefabs("Phase1");
             Phase("Phase1", Enemies(1));
             PartsPrefab();
-            data.GetAccountData.SaveSlotMainWeaponParts(1);
-            GameScene();
-            Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
+            StartStage(() => DataManager.Instance.GetAccountData.SaveSlotMainWeaponParts(1), "Phase1");
             WeaponParts part = UnitControlManager.Instance.AddWeapon;
             Vector3 home = part.transform.localPosition;
 

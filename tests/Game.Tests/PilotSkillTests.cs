@@ -63,19 +63,17 @@ namespace Game.Tests
         [InlineData(67)]
         public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill, int bigEnemies = 0)
         {
-            DataTable.ST_CHARACTER pilot = StageFixtures.KeptManagers().GetCharacterUnitData(1);
-            pilot.MainSkillIndex = skill;
-            StageFixtures.UnitPrefabs();
-            StageFixtures.StagePrefabs("Phase1");
             StageFixtures.Phase("Phase1", StageFixtures.Enemies(1));
             Shot("FX_A", "ProjectileMove");
             Shot("FX_B", "ProjectileGuid");
-            StateManager states = StageFixtures.GameScene().transform.parent.GetComponentInChildren<StateManager>();
-            ProjectileChangeMove move = Flight<ProjectileChangeMove>(states, "ProjectileMove");
-            move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
-            ProjectileGuidAction guide = Flight<ProjectileGuidAction>(states, "ProjectileGuid");
-            guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
-            Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
+            StageFixtures.StartStage(() =>
+            {
+                DataManager.Instance.GetCharacterUnitData(1).MainSkillIndex = skill;
+                ProjectileChangeMove move = Flight<ProjectileChangeMove>(StateManager.Instance, "ProjectileMove");
+                move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
+                ProjectileGuidAction guide = Flight<ProjectileGuidAction>(StateManager.Instance, "ProjectileGuid");
+                guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
+            }, "Phase1");
             Character main = StageFixtures.Player;
             Enemy enemy = UnitManager.Instance.CreateEnemy(DataManager.Instance.GetEnemyTable(1), eUnitType.ENEMY);
             enemy.transform.position = main.mainWeaponSlot.position + new Vector3(0, 400, 0);

@@ -353,10 +353,18 @@ namespace Game.Tests
         /// Everything a stage needs, then the game scene, run until the first phase plays.
         public static GameSceneManager StartStage(params string[] phases)
         {
+            return StartStage(null, phases);
+        }
+
+        /// The same, with what the test changes (the kept data, the scene's state groups) before
+        /// the scene's first frame.
+        public static GameSceneManager StartStage(Action beforeStart, params string[] phases)
+        {
             KeptManagers();
             UnitPrefabs();
             StagePrefabs(phases);
             GameSceneManager game = GameScene();
+            if (beforeStart != null) beforeStart();
             Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
             return game;
         }
