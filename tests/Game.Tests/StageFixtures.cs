@@ -109,14 +109,10 @@ namespace Game.Tests
 
         public static DataManager KeptManagers()
         {
-            DataManager data = null;
+            DataManager data = GamePlayer.Scenes.BuildData();
             Root("Managers", r =>
             {
-                data = Add<DataManager>(Child("DataManager", r), d =>
-                {
-                    d.dataTable = Resources.Load<DataTable>("DataTable");
-                    d.stringTable = Resources.Load<StringTable>("StringTable");
-                });
+                data.transform.parent = r;
                 Add<GameTimer>(Child("GameTimer", r));
                 Add<CameraManager>(Child("CameraManager", r), c => Wire(c, c.transform, 0));
                 GameObject pm = Child("PopupManager", r);
