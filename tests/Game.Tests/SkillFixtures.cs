@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using FSM;
+using GamePlayer;
 using UnityEngine;
 
 namespace Game.Tests
 {
     /// Builders for what the editor holds in a scene: state groups under a StateManager, states
-    /// with their actions and conditions, paths in a PathManager.
+    /// with their actions and conditions, paths in a PathManager; and a game scene with no stage
+    /// around a pilot of its own.
     public static class SkillFixtures
     {
         public static StateManager NewStateManager()
@@ -54,18 +56,6 @@ namespace Game.Tests
             return p;
         }
 
-        /// A component on a new object, its inspector fields set before Awake as a scene holds them.
-        public static T Comp<T>(string name, System.Action<T> set = null, Transform parent = null) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            if (parent != null) go.transform.parent = parent;
-            T c = go.AddComponent<T>();
-            if (set != null) set(c);
-            go.SetActive(true);
-            return c;
-        }
-
         /// A weapon prefab under Prefabs/Weapon/ with one firing slot a level.
         public static void WeaponPrefab(string name)
         {
@@ -75,14 +65,13 @@ namespace Game.Tests
             w.projectileSlotData = new Weapon.ProjectileSlotData[0];
         }
 
-        /// The game scene's managers and UI as the scene file holds them, and a main pilot created
-        /// from the pilot row (level 1 of 5) with the given main skill row.
+        /// The game scene as StageFixtures lays it out, its manager's start (the stage) left off, and
+        /// a main pilot created from a pilot row of its own (level 1 of 5) with the given main skill row.
         public static Character GameScene(int mainSkill = 0, System.Action<StateManager> groups = null)
         {
             GameTimer.Pause = false;
-            new GameObject("GameTimer").AddComponent<GameTimer>();
-            DataManager data = Comp<DataManager>("DataManager", d => d.dataTable = Resources.Load<DataTable>("DataTable"));
-            data.LoadToPlayerPrefabs();
+            DataManager data = StageFixtures.KeptManagers();
+            data.GetInGameData.subCharIndex = 0;           // no partner
             data.dataTable.st_constant_value.Clear();
             data.dataTable.st_constant_value.Add(new DataTable.ST_CONSTANT_VALUE { MaxLevel = 5, SkillPrice = 30 });
             var five = new List<int> { 1, 1, 1, 1, 1 };
@@ -94,46 +83,18 @@ namespace Game.Tests
             data.dataTable.st_upgrade_pilot.Clear();
             data.dataTable.st_upgrade_pilot.Add(new DataTable.ST_UPGRADE_PILOT { Index = 1, Fuel = none, Power = none, Property = none, StarSkill = new List<StarSkillInfo>() });
             WeaponPrefab("Gun");
-            new GameObject("UnitManager").AddComponent<UnitManager>();
-            new GameObject("HFEffectManager").AddComponent<HFEffectManager>();
-            new GameObject("StageManager").AddComponent<StageManager>();
-            new GameObject("SoundManager").AddComponent<SoundManager>().InstanceInit();
-            GameSound sound = new GameObject("GameSound").AddComponent<GameSound>();
-            UnitControlManager ucm = Comp<UnitControlManager>("UnitControlManager", u =>
-            {
-                u.lifeUI = Comp<LifeUI>("LifeUI", l => { l.gauge = Make<tk2dUIProgressBar>("Gauge"); l.graph = new GameObject("Graph"); l.curHPText = Make<tk2dTextMesh>("HP"); l.maxHPText = Make<tk2dTextMesh>("MaxHP"); l.storeBtnAnimator = Make<Animator>("Store"); });
-                u.chainUI = Comp<ChainUI>("ChainUI", c =>
-                {
-                    c.skillBtn = Make<tk2dUIItem>("SkillBtn"); c.skillBuyBtn = Make<tk2dUIItem>("SkillBuyBtn"); c.chainStepText = Make<tk2dTextMesh>("ChainStep");
-                    c.skillPurchase = Comp<SkillPurchase>("SkillPurchase", sp =>
-                    {
-                        sp.titleText = Make<tk2dTextMesh>("T"); sp.descriptionText = Make<tk2dTextMesh>("D"); sp.priceText = Make<tk2dTextMesh>("P");
-                        sp.conutText = Make<tk2dTextMesh>("C"); sp.freeText = Make<tk2dTextMesh>("F"); sp.priceObject = new GameObject("Price"); sp.countObject = new GameObject("Count");
-                    });
-                });
-                u.charChangeUI = Make<CharacterChange>("CharacterChange");
-                u.coinNumUI = Hidden<NumUI>("Coin"); u.scoreNumUI = Hidden<NumUI>("Score");
-            });
-            Comp<GameSceneManager>("GameSceneManager", g =>
-            {
-                g.enabled = false;
-                g.unitControlManager = ucm; g.gameSound = sound; g.stageManager = StageManager.Instance;
-                g.respawnUI = Hidden<RespawnUI>("RespawnUI"); g.resultUI = Hidden<ResultUI>("ResultUI");
-            });
-            ucm.Init();
-            GameObject cam = new GameObject("Camera");
-            cam.AddComponent<Camera>();
-            ucm.gameCamera = cam.AddComponent<tk2dCamera>();
-            new GameObject("InputManager").AddComponent<InputManager>().Init();
+            GameSceneManager game = StageFixtures.GameScene();
+            game.enabled = false;
+            game.soundManager.InstanceInit();
+            game.unitControlManager.Init();
+            game.inputManager.Init();
 
-            StateManager states = NewStateManager();
-            NewGroup(states, "CharacterMove");
-            NewGroup(states, "EnemyMove");
-            if (groups != null) groups(states);
+            NewGroup(StateManager.Instance, "EnemyMove");
+            if (groups != null) groups(StateManager.Instance);
             Host.Step();
-            Character main = Comp<Character>("Pilot", c => { c.gameObject.AddComponent<MovableObject>(); c.mainWeaponSlot = new GameObject("Slot").transform; c.unitObject = c.gameObject.AddComponent<Animator>(); });
+            Character main = Scenes.Build<Character>("Pilot", c => { c.cutInIndex = 1; c.gameObject.AddComponent<MovableObject>(); c.mainWeaponSlot = new GameObject("Slot").transform; c.unitObject = c.gameObject.AddComponent<Animator>(); });
             main.Create(pilot, eUnitType.MAINCHARACTER, 0);
-            ucm.MainCharacter = main;
+            game.unitControlManager.MainCharacter = main;
             data.GetInGameData.MaxLife();
             main.Show(true);
             main.SetAttack(true);
@@ -157,18 +118,6 @@ namespace Game.Tests
             e.transform.position = pos;
             e.gameObject.SetActive(true);
             return e;
-        }
-
-        static T Hidden<T>(string name) where T : Component
-        {
-            GameObject go = new GameObject(name);
-            go.SetActive(false);
-            return go.AddComponent<T>();
-        }
-
-        static T Make<T>(string name) where T : Component
-        {
-            return new GameObject(name).AddComponent<T>();
         }
     }
 }
