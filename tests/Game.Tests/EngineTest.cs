@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using GamePlayer;
 using UnityEngine;
 
 namespace Game.Tests
@@ -28,6 +29,18 @@ namespace Game.Tests
         protected static T Make<T>(string name) where T : Component
         {
             return new GameObject(name).AddComponent<T>();
+        }
+
+        /// Scenes.BuildSound's manager and sound list with the named clips (two seconds each),
+        /// started as the scene managers start them.
+        protected static GameSound Sound(params string[] clips)
+        {
+            SoundManager manager;
+            GameSound sound;
+            Scenes.BuildSound(out manager, out sound, clips);
+            manager.InstanceInit();
+            sound.Init();
+            return sound;
         }
     }
 }

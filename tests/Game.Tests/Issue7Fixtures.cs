@@ -24,22 +24,6 @@ namespace Game.Tests
             return gsm;
         }
 
-        /// SoundManager with one player in each pool and a GameSound holding the named clips
-        /// (name, length in seconds), started as the scene managers start them.
-        public static GameSound Sound(params (string name, float length)[] clips)
-        {
-            Object.DontDestroyOnLoad(new GameObject("GameTimer").AddComponent<GameTimer>());
-            SoundManager manager = new GameObject("SoundManager").AddComponent<SoundManager>();
-            manager.soundPlayerList = new List<SoundSource> { new SoundSource() };
-            manager.oneShotSoundList = new List<SoundSource> { new SoundSource() };
-            manager.multyPlayerList = new List<SoundSource> { new SoundSource() };
-            GameSound sound = new GameObject("GameSound").AddComponent<GameSound>();
-            foreach (var clip in clips) sound.audioClipList.Add(Host.NewAudioClip(clip.name, clip.length));
-            manager.InstanceInit();
-            sound.Init();
-            return sound;
-        }
-
         /// A state group whose root state keeps running (its only child waits on a condition that
         /// never holds) and runs the given actions.
         public static StateGroup RunningGroup(string name, params BaseAction[] actions)

@@ -12,7 +12,8 @@ namespace Game.Tests
         {
             DataManager data = Make<DataManager>("DataManager");
             data.GetGlobalGameData.FXSound_On = false;
-            GameSound sound = Issue7Fixtures.Sound(("BGM", 30f), ("Shot", 0.5f));
+            Make<GameTimer>("GameTimer");
+            GameSound sound = Sound("BGM", "Shot");
             SoundManager manager = SoundManager.Instance;
 
             AudioSource music = manager.GetAudioSource(sound.PlayAudio("BGM", true, eSoundType.BGM));
@@ -39,16 +40,22 @@ namespace Game.Tests
         public void FinishedPlayersGoBackToTheirPoolsAndAreReused()
         {
             Make<DataManager>("DataManager");
-            GameSound sound = Issue7Fixtures.Sound(("Engine", 30f), ("Beep", 0.5f), ("Shot", 0.5f));
+            Make<GameTimer>("GameTimer");
+            GameSound sound = Sound("Engine", "Beep", "Shot");
             SoundManager manager = SoundManager.Instance;
 
+            // Players whose clips have ended are given back: the tracked one is taken again after
+            // the idle one (its index comes back), and the two one-shot players serve two more.
             int first = sound.PlayAudio("Shot");
             sound.PlayOneShotAudio("Beep");
-            Host.RunSeconds(1f);
-            Assert.Null(manager.GetAudioSource(first).clip);
-            Assert.Equal(first, sound.PlayAudio("Beep"));
             sound.PlayOneShotAudio("Shot");
-            Assert.Single(manager.oneShotSoundList);
+            Host.RunSeconds(2.5f);
+            Assert.Null(manager.GetAudioSource(first).clip);
+            sound.PlayAudio("Beep");
+            Assert.Equal(first, sound.PlayAudio("Shot"));
+            sound.PlayOneShotAudio("Beep");
+            sound.PlayOneShotAudio("Shot");
+            Assert.Equal(2, manager.oneShotSoundList.Count);
 
             // Held at full volume for its time, then faded out and given back.
             sound.PlayMultyAudio("Engine", 0.5f);
@@ -58,8 +65,8 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => engine.clip == null, 60));
 
             // A clip that ends within its hold time is given back when the hold ends.
-            Assert.Equal(0, sound.PlayMultyAudio("Beep", 1f));
-            Host.RunSeconds(1.2f);
+            Assert.Equal(0, sound.PlayMultyAudio("Beep", 3f));
+            Host.RunSeconds(3.2f);
             Assert.Equal(0, sound.PlayMultyAudio("Engine", 0f));
             Assert.Single(manager.multyPlayerList);
         }
@@ -68,7 +75,8 @@ namespace Game.Tests
         public void FadeInRisesToFullAndFadeOutSilencesAndFreesThePlayer()
         {
             Make<DataManager>("DataManager");
-            GameSound sound = Issue7Fixtures.Sound(("BGM", 30f));
+            Make<GameTimer>("GameTimer");
+            GameSound sound = Sound("BGM");
             SoundManager manager = SoundManager.Instance;
 
             sound.FadeIn("BGM", 1f, eSoundPlayType.PLAYAUDIO, eSoundType.BGM, true);
@@ -92,8 +100,8 @@ namespace Game.Tests
         public void SetPlayMultySoundPlaysWhileItsUnitLives()
         {
             Make<DataManager>("DataManager");
-            GameSound sound = Issue7Fixtures.Sound(("Engine", 30f));
-            Issue7Fixtures.GameSceneManager(sound);
+            Make<GameTimer>("GameTimer");
+            Issue7Fixtures.GameSceneManager(Sound("Engine"));
             BaseUnit unit = Make<BaseUnit>("Enemy");
             unit.GetGameInfo = new GameInfo { life = 10 };
             var action = new GameObject("Action").AddComponent<SetPlayMultySound>();

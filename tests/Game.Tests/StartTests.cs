@@ -26,14 +26,9 @@ namespace Game.Tests
         static MainMenuScene Lobby()
         {
             Scenes.BuildCommon();
-            SoundManager manager;
-            GameSound sound;
-            Scenes.BuildSound(out manager, out sound, "Button_04");
-            manager.InstanceInit();
-            sound.Init();
             MainMenuScene menu = Scenes.Build<MainMenuScene>("MainMenu", m =>
             {
-                m.lobbySound = sound;
+                m.lobbySound = Sound("Button_04");
                 m.upperViewManager = new GameObject("Upper").AddComponent<UpperViewManager>();
                 m.upperViewManager.property = new GameObject("Property").AddComponent<PropertyStore>();
                 m.upperViewManager.property.myJewel = new GameObject("Jewel").AddComponent<tk2dTextMesh>();
