@@ -54,9 +54,9 @@ namespace Game.Tests
                 new GameBackground.BGLoopInfo { indexArray = new[] { 2 } } };
 
             Make<GameTimer>("GameTimer");
-            Issue7Fixtures.GameSceneManager();
-            StageManager manager = Make<StageManager>("StageManager");
-            manager.camera = Make<tk2dCamera>("Camera");
+            GameSceneManager game = StageFixtures.GameScene();
+            game.enabled = false;                          // its start (the stage) left off
+            StageManager manager = game.stageManager;
             StageGroup group = new GameObject("Stage1").AddComponent<StageGroup>();
             group.backGround = "BG";
             group.nodeNameList = new List<string>();

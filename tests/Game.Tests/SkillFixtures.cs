@@ -39,6 +39,16 @@ namespace Game.Tests
             return state;
         }
 
+        /// A state group whose root state keeps running (its only child waits on a condition that
+        /// never holds) and runs the given actions.
+        public static StateGroup RunningGroup(string name, params BaseAction[] actions)
+        {
+            StateGroup group = new GameObject(name).AddComponent<StateGroup>();
+            AddState(group, true, actions).childIndex.Add(1);
+            AddState(group, false, Part<BaseCondition>(group));
+            return group;
+        }
+
         public static T Part<T>(StateGroup group) where T : Component
         {
             return group.gameObject.AddComponent<T>();

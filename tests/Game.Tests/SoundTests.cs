@@ -101,7 +101,9 @@ namespace Game.Tests
         {
             Make<DataManager>("DataManager");
             Make<GameTimer>("GameTimer");
-            Issue7Fixtures.GameSceneManager(Sound("Engine"));
+            GameSceneManager game = StageFixtures.GameScene();
+            game.enabled = false;                          // its start (the stage) left off
+            game.gameSound = Sound("Engine");
             BaseUnit unit = Make<BaseUnit>("Enemy");
             unit.GetGameInfo = new GameInfo { life = 10 };
             var action = new GameObject("Action").AddComponent<SetPlayMultySound>();
@@ -109,7 +111,7 @@ namespace Game.Tests
             action.time = 10f;
             StateMachine machine = Make<StateMachine>("Machine");
             machine.SetMonoValue("Unit".GetHashCode(), unit);
-            machine.AddGroup(Issue7Fixtures.RunningGroup("EngineSound", action));
+            machine.AddGroup(SkillFixtures.RunningGroup("EngineSound", action));
 
             Host.RunSeconds(1f);
             AudioSource engine = SoundManager.Instance.multyPlayerList[0].audio;
