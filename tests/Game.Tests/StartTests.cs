@@ -38,13 +38,6 @@ namespace Game.Tests
             return menu;
         }
 
-        static GameObject PopupPrefab(string key)
-        {
-            GameObject prefab = Host.NewPrefab("Popups/" + key);
-            PopupManager.Instance.prefabList.Add(new PopupManager.KeyPair { key = key, prefab = prefab });
-            return prefab;
-        }
-
         static string Saved() { return PlayerPrefs.GetString("AccountData"); }
 
         [Fact]
@@ -131,19 +124,7 @@ namespace Game.Tests
 
             Lobby();
             Account.dateData.attendancePopup = true;
-            GameObject prefab = PopupPrefab("Attendance");
-            var popup = prefab.AddComponent<AttendancePopupManager>();
-            popup.addRewardPopup = new GameObject("AddReward").AddComponent<AddRewardPopup>();
-            popup.addRewardPopup.transform.parent = prefab.transform;
-            foreach (string text in new[] { "Title", "Ok", "Main", "Count" })
-                new GameObject(text).transform.parent = popup.addRewardPopup.transform;
-            AddRewardPopup reward = popup.addRewardPopup;
-            reward.titleText = reward.transform.Find("Title").gameObject.AddComponent<tk2dTextMesh>();
-            reward.ok = reward.transform.Find("Ok").gameObject.AddComponent<tk2dTextMesh>();
-            reward.mainText = reward.transform.Find("Main").gameObject.AddComponent<tk2dTextMesh>();
-            reward.cntText = reward.transform.Find("Count").gameObject.AddComponent<tk2dTextMesh>();
-            reward.back = new GameObject("Back");
-            reward.back.transform.parent = prefab.transform;
+            AddRewardPopup reward = StageFixtures.Popup<AttendancePopupManager>("Attendance").addRewardPopup;
             reward.gameObject.SetActive(false);
             uint jewels = Account.jewel.Value;
 
@@ -162,10 +143,9 @@ namespace Game.Tests
         {
             Data();
             Lobby();
-            GameObject prefab = PopupPrefab("Tutorial");
-            var tutorial = prefab.AddComponent<GameTutorial>();
+            GameTutorial tutorial = StageFixtures.Popup<GameTutorial>("Tutorial");
             var steps = new GameObject("Tutorial01");
-            steps.transform.parent = prefab.transform;
+            steps.transform.parent = tutorial.transform;
             steps.SetActive(false);
             steps.AddComponent<WaitTutorialStep>().time = 0.5f;
             steps.AddComponent<AddItemStep>();
@@ -190,30 +170,7 @@ namespace Game.Tests
         {
             Data();
             MainMenuScene menu = Lobby();
-            GameObject prefab = PopupPrefab("Support");
-            var support = prefab.AddComponent<SupportPopup>();
-            Func<string, tk2dTextMesh> text = name =>
-            {
-                var go = new GameObject(name);
-                go.transform.parent = prefab.transform;
-                return go.AddComponent<tk2dTextMesh>();
-            };
-            Func<string, GameObject> child = name =>
-            {
-                var go = new GameObject(name);
-                go.transform.parent = prefab.transform;
-                return go;
-            };
-            support.title = text("Title"); support.sound1 = text("Sound1"); support.sound2 = text("Sound2");
-            support.about = text("About"); support.countsel = text("Counsel"); support.ok = text("Ok");
-            support.subOk = text("SubOk"); support.subText = text("SubText"); support.subPopupText = text("SubPopupText");
-            support.mainPopup = child("Main"); support.subPopup = child("Sub"); support.okBtn = child("OkBtn");
-            support.subPopup.SetActive(false);
-            support.slideStateList = new List<SupportPopup.SlideState>
-            {
-                new SupportPopup.SlideState { on = child("FxOn"), off = child("FxOff") },
-                new SupportPopup.SlideState { on = child("BgmOn"), off = child("BgmOff") },
-            };
+            StageFixtures.Popup<SupportPopup>("Support").subPopup.SetActive(false);
             menu.supportMenu = new GameObject("Support").AddComponent<SupportMenu>();
             menu.supportMenu.otherGameObj = new GameObject("OtherGame");
             DataManager.Instance.GetGlobalGameData.FXSound_On = true;
