@@ -6,7 +6,7 @@ using UnityEngine;
 namespace Game.Tests
 {
     /// Base of the tests: a fresh stand-in world with its PlayerPrefs and save folders in a
-    /// temporary folder of the test's own.
+    /// temporary folder of the test's own; the start's data manager and sound, as scenes hold them.
     public abstract class EngineTest : IDisposable
     {
         protected readonly string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
@@ -29,6 +29,15 @@ namespace Game.Tests
         protected static T Make<T>(string name) where T : Component
         {
             return new GameObject(name).AddComponent<T>();
+        }
+
+        /// The data manager as InitScene leaves it: tables loaded, the saved account loaded, kept across scenes.
+        protected static DataManager Data()
+        {
+            DataManager data = Scenes.BuildData();
+            UnityEngine.Object.DontDestroyOnLoad(data);
+            data.LoadToPlayerPrefabs();
+            return data;
         }
 
         /// Scenes.BuildSound's manager and sound list with the named clips (two seconds each),

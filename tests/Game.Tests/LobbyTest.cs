@@ -17,9 +17,7 @@ namespace Game.Tests
         /// The scene's objects; setup changes the saved account before the scene starts.
         protected void Lobby(Action<AccountData.AccountDataInfo> setup = null)
         {
-            data = GamePlayer.Scenes.BuildData();
-            UnityEngine.Object.DontDestroyOnLoad(data.gameObject); // kept from the Init scene
-            data.LoadToPlayerPrefabs();
+            data = Data();
             Account.tutorialComplete.Value = 10;
             if (setup != null) setup(Account);
 

@@ -13,15 +13,6 @@ namespace Game.Tests
     {
         static AccountData.AccountDataInfo Account { get { return DataManager.Instance.GetAccountData; } }
 
-        /// The data manager as InitScene leaves it: tables loaded, the saved account loaded, kept across scenes.
-        static DataManager Data()
-        {
-            DataManager data = Scenes.BuildData();
-            UnityEngine.Object.DontDestroyOnLoad(data);
-            data.LoadToPlayerPrefabs();
-            return data;
-        }
-
         /// The lobby objects the popups talk to, without running the main menu's own start.
         static MainMenuScene Lobby()
         {
