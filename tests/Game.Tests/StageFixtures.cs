@@ -78,10 +78,8 @@ namespace Game.Tests
             return c;
         }
 
-        public static int Made;
         public static GameObject Child(string name, Transform under, int layer = 0)
         {
-            Made++;
             var go = new GameObject(name);
             go.layer = layer;
             if (under != null) go.transform.parent = under;
