@@ -78,10 +78,8 @@ namespace Game.Tests
             return c;
         }
 
-        public static int Made;
         public static GameObject Child(string name, Transform under, int layer = 0)
         {
-            Made++;
             var go = new GameObject(name);
             go.layer = layer;
             if (under != null) go.transform.parent = under;
@@ -109,14 +107,10 @@ namespace Game.Tests
 
         public static DataManager KeptManagers()
         {
-            DataManager data = null;
+            DataManager data = GamePlayer.Scenes.BuildData();
             Root("Managers", r =>
             {
-                data = Add<DataManager>(Child("DataManager", r), d =>
-                {
-                    d.dataTable = Resources.Load<DataTable>("DataTable");
-                    d.stringTable = Resources.Load<StringTable>("StringTable");
-                });
+                data.transform.parent = r;
                 Add<GameTimer>(Child("GameTimer", r));
                 Add<CameraManager>(Child("CameraManager", r), c => Wire(c, c.transform, 0));
                 GameObject pm = Child("PopupManager", r);
@@ -353,10 +347,18 @@ namespace Game.Tests
         /// Everything a stage needs, then the game scene, run until the first phase plays.
         public static GameSceneManager StartStage(params string[] phases)
         {
+            return StartStage(null, phases);
+        }
+
+        /// The same, with what the test changes (the kept data, the scene's state groups) before
+        /// the scene's first frame.
+        public static GameSceneManager StartStage(Action beforeStart, params string[] phases)
+        {
             KeptManagers();
             UnitPrefabs();
             StagePrefabs(phases);
             GameSceneManager game = GameScene();
+            if (beforeStart != null) beforeStart();
             Host.RunUntil(() => StageManager.Instance.CurrentGroup != null && StageManager.Instance.CurrentGroup.CurrentStep > 0, 600);
             return game;
         }
