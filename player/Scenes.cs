@@ -90,7 +90,8 @@ namespace GamePlayer
             });
         }
 
-        /// A sound manager with one player of each kind, and the scene's sound list with its clips.
+        /// A sound manager with two tracked, two one-shot and one multi player, and the scene's sound
+        /// list with its clips (two seconds each).
         public static void BuildSound(out SoundManager manager, out GameSound sound, params string[] clips)
         {
             manager = Build<SoundManager>("SoundManager", m =>
