@@ -233,13 +233,11 @@ public class EagleEyesState : TSkillState<eSKILL>
 				while (num > 0)
 				{
 					// Each big enemy is appended after the last target.
-					int num2 = 0;
 					foreach (BigEnemy bigEnemy in UnitControlManager.Instance.BigEnemyList)
 					{
 						if (!(bigEnemy == null))
 						{
 							skill_targets.Add(bigEnemy);
-							num2++;
 							num--;
 						}
 					}
