@@ -8,20 +8,26 @@ namespace Game.Tests
 {
     public class ItemTests : EngineTest
     {
-        [Fact]
-        public void AKilledEnemyDropsItsRowAndPickupsApplyTheirEffect()
+        /// A stage whose one enemy, killed at (400, 400) on the given drop row, leaves the drops shown.
+        static Item[] KillForDrops(int dropRow)
         {
             Phase("Phase1", Enemies(1));
             StartStage("Phase1");
             Host.RunUntil(() => Node.CreatedEnemyCount == 1, 300);
-            GlobalData.InGameData play = DataManager.Instance.GetInGameData;
-            play.currentLife = 100;
+            Node.DropItemTableIndex = dropRow;
             Enemy enemy = UnitControlManager.Instance.EnemyList.First();
             enemy.transform.position = new Vector3(400, 400, 0);
-
             enemy.HarmDamage(1000);
             Host.Step(10);
-            Item[] drops = UnitControlManager.Instance.ItemList.Where(i => i.gameObject.activeSelf).ToArray();
+            return UnitControlManager.Instance.ItemList.Where(i => i.gameObject.activeSelf).ToArray();
+        }
+
+        [Fact]
+        public void AKilledEnemyDropsItsRowAndPickupsApplyTheirEffect()
+        {
+            Item[] drops = KillForDrops(1);
+            GlobalData.InGameData play = DataManager.Instance.GetInGameData;
+            play.currentLife = 100;
             Assert.Equal(new[] { "Coin", "Fuel" }, drops.Select(i => i.ItemInfo.Name).OrderBy(n => n));
             Assert.All(drops, i => Assert.Equal(new Vector3(400, 400, 0), i.transform.position));
 
@@ -37,14 +43,8 @@ namespace Game.Tests
         [Fact]
         public void EachKindOfPickupAppliesItsBranch()
         {
-            Phase("Phase1", Enemies(1));
-            StartStage("Phase1");
+            Item[] drops = KillForDrops(2);
             SkillFixtures.WeaponPrefab("Laser");
-            Host.RunUntil(() => Node.CreatedEnemyCount == 1, 300);
-            Node.DropItemTableIndex = 2;
-            UnitControlManager.Instance.EnemyList.First().HarmDamage(1000);
-            Host.Step(10);
-            Item[] drops = UnitControlManager.Instance.ItemList.Where(i => i.gameObject.activeSelf).ToArray();
             GlobalData.InGameData play = DataManager.Instance.GetInGameData;
             int score = play.gainScore;
 

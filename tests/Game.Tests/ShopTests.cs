@@ -9,10 +9,8 @@ namespace Game.Tests
         [Fact]
         public void TheShopPausesSellsForJewelsAndResumesWithTheItemsApplied()
         {
-            Phase("Phase1", Enemies(1));
-            GameSceneManager game = StartStage("Phase1");
+            GameSceneManager game = StageOwningNoShopItem();
             AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
-            for (int i = 0; i < 3; i++) account.itemData.shopItem[i].Value = 0;
             uint jewels = account.jewel.Value;
             GameStoreUI shop = game.gameStoreUI;
 
@@ -37,10 +35,8 @@ namespace Game.Tests
         [Fact]
         public void AnItemPastWhatTheChosenItemsLeaveIsRefused()
         {
-            Phase("Phase1", Enemies(1));
-            GameSceneManager game = StartStage("Phase1");
+            GameSceneManager game = StageOwningNoShopItem();
             AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
-            for (int i = 0; i < 3; i++) account.itemData.shopItem[i].Value = 0;
             account.jewel.Value = 350;
             Popup<PropertyStorePopup>("PropertyShop");
 
@@ -50,6 +46,15 @@ namespace Game.Tests
             game.gameStoreUI.OnGameStart();
             Assert.Equal(350u, account.jewel.Value);
             Assert.Empty(DataManager.Instance.GetInGameData.buyItemList);
+        }
+
+        /// A stage started with none of the shop's three items owned.
+        static GameSceneManager StageOwningNoShopItem()
+        {
+            Phase("Phase1", Enemies(1));
+            GameSceneManager game = StartStage("Phase1");
+            for (int i = 0; i < 3; i++) DataManager.Instance.GetAccountData.itemData.shopItem[i].Value = 0;
+            return game;
         }
 
         static void Choose(GameStoreUI shop, params int[] items)
