@@ -494,6 +494,8 @@ namespace AccountData
             sendData["exp"] = exp;
             sendData["jewel"] = jewel;
 
+            if (this.networkManager == null)
+                PacketInit();
             this.networkManager.Send(eGameProtocol.CREATE_ACCOUNT, sendData, TEMP_HOST_ADDRESS);
         }
 
@@ -508,6 +510,8 @@ namespace AccountData
             sendData["exp"] = exp;
             sendData["jewel"] = jewel;
 
+            if (this.networkManager == null)
+                PacketInit();
             this.networkManager.Send(eGameProtocol.UPDATE_ACCOUNT, sendData, TEMP_HOST_ADDRESS);
         }
 
