@@ -319,8 +319,8 @@ public class BaseUnit : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The name table below is filled only here, so ResetMaterial and ChangeUnitProperty depend on
-	/// this having run for the unit first.
+	/// The name table below is filled here and in ChangeUnitProperty, so ResetMaterial depends on
+	/// one of them having run for the unit first.
 	/// </summary>
 	void SetPropertyEffect()
 	{
@@ -496,6 +496,10 @@ public class BaseUnit : MonoBehaviour
 		
 		this.property = (eUnitProperty)nIndex;
 		materialRenderer.material = propertyMaterials[nIndex];
+
+		strPropertyEffects[(int)eUnitProperty.NONE] = string.Empty;
+		strPropertyEffects[(int)eUnitProperty.ICE] = "FX_Property_Blue";
+		strPropertyEffects[(int)eUnitProperty.HELL] = "FX_Property_Red";
 
 
 		Vector3 pos = unitObject.transform.position;
