@@ -203,7 +203,7 @@ public class BattleShipCannonLaserState : TSkillState<eSKILL>
 	{
 		base.PostUpdateState();
 
-		if(UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
+		if(UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
 		{
 			EndState();
 			return;

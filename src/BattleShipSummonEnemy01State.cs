@@ -76,7 +76,7 @@ public class BattleShipSummonEnemy01State : TSkillState<eSKILL>
         base.PostUpdateState();
 
         // Also ends when the hatch part is gone, which closes the hatch in EndState.
-        if ((UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0) || _MonNum.Count <= 0 || _AI.Count <= 0 || UnitControlManager.Instance.CurrentBoss.enemyPart[index].enemy == null)
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0 || _MonNum.Count <= 0 || _AI.Count <= 0 || UnitControlManager.Instance.CurrentBoss.enemyPart[index].enemy == null)
         {
             EndState();
             return;

@@ -58,7 +58,7 @@ public class GiantMantis_03State : TSkillState<eSKILL>
     {
         base.PostUpdateState();
 
-        if (UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
         {// 사망
             EndState();
             return;

@@ -209,9 +209,10 @@ public class GiantMantis_04State : TSkillState<eSKILL>
     {
         base.PostUpdateState();
 
-        if (UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
         {// 사망                        
-            UnitControlManager.Instance.CurrentBoss.unitObject.SetBool("Rolling", false);
+            if (UnitControlManager.Instance.CurrentBoss != null)
+                UnitControlManager.Instance.CurrentBoss.unitObject.SetBool("Rolling", false);
 
             arrive = true;
 

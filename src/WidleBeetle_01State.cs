@@ -62,7 +62,7 @@ public class WidleBeetle_01State : TSkillState<eSKILL>
     {
         base.PostUpdateState();
 
-        if (UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
         {// 사망
             EndState();
             return;

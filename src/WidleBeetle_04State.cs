@@ -114,7 +114,7 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
     {
         base.PostUpdateState();
 
-        if (UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0)
         {
             EndState();
             return;
