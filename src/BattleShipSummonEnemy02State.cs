@@ -166,14 +166,14 @@ public class BattleShipSummonEnemy02State : TSkillState<eSKILL>
     }
 
     /// <summary>
-    /// The check ends only when all four queues are empty. A side whose enemy ids and AI names
-    /// differ in count stops spawning while the state keeps running.
+    /// The check ends once each side has lost its hatch or emptied both its queues. A side whose
+    /// enemy ids and AI names differ in count stops spawning while the state keeps running.
     /// </summary>
     public override void PostUpdateState()
     {
         base.PostUpdateState();
 
-        if ((UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0) || ((_MonNum_L.Count <= 0 && _AI_L.Count <= 0 && _MonNum_R.Count <= 0 && _AI_R.Count <= 0)) || (UnitControlManager.Instance.CurrentBoss.enemyPart[Left].enemy == null && UnitControlManager.Instance.CurrentBoss.enemyPart[Right].enemy == null))
+        if (UnitControlManager.Instance.CurrentBoss == null || UnitControlManager.Instance.CurrentBoss.GetGameInfo.life <= 0 || ((UnitControlManager.Instance.CurrentBoss.enemyPart[Left].enemy == null || (_MonNum_L.Count <= 0 && _AI_L.Count <= 0)) && (UnitControlManager.Instance.CurrentBoss.enemyPart[Right].enemy == null || (_MonNum_R.Count <= 0 && _AI_R.Count <= 0))))
         {
             EndState();
             return;
