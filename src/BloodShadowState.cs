@@ -144,8 +144,8 @@ public class BloodShadowState : TSkillState<eSKILL> {
         _scaleUpTime = stiSkill.ScaleUpTime;
         _castingTime = stiSkill.CastingTime;
         _runTime = stiSkill.RunTime;  //레벨별
-        // The number of projectiles to launch. SetTargetUnit uses up this count while it assigns
-        // boss parts.
+        // The number of projectiles to launch. SetTargetUnit uses up a copy of this count while it
+        // assigns boss parts.
         _skillTarget = (int)stiSkill.Arg1[gameInfoLevel];
         _damage = (float)stiSkill.Arg2[gameInfoLevel];
         _moveSpeed = (float)stiSkill.Arg3[gameInfoLevel];
@@ -217,8 +217,8 @@ public class BloodShadowState : TSkillState<eSKILL> {
     /// 스킬 타겟 검색
     /// </summary>
     private void SetTargetUnit() {
-        // Targets are fixed once the boss path succeeds, or once the enemy path reaches the end of
-        // the method. Until then, the search is retried on every frame.
+        // Targets are fixed once the boss path succeeds, or once the enemy path finds any enemy.
+        // Until then, the search is retried on every frame.
         if (_bCheckBoss)
             return;
 
@@ -230,13 +230,14 @@ public class BloodShadowState : TSkillState<eSKILL> {
         if (UnitControlManager.Instance.CurrentBoss != null && UnitControlManager.Instance.CurrentBoss.gameObject.activeSelf) {
             // The rate is divided by the original target count, before any parts use up the count.
             _damageRate = _bossAttackDamageRate / _skillTarget;
+            var remainTarget = _skillTarget;
 
             if (UnitControlManager.Instance.CurrentBoss.enemyPart != null) {
                 for (int i = 0; i < UnitControlManager.Instance.CurrentBoss.enemyPart.Length; ++i) {
                     // Each valid part uses one slot. If the parts use up all slots, the method
                     // returns early and _bCheckBoss stays false, so the search runs again on the
                     // next frame.
-                    if (_skillTarget <= 0) {
+                    if (remainTarget <= 0) {
                         return;
                     }
                     if (UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy == null ||
@@ -249,7 +250,7 @@ public class BloodShadowState : TSkillState<eSKILL> {
 
                     if (_targetList.Contains(UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy) == false)
                         _targetList.Add(UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy);
-                    _skillTarget--;
+                    remainTarget--;
                 }
             }
 
@@ -261,10 +262,10 @@ public class BloodShadowState : TSkillState<eSKILL> {
             // 남은 카운트가 보스 데미지
             if (IsInArea(UnitControlManager.Instance.CurrentBoss.transform.position) == false)
                 return;
-            if (_skillTarget <= 0)
+            if (remainTarget <= 0)
                 return;
             // The slots left over all go to the boss, so the boss can be hit several times.
-            for (int i = 0; i < _skillTarget; ++i)
+            for (int i = 0; i < remainTarget; ++i)
                 _targetList.Add(UnitControlManager.Instance.CurrentBoss);
 
             _bCheckBoss = true;
@@ -317,10 +318,13 @@ public class BloodShadowState : TSkillState<eSKILL> {
 
             if (UnitControlManager.Instance.BigEnemyList.Count > 0) {
                 // Big enemies only get the slots that normal enemies did not fill. If those slots
-                // are zero or fewer, the method returns without setting _bCheckBoss.
+                // are zero or fewer, the targets are fixed and the method returns.
                 var bigCount = _skillTarget - _targetList.Count;
-                if (bigCount <= 0)
+                if (bigCount <= 0) {
+                    _count = 0;
+                    _bCheckBoss = true;
                     return;
+                }
 
                 _damageRate = _bossAttackDamageRate / bigCount;
 
@@ -387,7 +391,8 @@ public class BloodShadowState : TSkillState<eSKILL> {
 
         // 데미지를 적용하는 간격 체크 ( Time.deltaTime 과는 조금 다른 값 )
         _skillTime += GameTimer.smoothDeltaTime;
-        // At most one projectile per 0.1 second interval. A null target still uses up its slot.
+        // One projectile per 0.1 second interval; time past the interval counts toward the next
+        // one. A null target still uses up its slot.
         if (_skillTime >= _skillDelay) {
             // 투사체 생성
             if (_targetList[_count] != null) {
@@ -485,7 +490,7 @@ public class BloodShadowState : TSkillState<eSKILL> {
                     projectile.SetFire(true);
                 }
             }
-            _skillTime = 0f;
+            _skillTime -= _skillDelay;
             _count++;
         }
     }
