@@ -159,6 +159,7 @@ public class Boss : BaseUnit
         bBuseSkill = false;
         bDieAni = false;
         bSpecialDieOk = false;
+        bChange = false;
         creteEffTimer = 0.1f;
 
         bPathMovePause = false;
