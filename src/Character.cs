@@ -620,7 +620,8 @@ public class Character : BaseUnit {
 							
 		// The world position is set first, and the local position is then zeroed. For an add-on
 		// parented to the slot, this places it exactly on the slot.
-		unitControlManagerInstance.AddWeapon.gameObject.transform.position		= addWeaponSlot.transform.position;
+		if (addWeaponSlot != null)
+			unitControlManagerInstance.AddWeapon.gameObject.transform.position		= addWeaponSlot.transform.position;
 		unitControlManagerInstance.AddWeapon.gameObject.transform.localPosition	= Vector3.zero;
 		unitControlManagerInstance.AddWeapon.gameObject.transform.localScale	= Vector3.one;
 		
@@ -1209,7 +1210,7 @@ public class Character : BaseUnit {
 		Weapon.WeaponData wData 	= new Weapon.WeaponData();
 		wData.prefabName			= weaponName;
 		wData.level					= GetGameInfo.level;
-		wData.fireSpeed				= GetGameInfo.attackSpeed;
+		wData.fireSpeed				= weaponSpeed;
 		wData.ownerUnit				= this;
 		wData.shotType				= (eWeaponShotType)m_characterInfo.ShotType;
 	

@@ -985,7 +985,7 @@ public class GameSceneManager : MonoBehaviour
 		UpdataCharacterPosY();
 		UpdataAddWeaponPos();
 		// Once both axes are done, the add weapon is held at the character's slot every frame.
-		if (dirX == 0 && dirY == 0 && unitControlManager.AddWeapon != null)
+		if (dirX == 0 && dirY == 0 && unitControlManager.AddWeapon != null && unitControlManager.MainCharacter.addWeaponSlot != null)
 		{
 			unitControlManager.AddWeapon.transform.position = unitControlManager.MainCharacter.addWeaponSlot.position;
 		}

@@ -1180,9 +1180,9 @@ public class UnitControlManager : MonoBehaviour
 				}
 			}
 			
-			// Repositioning to the slot is skipped while the weapon's skill is active, and it
-			// reads addWeaponSlot directly, so it expects the slot to exist in that case.
-			if(addWeapon.skillInfo.actSkill == false)
+			// Repositioning to the slot is skipped while the weapon's skill is active, or when the
+			// pilot has no slot.
+			if(addWeapon.skillInfo.actSkill == false && mainCharacter.addWeaponSlot != null)
 			{
 				addWeapon.transform.position = mainCharacter.addWeaponSlot.position;
 			}
