@@ -77,15 +77,14 @@ public class CharacterChange : MonoBehaviour
   }
   
   /// <summary>
-  /// Called from the click animation; click flips each time, yet both branches set the same
-  /// sprites.
+  /// Called from the click animation; click flips each time and the main and sub sprites swap.
   /// </summary>
   void OnAnimActive()
   {
     click = !click;
     if(click == true)
     {
-      MainCharacter("Tag_" + mainCharIndex, "Tag_" + subCharIndex, false);
+      MainCharacter("Tag_" + subCharIndex, "Tag_" + mainCharIndex, false);
     }
     else
     {
