@@ -72,24 +72,28 @@ public class CharacterInfoManager : MonoBehaviour {
 		// into row positions.
 		int mainIndex = (int)data.GetAccountData.mainCharacterIndex.Value;
 		int subIndex = (int)data.GetAccountData.subCharacterIndex.Value;
+		int mainRow = -1;
+		int subRow = -1;
 		for(int i = 0; i < st.st_character.Count; i++) {
-			// The else-if means a row matching main is never tested against sub, and if an id is
-			// not found the raw id stays and is later used as a row.
+			// Each row is tested against both ids; an id that is not found leaves its row at -1.
 			if(mainIndex == st.st_character[i].Index) {
-				mainIndex = i;
+				mainRow = i;
 			}
-			else if(subIndex == st.st_character[i].Index) {
-				subIndex = i;
+			if(subIndex == st.st_character[i].Index) {
+				subRow = i;
 			}
 		}
 
 		int compareCharIndex = 0;
 		// compareGame true compares against the main pilot, false against the sub pilot.
 		if(compareGame) {
-			compareCharIndex = mainIndex;
+			compareCharIndex = mainRow;
 		}
 		else {
-			compareCharIndex = subIndex;
+			compareCharIndex = subRow;
+		}
+		if(compareCharIndex < 0) {
+			compareCharIndex = index;
 		}
 
 		this.index = index;
