@@ -22,6 +22,7 @@ public class UpgradeLv3State : TSkillState<eSKILL>
 		if(skillinfo==null)
 		{
 			EndState();  
+			return;
 		}
 
 		upgradeLevel = 3;
@@ -33,6 +34,7 @@ public class UpgradeLv3State : TSkillState<eSKILL>
 		if(UnitControlManager.Instance.MainCharacter==null)
 		{
 			EndState();
+			return;
 		}
 	
 
@@ -115,6 +117,7 @@ public class UpgradeLv4State : TSkillState<eSKILL>
 		if(skillinfo==null)
 		{
 			EndState();  
+			return;
 		}
 
 		upgradeLevel = 4;
@@ -127,6 +130,7 @@ public class UpgradeLv4State : TSkillState<eSKILL>
 		if(UnitControlManager.Instance.MainCharacter==null)
 		{
 			EndState();
+			return;
 		}
 
 
@@ -249,7 +253,8 @@ public class MagneticUpState : TSkillState<eSKILL>
 		StageManager.Instance.onStageClear -= OnStageClear;
 
 		curTime = 0;
-		UnitControlManager.Instance.MainCharacter.MagneticRadius = magneticBackUp;
+		if(UnitControlManager.Instance.MainCharacter!=null)
+			UnitControlManager.Instance.MainCharacter.MagneticRadius = magneticBackUp;
 
 		base.EndState();
 		m_caller.RemoveState(m_eState);
@@ -317,6 +322,7 @@ public class BuyFullLevelUpState : TSkillState<eSKILL>
 		   || UnitControlManager.Instance.MainCharacter.BuffType.Contains(eSKILL.BUY_FULL_LEVELUP))
 		{
 			EndState();  
+			return;
 		}
 
 		if(m_arg.Length>=2 && m_arg[1]!=null)
@@ -382,6 +388,7 @@ public class BuyShieldState : TSkillState<eSKILL>
 		if(skillinfo==null || UnitControlManager.Instance==null|| UnitControlManager.Instance.MainCharacter==null)
 		{
 			EndState();  
+			return;
 		}
 
 		effName = skillinfo.EffectName[0];
@@ -678,7 +685,10 @@ public class ScaleUpState : TSkillState<eSKILL>
 		unit = (BaseUnit)m_arg[1];
 
 		if(skillinfo==null || unit == null)
+		{
 			EndState();
+			return;
+		}
 
         Vector3 pos = unit.transform.position;
 		Vector3 scale = unit.transform.localScale;
@@ -719,7 +729,10 @@ public class RangeExplosionState : TSkillState<eSKILL>
 		unit = (BaseUnit)m_arg[1];
 		
 		if(skillinfo==null || unit == null)
+		{
 			EndState();
+			return;
+		}
 		
 		Enemy tempEnemy = null;
 		int enemyLife = 0;
@@ -792,11 +805,14 @@ public class SelfCopyState : TSkillState<eSKILL>
 		pos = (Vector3)m_arg[2];
 		addValue =(float)m_arg[3];
 	
+		if(skillinfo==null || myId == 0)
+		{
+			EndState();
+			return;
+		}
+
 		cloneCount = (int)skillinfo.Arg1[0];
 		randomvalue = (float)skillinfo.Arg1[1];
-
-		if(skillinfo==null || myId == 0)
-			EndState();
 		
 		
 		for(int i=0; i<cloneCount;i++)
@@ -869,11 +885,14 @@ public class MakeShieldState : TSkillState<eSKILL>
 		
 		DataTable.ST_SKILL skillinfo = (DataTable.ST_SKILL)m_arg[0];
 		unit = (BaseUnit)m_arg[1];
+		if(skillinfo==null || unit == null)
+		{
+			EndState();
+			return;
+		}
+		
 		shieldName = skillinfo.EffectName[0];
 		duration = (float)skillinfo.Arg1[0];
-		
-		if(skillinfo==null || unit == null)
-			EndState();
 
 		unit.AddBuff(eSKILL.MAKE_SHIELD); 
         Vector3 pos = unit.transform.position;
@@ -984,6 +1003,7 @@ public class BodyRushState : TSkillState<eSKILL>
 		if(skillinfo==null || unit == null)
 		{
 			EndState();
+			return;
 		}
 		
 		// Arg1 is indexed by the unit's level, starting at 1, so Arg1 needs at least as many
@@ -1227,9 +1247,10 @@ public class DoomGuardHeadCannonState : TSkillState<eSKILL>
 
 	public override void EndState()
 	{
-		// This runs on every exit path, including early ones, so the owner is always told the
-		// skill finished.
-		owner.UseSkillend();
+		// This runs on every exit path, including early ones, so the owner, when set, is always
+		// told the skill finished.
+		if(owner != null)
+			owner.UseSkillend();
 		base.EndState();
 		m_caller.RemoveState(m_eState);
 	}
