@@ -106,6 +106,8 @@ public class Enemy : BaseUnit
         showHitEffect = false;
         showHitEffectCheckTime = 0f;
 
+        toShowTime = 0f;
+
         mainCharacter = UnitControlManager.Instance.MainCharacter;
         subCharacter = UnitControlManager.Instance.SubCharacter;
     }
@@ -635,7 +637,7 @@ public class Enemy : BaseUnit
     /// The field initializer is overwritten before every use. explosionType keeps its last value,
     /// so a roll of 0 repeats the previous explosion rather than going back to "Explosion".
     /// </summary>
-    int randIndex = UnityEngine.Random.Range(0, 4);
+    int randIndex = 0;
     public void PlayExplosion()
     {  
         if (unitType == eUnitType.ENEMY)
