@@ -487,6 +487,8 @@ public class CharacterMove : CustomAction
       }
       else if(pathMoveType == ePathType.ONCE)
       {
+        pos.z = pos.z + startPos.z;
+        mover.transform.position = pos;
         SetFinish(true);
         return;
       }

@@ -111,10 +111,13 @@ namespace FSM
 		{	
 			currentTime_ += GameTimer.smoothDeltaTime;
 		
-			// A time of 0 finishes on the first update. Scale and rotation snap to the last sample
-			// when enabled, and position stays where last set.
+			// A time of 0 finishes on the first update. Position snaps to the last sample, and scale
+			// and rotation too when enabled.
 			if(time == 0.0f || currentTime_ > time)				
 			{
+				Vector3 last = posArray_[posArray_.Length - 1];
+				last.z = 0.0f;
+				mover_.SetTranslatePos(unitPositon_ + last);
 				SetFinish(true);		
 				
 				if(useScale)

@@ -132,7 +132,8 @@ namespace Game.Tests
             Host.Step();
             Assert.Equal(new Vector3(100, 400, 0), enemy.transform.position);
             Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(100, 300, 0), 30));
-            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(150, 300, 0), 60));
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(100, 200, 0), 30));
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(200, 200, 0), 60));
         }
     }
 }
