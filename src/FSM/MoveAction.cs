@@ -301,7 +301,7 @@ namespace FSM
             // A time of 0 ends the path on the first frame.
             if (time == 0.0f || _curTime > time)
             {
-                _mover.SetTranslatePos(_vec3Position[_vec3Position.Length - 2] + parentState.parentGroup.transform.position);
+                _mover.SetTranslatePos(_vec3Position[_vec3Position.Length - 1] + parentState.parentGroup.transform.position);
                
                 SetFinish(true);
                 if (useScale)
