@@ -211,6 +211,9 @@ namespace FSM
 				return;
 			}
 			
+			if(target_ != null && !target_.activeSelf)
+				target_ = null;
+			
 			// A new search happens only when no target is held.
 			if(target_ == null)
 			{
