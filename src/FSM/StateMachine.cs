@@ -204,8 +204,9 @@ namespace FSM
 
         /// <summary>
         /// If a group with the same name is already running, the newly fetched instance goes back
-        /// to the pool and the existing group plays again without Init. Otherwise the new group is
-        /// registered, wired to this machine, reset and started.
+        /// to the pool and the existing group plays again without Init, kept even if it was queued
+        /// for removal. Otherwise the new group is registered, wired to this machine, reset and
+        /// started.
         /// </summary>
         public void AddGroup(StateGroup group, bool isChild = true)
         {
@@ -218,6 +219,16 @@ namespace FSM
 
             if (stateGroup.ContainsKey(nameIndex))
             {
+                StateGroup existing = stateGroup[nameIndex];
+                int pending = removeList.Count;
+                for (int i = 0; i < pending; i++)
+                {
+                    StateGroup queued = removeList.Dequeue();
+                    if (queued != existing)
+                    {
+                        removeList.Enqueue(queued);
+                    }
+                }
                 if (group.saveToManager == true)
                 {
                     stateManager.RemoveStateGroup(group);
@@ -246,7 +257,7 @@ namespace FSM
             }
 
             // Queued rather than removed at once; the group keeps running until this machine's
-            // next LateUpdate.
+            // next LateUpdate, and adding it back before then cancels the removal.
             removeList.Enqueue(stateGroup[name.GetHashCode()]);
         }
 
