@@ -141,7 +141,7 @@ namespace FSM
 
                 case ValueType.SystemType_Float:
                     {
-                        return new FloatValue() { value = (float)Convert.ToDouble(key) };
+                        return new FloatValue() { value = (float)Convert.ToDouble(key, System.Globalization.CultureInfo.InvariantCulture) };
                     }
 
                 case ValueType.StateValue_Bool:
