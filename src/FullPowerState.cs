@@ -38,6 +38,10 @@ public class FullPowerState : TSkillState<eSKILL>
 		
 		// 선정된 스킬 슬롯 정보
 		__selectedSkillSlot = (DataTable.ST_SKILL)m_arg[0];
+		// Saved so that EndState and Release can restore the score rate doubled below.
+		__curScoreRate = UnitControlManager.Instance.ScoreRate;
+		// 현재 레벨 기록
+		__nowLevel = DataManager.Instance.GetInGameData.mainOrignLevel;
 		
 		// 없으면
 		if (__selectedSkillSlot == null)
@@ -49,8 +53,6 @@ public class FullPowerState : TSkillState<eSKILL>
 		__doTime = __selectedSkillSlot.RunTime;
 		__gameOver = false;
 		__curTime = 0.0f;
-		// Saved so that EndState and Release can restore the score rate doubled below.
-		__curScoreRate = UnitControlManager.Instance.ScoreRate;
 		__isActiveColor = true;
 		__upgradeAnim = null;
 		__upgradeItemEffect = null;
@@ -80,8 +82,6 @@ public class FullPowerState : TSkillState<eSKILL>
 			return;
 		}
 
-		// 현재 레벨 기록
-		__nowLevel = DataManager.Instance.GetInGameData.mainOrignLevel;
 		int _maxLevel = DataManager.Instance.GetConstantValue().MaxLevel;		// 만렙
 
 		// 이미 최대 레벨이면
@@ -220,7 +220,7 @@ public class FullPowerState : TSkillState<eSKILL>
 		{
 			__nowLevel = DataManager.Instance.GetConstantValue().MaxLevel;
 		}
-		else
+		else if (UnitControlManager.Instance.MainCharacter != null)
 		{
 			// 포메이션 새로 갱신할 필요 없게 인게임 레벨은 냅둠
 			if (UnitControlManager.Instance.MainCharacter.BuffType.Contains(eSKILL.UPGRADE_LV2))
@@ -241,12 +241,15 @@ public class FullPowerState : TSkillState<eSKILL>
 			}
 		}
 		
-		UnitControlManager.Instance.MainCharacter.GetGameInfo.level = __nowLevel;
-		UnitControlManager.Instance.MainCharacter.ChangeWeaponLevel(__nowLevel);
-		if (UnitControlManager.Instance.MainCharacter.UpgradeParts != null)
+		if (UnitControlManager.Instance.MainCharacter != null)
 		{
-			UnitControlManager.Instance.MainCharacter.UpgradeParts.Level = __nowLevel;
-			UnitControlManager.Instance.MainCharacter.UpgradeParts.SetTransform();
+			UnitControlManager.Instance.MainCharacter.GetGameInfo.level = __nowLevel;
+			UnitControlManager.Instance.MainCharacter.ChangeWeaponLevel(__nowLevel);
+			if (UnitControlManager.Instance.MainCharacter.UpgradeParts != null)
+			{
+				UnitControlManager.Instance.MainCharacter.UpgradeParts.Level = __nowLevel;
+				UnitControlManager.Instance.MainCharacter.UpgradeParts.SetTransform();
+			}
 		}
 		
 		// D 보스 : 무기알파 setting
@@ -257,7 +260,10 @@ public class FullPowerState : TSkillState<eSKILL>
 		}
 		
 		// 아이템 해제
-		UnitControlManager.Instance.MainCharacter.RemoveBuff(eSKILL.FULL_POWER);
+		if (UnitControlManager.Instance.MainCharacter != null)
+		{
+			UnitControlManager.Instance.MainCharacter.RemoveBuff(eSKILL.FULL_POWER);
+		}
 		
 		// D 보스 : 서브 추가
 		if(UnitControlManager.Instance.SubCharacter != null)

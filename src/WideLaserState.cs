@@ -31,13 +31,6 @@ using FSM;
 	{
 		base.BeginState();
 
-		// 캐릭터 레벨로 셋팅하기 위해 인덱스 계산
-		int _index = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
-		if (_index < 0)
-		{
-			_index = 0;
-		}
-
 		// 선정된 스킬 슬롯 정보
 		__selectedSkillSlot = (DataTable.ST_SKILL)m_arg[0];
 
@@ -145,11 +138,14 @@ using FSM;
 
 		__curTime = 0.0f;
 
-		// 무기 이펙트 회복
-		UnitControlManager.Instance.MainCharacter.RemoveBuff(eSKILL.WIDE_LASER);
-		// Restores the weapon named in CharacterInfo, not whatever weapon was held before the
-		// laser.
-		UnitControlManager.Instance.MainCharacter.ChangeMainWeapon(UnitControlManager.Instance.MainCharacter.CharacterInfo.WeaponName, UnitControlManager.Instance.MainCharacter.GetGameInfo.attackSpeed);
+		if (UnitControlManager.Instance.MainCharacter != null)
+		{
+			// 무기 이펙트 회복
+			UnitControlManager.Instance.MainCharacter.RemoveBuff(eSKILL.WIDE_LASER);
+			// Restores the weapon named in CharacterInfo, not whatever weapon was held before the
+			// laser.
+			UnitControlManager.Instance.MainCharacter.ChangeMainWeapon(UnitControlManager.Instance.MainCharacter.CharacterInfo.WeaponName, UnitControlManager.Instance.MainCharacter.GetGameInfo.attackSpeed);
+		}
 
 
 		base.EndState();
