@@ -173,7 +173,11 @@ public class GameBackground : MonoBehaviour
 		}
 		
 		if(index == currentLoopIndex)
+		{
+			if(currentLoop != null)
+				currentLoop.Init();
 			return;
+		}
 		
 		currentLoopIndex = index;
 		currentLoop = loopInfo[index];
