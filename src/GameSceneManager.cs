@@ -798,7 +798,8 @@ public class GameSceneManager : MonoBehaviour
 	
 	public void ShowResultUI()
 	{
-		if (resultUI.gameObject.activeSelf)
+		// Dying after the clear result has started leaves the clear result in place.
+		if (resultUI.gameObject.activeSelf || stageEnd)
 			return;
 		StartCoroutine(ResultUI());
 	}
@@ -1294,7 +1295,7 @@ public class GameSceneManager : MonoBehaviour
 	void OnStageClear()
 	{
 		// Clearing the stage after the fail result has started leaves the fail result in place.
-		if (resultUI.gameObject.activeSelf)
+		if (resultUI.gameObject.activeSelf || stageEnd)
 			return;
 		StartCoroutine(ResultUI(true));
 	}
