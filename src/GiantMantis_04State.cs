@@ -131,11 +131,9 @@ public class GiantMantis_04State : TSkillState<eSKILL>
             return;
         }
 
-        Vector3 target = targetLocalrot.eulerAngles;
-
         // Each frame adds 0.2 to the lerp factor: 0.3, 0.5, 0.7, 0.9, 1.1. Lerp clamps at 1, so
-        // the angles match after about five frames.
-        if (target.z != UnitControlManager.Instance.CurrentBoss.transform.localRotation.eulerAngles.z)
+        // the turn ends once the factor passes 1, after five frames.
+        if (fDir < 1f)
         {
             fDir += 0.2f;
             UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(originLocalRot, targetLocalrot, fDir);
@@ -301,7 +299,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
                             dirLookTarget = orginPos - UnitControlManager.Instance.CurrentBoss.transform.position;
                             dirLookTarget.z = 0;
                             dirLookTarget.Normalize();
-                            targetPos += dirLookTarget * GameTimer.smoothDeltaTime * orginSpeed;
+                            targetPos = Vector3.MoveTowards(targetPos, orginPos, GameTimer.smoothDeltaTime * orginSpeed);
                             UnitControlManager.Instance.CurrentBoss.transform.position = targetPos;
                         }
                         else

@@ -253,7 +253,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 									moveDirection.z = 0;
 									moveDirection.Normalize();
 									moveSpeed += 80f;
-									movePosition += moveDirection * GameTimer.smoothDeltaTime * moveSpeed;
+									movePosition = Vector3.MoveTowards(movePosition, startPosition, GameTimer.smoothDeltaTime * moveSpeed);
 									UnitControlManager.Instance.CurrentBoss.transform.position = movePosition;
 								}
 								else

@@ -110,13 +110,13 @@ namespace UnityEngine
             float fromLen = current.magnitude;
             float toLen = target.magnitude;
             if (fromLen <= ZeroLength || toLen <= ZeroLength)
-                return StepTowards(current, target, maxMagnitudeDelta);
+                return MoveTowards(current, target, maxMagnitudeDelta);
 
             Vector3 fromDir = current / fromLen;
             Vector3 toDir = target / toLen;
             float cos = Dot(fromDir, toDir);
             if (cos > 1f - ZeroLength)
-                return StepTowards(current, target, maxMagnitudeDelta);
+                return MoveTowards(current, target, maxMagnitudeDelta);
 
             Vector3 axis;
             float turn;
@@ -141,7 +141,7 @@ namespace UnityEngine
         }
 
         // Moves point current toward target by at most maxDistanceDelta.
-        private static Vector3 StepTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
+        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
         {
             Vector3 diff = target - current;
             float dist = diff.magnitude;
