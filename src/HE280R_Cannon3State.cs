@@ -68,8 +68,8 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 			}
 
 			UnitControlManager.Instance.CurrentBoss.enemyPart[changeWeapon].enemy.gameObject.SetActive(true);
-			// Part 4 starts with firing off and only fires once castingTime is reached.
-			UnitControlManager.Instance.CurrentBoss.enemyPart[changeWeapon].enemy.SetFire(false);
+			// Part 4 fires from the swap on only if castingTime has already been reached.
+			UnitControlManager.Instance.CurrentBoss.enemyPart[changeWeapon].enemy.SetFire(haveFire);
 
 			HaveChangeEnemy = true;
 		}
