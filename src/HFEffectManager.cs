@@ -43,7 +43,10 @@ public class HFEffectManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		Instance = null;
+		if (Instance == this)
+		{
+			Instance = null;
+		}
 	}
 
 	/// <summary>

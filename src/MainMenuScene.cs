@@ -33,7 +33,9 @@ public class MainMenuScene : MonoBehaviour {
 	}
 	
 	void OnDestroy() {
-		Instance = null;
+		if (Instance == this) {
+			Instance = null;
+		}
 	}
 
 	IEnumerator Start() {
