@@ -123,6 +123,7 @@ public class Item : BaseUnit {
 	{	
 		Init ();
 		dropTime = dropT;
+		isDrop = (dropTime == 0.0f);
 		transform.position = position;
 		gameObject.SetActive (true);
 		Init (GetGameInfo);		
