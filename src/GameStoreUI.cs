@@ -461,7 +461,7 @@ public class GameStoreUI : MonoBehaviour {
         if (toggleBtn[index].IsOn)
         {
             // 돈이 없다
-            if (buyMoney[index] > moneyValue)
+            if (dataManager.GetAccountData.itemData.shopItem[index].Value == 0 && buyMoney[index] > moneyValue)
             {
                 if (GameSceneManager.Instance != null)
                     GamePropertyStore().OnAccountJewel();

@@ -476,10 +476,9 @@ public class ItemControl : BasePopup
 		// 만약 스킬이 활성화 되었다면 돈이 충분한지 체크해야함
 		if(skill[tempIndex].activeInHierarchy == true)
 		{
-			// The price is compared even for owned items that would cost nothing, so an owned item
-			// still needs enough jewels to select. Failing opens the jewel shop and resets every
-			// selection.
-			if(tempMoneyBox[tempIndex] > totalMoney)
+			// The price is compared only for unowned items, since an owned item costs nothing.
+			// Failing opens the jewel shop and resets every selection.
+			if(Dm.GetAccountData.itemData.shopItem[tempIndex].Value == 0 && tempMoneyBox[tempIndex] > totalMoney)
 			{
 				if(GameSceneManager.Instance != null)
 				{
