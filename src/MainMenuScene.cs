@@ -64,8 +64,8 @@ public class MainMenuScene : MonoBehaviour {
 	}
 
 	void Init() {
-		if(DataManager.Instance.GetAccountData.tutorialComplete.Value == 0 &&
-		   DataManager.Instance.GetAccountData.tutorialComplete.Value == 3 &&
+		if(DataManager.Instance.GetAccountData.tutorialComplete.Value == 0 ||
+		   DataManager.Instance.GetAccountData.tutorialComplete.Value == 3 ||
 		   DataManager.Instance.GetAccountData.tutorialComplete.Value == 9) {
 			
 			DataManager.Instance.GetStepData.mainMenuStep = GlobalData.MAINMENU_STEP.LOBBY;
