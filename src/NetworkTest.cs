@@ -29,6 +29,7 @@ public class NetworkTest : MonoBehaviour {
         // Runs for failed replies too, when packet is null or a plain PK_Base, and then this cast
         // yields null.
         PK_CreateAccount pc = packet as PK_CreateAccount;
+        if (pc == null) return;
         strTmp = (pc.account_id);
     }
 
