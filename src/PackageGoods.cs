@@ -56,7 +56,7 @@ public class PackageGoods : MonoBehaviour {
 
 		GameObject storeCoverPrefab = PopupManager.Instance.FindSavePrefab("StoreCover");
 		StoreCoverPopup storeCoverPopup = null;
-		List<int> presentList = null;
+		List<int> presentList = new List<int>();
 		if(storeCoverPrefab != null) {
 			storeCoverPopup = storeCoverPrefab.GetComponent<StoreCoverPopup>();
 			
