@@ -23,9 +23,8 @@ public class PartsSelect : MonoBehaviour
     {
         this.DicInsert("WeaponEquip");
 
-        // Count - 1 leaves the last table row unplaced; placed and unplaced entries both remain in
-        // the list.
-        int count = DataManager.Instance.dataTable.st_weapon_parts.Count - 1;
+        // Every table row is placed; entries whose creation failed stay null in the list.
+        int count = DataManager.Instance.dataTable.st_weapon_parts.Count;
         for (int i = 0; i < count; i++)
         {
             this.SetPartsViewPosition(weaponPartsList["WeaponEquip"][i], this.rightParts.transform);
@@ -156,7 +155,9 @@ public class PartsSelect : MonoBehaviour
 
         // Resets the equipped part's animators to the equipped layout only when they are still in
         // the unequipped one.
-        if (this.weaponPartsList["WeaponEquip"][listIndex].leftAnimController.transform.localPosition.x < 0f)
+        if (this.weaponPartsList["WeaponEquip"][listIndex] != null
+            && this.weaponPartsList["WeaponEquip"][listIndex].leftAnimController != null
+            && this.weaponPartsList["WeaponEquip"][listIndex].leftAnimController.transform.localPosition.x < 0f)
         {
             this.WeaponInit("WeaponEquip", listIndex);
         }
