@@ -882,6 +882,7 @@ public class PhaseResultUI : MonoBehaviour
         if (m_isKillCount)
         {
             m_enemyCount = killCount;
+            killCountText.text = m_killCountDisplay.ToString();
             totalCountText.text = totalCount.ToString();
             textAnimator.SetBool(startParameter, true);
         }
