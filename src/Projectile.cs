@@ -1622,13 +1622,14 @@ public class Projectile : BaseUnit
                 {
                     if (projectileDamageType != eProjectileDamageType.PENETRATE && projectileDamageType != eProjectileDamageType.PIERCING)
                     {
-                        // Obstacles stop only non-laser, non-penetrating enemy shots. Player shots
-                        // pass through them.
-                        if (this.initData.owner.unitType == eUnitType.ENEMY ||
+                        // Obstacles stop only non-laser, non-penetrating enemy shots. Player and
+                        // ownerless shots pass through them.
+                        if (this.initData.owner != null &&
+                            (this.initData.owner.unitType == eUnitType.ENEMY ||
                             this.initData.owner.unitType == eUnitType.ENEMY_PART ||
                             this.initData.owner.unitType == eUnitType.BIG_ENEMY ||
                             this.initData.owner.unitType == eUnitType.ENEMY_SUMMON ||
-                            this.initData.owner.unitType == eUnitType.BOSS)
+                            this.initData.owner.unitType == eUnitType.BOSS))
                         {
 
                             hfEffectManagerInstance.PlayEffect("Hit_3D", true, null, other.gameObject.transform.position, Vector3.zero, Vector3.one);
