@@ -61,6 +61,8 @@ public class PropertyStorePopup : BasePopup
 
 	public void OnJewelBuy()
 	{
+		if (this.jewelToggle.SelectedIndex < 0)
+			return;
 		int num = this.jewelList[this.jewelToggle.SelectedIndex].shopIndex;
 		
 		string realMoney = DataManager.Instance.GetShopMoneyPrice(num).ToString();
