@@ -122,6 +122,11 @@ public class RespawnUI : MonoBehaviour
     private int price;
 
     /// <summary>
+    /// Vertical position before scaling
+    /// </summary>
+    private float? m_baseY;
+
+    /// <summary>
     /// 가격 표시 오브젝트
     /// </summary>
     public GameObject priceObject;
@@ -140,7 +145,9 @@ public class RespawnUI : MonoBehaviour
         float scaleY = (float)800f / (float)Screen.currentResolution.height;
 
         Vector3 localPos = gameObject.transform.localPosition;
-        localPos.y *= scaleY;
+        if (!m_baseY.HasValue)
+            m_baseY = localPos.y;
+        localPos.y = m_baseY.Value * scaleY;
         gameObject.transform.localPosition = localPos;
 
         DataManager data = DataManager.Instance;
@@ -356,9 +363,10 @@ public class RespawnUI : MonoBehaviour
         if (PopupManager.Instance != null && PopupManager.Instance.BlockBoxActiveState())
             return;
 
-        // With too few gems, the countdown stops and the store opens instead of reviving.
+        // With no revive item and too few gems, the countdown stops and the store opens instead
+        // of reviving.
         // m_isReady holds the count until ResetCountDown restarts it.
-        if ((int)DataManager.Instance.GetAccountData.jewel.Value < price)
+        if (DataManager.Instance.GetAccountData.itemData.respawnCount.Value == 0 && (int)DataManager.Instance.GetAccountData.jewel.Value < price)
         {
             StopAllCoroutines();
             m_isReady = true;
