@@ -145,6 +145,8 @@ public class ResultUI : MonoBehaviour
 
         isUIInputBlock = false;
         stageIndex = DataManager.Instance.GetInGameData.stageSelectIndex;
+        retryBtn.SetActive(true);
+        disableRetry.SetActive(false);
 
         gainMaterialText.text = DataManager.Instance.GetString("ST_PIOLOT_UPGRADE_000010");
 
