@@ -149,8 +149,7 @@ public class SoundManager : MonoBehaviour {
 		}
 
 		if( oneShotIdleQueue.Count > 0 ) {
-			// A reused idle player keeps its previous type and fade settings. Only a newly created
-			// player takes soundType and NORMAL fade.
+			// A reused idle player takes soundType and NORMAL fade, like a newly created player.
 			int nUniqueID = oneShotIdleQueue.Dequeue();
 
 			oneShotSoundList[nUniqueID].audio.Stop();
@@ -160,6 +159,10 @@ public class SoundManager : MonoBehaviour {
 			}
 
 			oneShotSoundList[nUniqueID].bPause = false;
+			oneShotSoundList[nUniqueID].type		= soundType;
+			oneShotSoundList[nUniqueID].fadeType	= eFadeType.NORMAL;
+			oneShotSoundList[nUniqueID].fadeTime	= 0.0f;
+			oneShotSoundList[nUniqueID].CurrentFadeTime	= 0.0f;
 			oneShotSoundList[nUniqueID].audio.volume	= volum;
 			oneShotSoundList[nUniqueID].audio.Play();
 
@@ -909,8 +912,8 @@ public class SoundManager : MonoBehaviour {
 			}
 		}
 
-		// Reached only when no one-shot holds clip. Any player found playing clip, or a player
-		// reused from the idle queue here, keeps its old fade settings and volume.
+		// Reached only when no one-shot holds clip. Any player found playing clip keeps its old
+		// fade settings and volume, while a player reused from the idle queue takes the new ones.
 		if( bCreateNew ) {
 			//재생되는 소리는 무조건 새로 만든다.
 			SoundSource	source	= oneShotSoundList.Find( item => item.audio.clip == clip && item.audio.isPlaying == true );
@@ -929,6 +932,13 @@ public class SoundManager : MonoBehaviour {
 				if( oneShotSoundList[nUniqueID].audio.clip != clip ) {
 					oneShotSoundList[nUniqueID].audio.clip	= clip;
 				}
+
+				oneShotSoundList[nUniqueID].bPause		= false;
+				oneShotSoundList[nUniqueID].type		= soundType;
+				oneShotSoundList[nUniqueID].fadeType	= fadeType;
+				oneShotSoundList[nUniqueID].fadeTime	= time;
+				oneShotSoundList[nUniqueID].CurrentFadeTime	= 0.0f;
+				oneShotSoundList[nUniqueID].audio.volume	= ( fadeType == eFadeType.IN ) ? 0.0f : 1.0f;
 
 				oneShotSoundList[nUniqueID].audio.Play();
 
@@ -1052,7 +1062,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Destroys the tracked and one-shot player objects immediately. Afterwards the lists and the
+	/// Destroys the tracked, one-shot and multi player objects immediately. Afterwards the lists and the
 	/// tracked idle queue are null, so Init must run again before playing.
 	/// </summary>
 	public void Release() {
@@ -1077,15 +1087,32 @@ public class SoundManager : MonoBehaviour {
 			oneShotSoundList.Clear();
         }
 
+		if( multyPlayerList != null ) {
+			int nCount = multyPlayerList.Count;
+			for( int i = 0; i < nCount; ++i ) {
+				if( multyPlayerList[i].audio != null ) {
+					DestroyImmediate( multyPlayerList[i].audio.gameObject );
+				}
+			}
+			multyPlayerList.Clear();
+		}
+
         if( playerIdleQueue != null ) {
 			playerIdleQueue.Clear();
 		}
+		if( oneShotIdleQueue != null ) {
+			oneShotIdleQueue.Clear();
+		}
+		if( multyIdleQueue != null ) {
+			multyIdleQueue.Clear();
+		}
         // Setting these to null makes later calls that check the lists for null return early.
-        // Calls that don't check, such as PlayOneShotAudio's idle path, depend on Init having run
+        // Calls that don't check, such as FadeOneShot's new-player path, depend on Init having run
         // again.
         playerIdleQueue = null;
         soundPlayerList = null;
         oneShotSoundList = null;
+        multyPlayerList = null;
     }
 
 	/** 페이드 체크
