@@ -135,6 +135,12 @@ public class StageStepManager : MonoBehaviour {
 	void OnQuickPackageClose()
 	{
 		int index = stageStep.toggleButton.SelectedIndex;
+
+		//인덱스가 -1 이면 선택이 없는 것이니까....
+		if(index == -1) {
+			return;
+		}
+
 		int selectStage = index + 1;
 
 		DataManager dataMgr = DataManager.Instance;
