@@ -424,7 +424,7 @@ public class StoreCoverPopup : BasePopup
 
         if (PopupType == POPUPTYPE.CHARACTER || PopupType == POPUPTYPE.MAINCHARACTER || PopupType == POPUPTYPE.SUBCHARACTER)
         {
-            characterPopup.OnCancel();
+            if (characterPopup != null) characterPopup.OnCancel();
         }
         else if (PopupType == POPUPTYPE.UPGRADE)
         {
@@ -441,7 +441,9 @@ public class StoreCoverPopup : BasePopup
                 mainCharIndex = i;
             }
         }
-        MainMenuScene.Instance.indigator.RemoveIndigator();
+        // A pilot with no table row opened nothing, so SetIndigator added no dots to take away.
+        if (MainMenuScene.Instance.indigator.indigatorList.Contains(indigator))
+            MainMenuScene.Instance.indigator.RemoveIndigator();
         MainMenuScene.Instance.indigator.Render(mainCharIndex, count, UnitIndigator.INDI.CHARACTER);
     }
 
