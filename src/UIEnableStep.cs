@@ -25,7 +25,7 @@ public class UIEnableStep : BaseTutorialStep
             // Searching with inactive children included lets this branch find and re-enable an
             // object that GameObject.Find cannot see.
             var root = GameObject.Find(rootName);
-            Transform[] tms = root.GetComponentsInChildren<Transform>(true);
+            Transform[] tms = root != null ? root.GetComponentsInChildren<Transform>(true) : new Transform[0];
             GameObject o = null;
             for (int i = 0; i < tms.Length; i++)
             {
