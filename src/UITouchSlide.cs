@@ -166,9 +166,11 @@ public class UITouchSlide : MonoBehaviour
 				}
 			}
 		}
-		else if(_useFirstTouch == false)
+		else
 		{
-			_direction = Direction.NONE;
+			if(_useFirstTouch == false)
+				_direction = Direction.NONE;
+			_useFirstTouch = false;
 		}
 	}
 	#endregion
