@@ -31,7 +31,7 @@ public class UnitManager : MonoBehaviour
 
     /// <summary>
     /// Enemies waiting to leave the enemy list. LateUpdate drains it one per frame, so a removed
-    /// enemy stays in the list until its turn comes.
+    /// enemy stays in the list until its turn comes, or until CreateEnemy reuses it.
     /// </summary>
     private Queue<Enemy> enemysPool = new Queue<Enemy>();    //오브젝트 풀에서 사용할 적 리스트
     private int enemyIndex;      //적 인덱스 - 고유값
@@ -302,6 +302,9 @@ public class UnitManager : MonoBehaviour
     /// </summary>
     public void LoadProjectileResource (string prefabName)
     {
+        if (ProjectilePrefabs == null)
+            ProjectilePrefabs = new Dictionary<string, GameObject>();
+
         if (!ProjectilePrefabs.ContainsKey(prefabName))
         {
             string path = PROJECTILE_PREFAB_PATH + prefabName;
@@ -525,6 +528,7 @@ public class UnitManager : MonoBehaviour
             enemy = EnemyPool[info.Index].Dequeue();
             if (enemy != null)
             {
+                CancelPendingRemoval(enemy);
                 // A pooled enemy keeps its old component state. Only the info, the type and
                 // ReUse(level) refresh it.
                 enemy.EnemyInfo = info;
@@ -760,6 +764,9 @@ public class UnitManager : MonoBehaviour
     /// </summary>
     public void LoadItemResource ( string prefabName )
     {
+        if (ItemPrefabs == null)
+            ItemPrefabs = new Dictionary<string, GameObject>();
+
         if (ItemPrefabs.ContainsKey(prefabName))
             return;
 
@@ -998,6 +1005,19 @@ public class UnitManager : MonoBehaviour
 
     }
 
+    private void CancelPendingRemoval(Enemy enemy)
+    {
+        if (!enemysPool.Contains(enemy)) return;
+        int count = enemysPool.Count;
+        for (int i = 0; i < count; i++)
+        {
+            Enemy queued = enemysPool.Dequeue();
+            if (queued != enemy) enemysPool.Enqueue(queued);
+        }
+        if (UnitControlManager.Instance.EnemyList != null)
+            UnitControlManager.Instance.EnemyList.Remove(enemy);
+    }
+
     void RemoveBigEnemy(BigEnemy enemy)
     {
         if (enemy == null || UnitControlManager.Instance.BigEnemyList == null) return;
@@ -1077,11 +1097,11 @@ public class UnitManager : MonoBehaviour
         if (UnitControlManager.Instance.ProjectileList.Count == 0) return;
         foreach (Projectile projectile in UnitControlManager.Instance.ProjectileList)
         {
-            if ( projectile == null || projectile.projectileCreateType != eProjectileCreateType.SKILLEFFECT ||
-                 projectile.projectileCreateType != eProjectileCreateType.SKILLEFFECT_KILL ||
-                 projectile.projectileCreateType != eProjectileCreateType.SKILLEFFECT_EFFECT ||
-                 projectile.projectileCreateType != eProjectileCreateType.SKILLEFFECT_TARGET ||
-                 projectile.projectileCreateType != eProjectileCreateType.SKILLEFFECT_KILL_NONETARGET) continue;
+            if ( projectile == null || projectile.projectileCreateType == eProjectileCreateType.SKILLEFFECT ||
+                 projectile.projectileCreateType == eProjectileCreateType.SKILLEFFECT_KILL ||
+                 projectile.projectileCreateType == eProjectileCreateType.SKILLEFFECT_EFFECT ||
+                 projectile.projectileCreateType == eProjectileCreateType.SKILLEFFECT_TARGET ||
+                 projectile.projectileCreateType == eProjectileCreateType.SKILLEFFECT_KILL_NONETARGET) continue;
 
             if (projectile.gameObject.activeSelf)    //활성화 상태이면 비활성화 처리
                 projectile.ForceDie();
