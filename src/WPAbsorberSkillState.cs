@@ -134,7 +134,7 @@ public class WPAbsorberSkillState  : TSkillState<eSKILL>
 		__actState = eWP_ABSORBER_STATE.ENTER;
 
 		__curSlotPos = UnitControlManager.Instance.AddWeapon.transform.localPosition;
-		// Added back to each catch target's z in ActSkill, so caught bullets end at the weapon's
+		// Used as each catch target's z in ActSkill, so caught bullets end at the weapon's
 		// world depth less the offset's z.
 		__bulletOffsetZ = UnitControlManager.Instance.AddWeapon.transform.position.z - __wpAbsorberOffset.z;
 
@@ -265,6 +265,7 @@ public class WPAbsorberSkillState  : TSkillState<eSKILL>
 				}
 				__actEffect[i].SetFire(false);
 				__actEffect[i].Release();
+				__actEffect[i] = null;
 			}
 
 			__actState = eWP_ABSORBER_STATE.RETURN;
@@ -323,14 +324,14 @@ public class WPAbsorberSkillState  : TSkillState<eSKILL>
 
 				Vector3 _frompos = bullet.transform.position;
 				Vector3 _topos = UnitControlManager.Instance.AddWeapon.leftAnimController.transform.position;
-				_topos.z += __bulletOffsetZ;
+				_topos.z = __bulletOffsetZ;
 
 				// 거리 밖이면 우측 파츠 좌표로 계산해본다
 				if(__wpAbsorberRadius < Vector3.Distance(_frompos, _topos))
 				{
 					// 우측
 					_topos = UnitControlManager.Instance.AddWeapon.rightAnimController.transform.position;
-					_topos.z += __bulletOffsetZ;
+					_topos.z = __bulletOffsetZ;
 				}
 
 				if (__wpAbsorberRadius >= Vector3.Distance(_frompos, _topos))
