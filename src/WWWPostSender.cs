@@ -27,12 +27,12 @@ public class WWWPostSender
 		WWWForm form = new WWWForm();
 		form.AddField( "data", json );
 		var www = new WWW( url, form );
-		sendQueue.AddLast( eType );
+		LinkedListNode< eGameProtocol > node = sendQueue.AddLast( eType );
 		yield return www;
 
 		// Waits until every earlier request of this sender has been handled, so a fast reply never
 		// overtakes a slow one.
-		while ( sendQueue.First.Value != eType )
+		while ( sendQueue.First != node )
 		{
 			yield return 0;
 		}
