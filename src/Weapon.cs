@@ -1033,7 +1033,8 @@ public class Weapon : MonoBehaviour
             // This reads wData.level, so it must run after CreateWeapon has set wData.
             // InitInstance calls it before that, while slotInfoCount is still 0, so the loop does
             // nothing then.
-            projectileSlotData[i].CurrentTime = projectileSlotData[i].fireSpeed[(wData.level - 1)];
+            if (wData.level <= projectileSlotData[i].fireSpeed.Length)
+                projectileSlotData[i].CurrentTime = projectileSlotData[i].fireSpeed[(wData.level - 1)];
             projectileSlotData[i].CurrentSkipTime = 0.0f;
             projectileSlotData[i].CurrentShotCount = 0;
             projectileSlotData[i].CurrentDelayTime = 0.0f;
