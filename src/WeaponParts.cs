@@ -453,7 +453,7 @@ public class WeaponParts : BaseUnit
             weapon[i] = unitManagerInstance.CreateWeapon(tempWeapon);
 
 
-            if (weapon == null)
+            if (weapon[i] == null)
             {
                 return;
             }
