@@ -138,7 +138,7 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
                 TargetHeightPos = PlayerPosition.y;
                 if (UnitControlManager.Instance != null && UnitControlManager.Instance.MainCharacter != null)
                 {
-                    TargetHeightPos = UnitControlManager.Instance.MainCharacter.transform.position.y;
+                    TargetHeightPos = Mathf.Max(PlayerPosition.y, UnitControlManager.Instance.MainCharacter.transform.position.y);
                 }
 
                 Vector3 pos = new Vector3();

@@ -18,6 +18,11 @@ namespace UnityEngine
             return Math.Abs(value);
         }
 
+        public static float Max(float a, float b)
+        {
+            return a > b ? a : b;
+        }
+
         public static float Atan2(float y, float x)
         {
             return (float)Math.Atan2(y, x);
