@@ -11,7 +11,8 @@ namespace Game.Tests
         // while it runs the boss shows what the pattern does (parts or the boss play its animation,
         // its weapons are equipped, it moves, shoots or summons), and at its end UseSkillend hands
         // the boss back to its AI (UseSkill false, Move true). WidleBeetle's grenade bursts come
-        // 0.3 s apart, eleven of them.
+        // 0.3 s apart, eleven of them. The rushes end at a low frame rate too (timeScale 4 gives
+        // fifteen frames a second), and BattleShip's summons when one hatch is destroyed.
         [Theory]
         [InlineData(18, "part:LegAttack1")]   // Kraken
         [InlineData(19, "equip:0")]
@@ -27,10 +28,12 @@ namespace Game.Tests
         [InlineData(32, "fire:4")]
         [InlineData(53, "fire:4")]
         [InlineData(33, "move")]
+        [InlineData(33, "move", 0f, 4f)]
         [InlineData(35, "equip:1")]           // GiantMantis
         [InlineData(36, "equip:4")]
         [InlineData(37, "equip:5")]
         [InlineData(38, "move")]
+        [InlineData(38, "move", 0f, 4f)]
         [InlineData(44, "equip:0")]           // WidleBeetle
         [InlineData(45, "equip:3")]
         [InlineData(46, "hurt", 3.3f)]
@@ -40,8 +43,9 @@ namespace Game.Tests
         [InlineData(63, "boss:CannonTransform")]
         [InlineData(64, "summon")]
         [InlineData(65, "summon")]
+        [InlineData(65, "summon", 0f, 1f, 26)]
         [InlineData(68, "shot")]
-        public void BossPatternRunsFromCallUseSkillToUseSkillend(int state, string shows, float lasts = 0)
+        public void BossPatternRunsFromCallUseSkillToUseSkillend(int state, string shows, float lasts = 0, float timeScale = 1, int lostPart = -1)
         {
             BossPrefab(100 + state);
             Phase("Phase1", Enemies(1));
@@ -55,7 +59,9 @@ namespace Game.Tests
             bool saw = false;
             float start = Time.time;
 
+            Time.timeScale = timeScale;
             boss.CallUseSkill();
+            if (lostPart >= 0) boss.EnemyPartsRelease(lostPart);
             Assert.True(boss.BuseSkill);
             Assert.True(boss.CheckSkill((eSKILL)state));
             Assert.True(Host.RunUntil(() => { saw |= seen(); return !boss.CheckSkill((eSKILL)state); }, 900));

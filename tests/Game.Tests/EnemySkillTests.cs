@@ -105,6 +105,9 @@ namespace Game.Tests
             Assert.False(part.skillInfo.actSkill);
             Assert.True(part.Move);
             Assert.NotEqual(new Vector3(0, 150, 0), part.transform.localPosition);
+            var next = new System.Collections.Generic.HashSet<Projectile>();
+            for (int i = 0; i < 40; i++) next.Add(UnitManager.Instance.CreateProjectile(new Projectile.InitData { prefabName = "Bullet" }));
+            Assert.Equal(40, next.Count);                   // its effects went back to the pool once each
         }
 
         /// The weapon part prefab of st_weapon_parts row 1, with its absorber skill (row 169).

@@ -121,7 +121,6 @@ namespace Game.Tests
             });
             Popup<UpgradePopup>("Upgrade", p =>
             {
-                p.packageGoods.imgSprite = null; // the upgrade popup's goods buttons show no banner
                 p.upgradeMgr.materialMgr.accountMaterialList = new AccountMaterial[4];
                 for (int i = 0; i < 4; i++)
                 {

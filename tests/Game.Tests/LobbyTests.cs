@@ -142,6 +142,10 @@ namespace Game.Tests
             map.toggleButton.SelectedIndex = 1;
             lobby.stageStepManager.SendMessage("OnStageStep");
             Assert.Equal(2, DataManager.Instance.GetInGameData.stageSelectIndex);
+
+            map.toggleButton.SelectedIndex = -1;           // the quick package closes with no stage picked
+            lobby.stageStepManager.SendMessage("OnQuickPackageClose");
+            Assert.Equal(2, DataManager.Instance.GetInGameData.stageSelectIndex);
         }
 
         [Fact]
@@ -169,6 +173,28 @@ namespace Game.Tests
             Assert.Equal("GameScene", Application.loadedLevelName);
         }
 
+        // An owned item costs no jewels, so it is chosen with none left.
+        [Fact]
+        public void J14_AnOwnedItemIsChosenWithNoJewels()
+        {
+            Host.RegisterScene("GameScene", () => { });
+            Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 0; a.itemData.shopItem[0].Value = 1; });
+            OpenStageMap();
+            lobby.stageStepManager.stageStep.toggleButton.SelectedIndex = 0;
+            lobby.stageStepManager.SendMessage("OnStageStep");
+            lobby.stageStepManager.lineEffect.SendMessage("OnLineEffectActive");
+            ItemControl items = Open<ItemControl>("ItemShop");
+
+            items.toggleGroup.SelectedIndex = 0;
+            Click(items, "OnSkillButtonDown");
+            Click(items, "OnGameStart");
+            Host.Step(3);
+
+            Assert.Equal(new[] { 43 }, DataManager.Instance.GetInGameData.buyItemList);
+            Assert.Equal(0u, Saved().itemData.shopItem[0].Value);
+            Assert.Equal(0u, Saved().jewel.Value);
+        }
+
         [Fact]
         public void J15_JewelShopUnpaidShowsTheFailureAndGrantsNothingThePaidAnswerGrantsAndSaves()
         {
@@ -184,6 +210,8 @@ namespace Game.Tests
             Assert.Equal("결제 실패", Open<DefaultPopup>("Default").textList[2].textArray[0].text);
             Assert.Equal(150000u, Account.jewel.Value);
             Assert.Equal("", PlayerPrefs.GetString("AccountData"));
+            Assert.Equal(-1, shop.jewelToggle.SelectedIndex);
+            shop.OnJewelBuy();                             // Buy again with no pack picked: nothing happens
 
             shop.jewelToggle.SelectedIndex = 0;
             GallenexMgr.Instance.OnSuccess("{\"iq\":101,\"b\":\"\",\"c\":\"\"}");

@@ -94,5 +94,28 @@ namespace Game.Tests
             Wait(() => got.Count == 2);
             Assert.Null(got[1]);
         }
+
+        // Two requests of one protocol: the reply to the later one, though it comes first, waits
+        // for the earlier one's.
+        [Fact]
+        public void RepliesOfOneProtocolComeInSendOrder()
+        {
+            var slow = new TcpListener(IPAddress.Loopback, 0);
+            slow.Start();
+            var answer = new Thread(() => { using (slow.AcceptTcpClient()) Thread.Sleep(500); });   // then closes: no reply
+            answer.Start();
+            NetworkManager manager = Make<NetworkManager>("NetworkManager");
+            manager.Init();
+            var got = new List<PK_Base>();
+            manager.AddPacketReceiver(eGameProtocol.CREATE_ACCOUNT, got.Add);
+
+            manager.Send(eGameProtocol.CREATE_ACCOUNT, "{}", "http://127.0.0.1:" + ((IPEndPoint)slow.LocalEndpoint).Port);
+            manager.Send(eGameProtocol.CREATE_ACCOUNT, "{}", address);
+            Wait(() => got.Count == 2);
+            Assert.Null(got[0]);
+            Assert.IsType<PK_CreateAccount>(got[1]);
+            answer.Join();
+            slow.Stop();
+        }
     }
 }

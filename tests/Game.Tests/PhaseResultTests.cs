@@ -21,6 +21,9 @@ namespace Game.Tests
             Assert.Equal(1, play.excellentCount);
             Assert.True(RunPaced(() => !game.phaseResultUI.gameObject.activeSelf, 600));   // the bonus counts on the wall clock
             Assert.Equal(50 + 50 * 3, play.gainScore);     // phase score times the combo of 3
+
+            game.phaseResultUI.Show(GlobalData.eStageClearGrade.MISS, 0, 1);   // a phase with no kill
+            Assert.Equal("0", game.phaseResultUI.killCountText.text);
         }
     }
 }

@@ -8,20 +8,31 @@ namespace Game.Tests
     public class PilotSkillTests : EngineTest
     {
         // J28: the skill button uses the main pilot's skill while a chain step is filled; it
-        // damages the enemy on screen, and the button is refused while the cooldown runs. With no
-        // step left, the buy button opens SkillPurchase, which buys three steps for jewels and saves.
+        // damages the enemy on screen and clears the shots there but leaves skill effects to their
+        // skills, and the button is refused while the cooldown runs. With no step left, the buy
+        // button opens SkillPurchase, which buys three steps for jewels and saves.
         [Fact]
         public void SkillButtonUsesThePilotSkillOnceACooldownAndBuyRefillsTheChain()
         {
             Character main = GameScene(mainSkill: 1);
             Enemy enemy = NewEnemy(new Vector3(0, 100, 0), 1000);
             ChainUI chain = UnitControlManager.Instance.chainUI;
+            StageFixtures.ProjectilePrefab("Ball", 5);
+            Projectile shot = UnitManager.Instance.CreateProjectile(new Projectile.InitData { prefabName = "Ball", owner = enemy });
+            Projectile effect = UnitManager.Instance.CreateProjectile(new Projectile.InitData { prefabName = "Ball" });
+            effect.projectileCreateType = eProjectileCreateType.SKILLEFFECT;
+            shot.SetFire(true);
+            effect.SetFire(true);
+            shot.transform.position = effect.transform.position = new Vector3(300, 700, 0);
             Host.Step();
             int life = enemy.GetGameInfo.life;
+            Assert.True(shot.gameObject.activeSelf);
 
             chain.skillBtn.SimulateClick();
             Host.Step();
             Assert.True(main.CheckSkill(eSKILL.LIONVOICE));
+            Assert.False(shot.gameObject.activeSelf);
+            Assert.True(effect.gameObject.activeSelf);
             Assert.True(chain.CoolTime > 0);
             Assert.True(Host.RunUntil(() => !main.CheckSkill(eSKILL.LIONVOICE), 300));
             Assert.True(enemy.GetGameInfo.life < life);

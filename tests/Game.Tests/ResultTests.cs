@@ -18,9 +18,13 @@ namespace Game.Tests
             account.myPurchase.Value = 10000;
             uint jewels = account.jewel.Value;
             play.gainJewel = 5;
+            game.resultUI.retryBtn.SetActive(false);       // as a boss raid result at its limit leaves it
+            game.resultUI.disableRetry.SetActive(true);
 
             UnitControlManager.Instance.EnemyList.First.Value.HarmDamage(1000);
             Assert.True(Host.RunUntil(() => game.rewardPopup.gameObject.activeSelf, 3000));
+            Assert.True(game.resultUI.retryBtn.activeSelf);
+            Assert.False(game.resultUI.disableRetry.activeSelf);
             Assert.Equal(2u, account.level.Value);        // 98 + 3 exp passes the 100 of level 1
             Assert.Equal(jewels + 5 * 2 + 500, account.jewel.Value);
             Assert.Equal(1u, account.clearStageIndex.Value);

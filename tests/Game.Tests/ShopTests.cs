@@ -48,6 +48,24 @@ namespace Game.Tests
             Assert.Empty(DataManager.Instance.GetInGameData.buyItemList);
         }
 
+        // An owned item costs no jewels, so it is chosen past what the balance covers.
+        [Fact]
+        public void AnOwnedItemIsChosenPastTheBalance()
+        {
+            GameSceneManager game = StageOwningNoShopItem();
+            AccountData.AccountDataInfo account = DataManager.Instance.GetAccountData;
+            account.jewel.Value = 350;
+            account.itemData.shopItem[2].Value = 1;
+            Popup<PropertyStorePopup>("PropertyShop");
+
+            game.OnGameShopBtnDown();
+            Choose(game.gameStoreUI, 1, 2);
+            game.gameStoreUI.OnGameStart();
+            Assert.Equal(350u - 200, account.jewel.Value);
+            Assert.Equal(0u, account.itemData.shopItem[2].Value);
+            Assert.Equal(new[] { 44, 45 }, DataManager.Instance.GetInGameData.buyItemList);
+        }
+
         /// A stage started with none of the shop's three items owned.
         static GameSceneManager StageOwningNoShopItem()
         {

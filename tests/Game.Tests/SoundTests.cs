@@ -69,6 +69,14 @@ namespace Game.Tests
             Host.RunSeconds(3.2f);
             Assert.Equal(0, sound.PlayMultyAudio("Engine", 0f));
             Assert.Single(manager.multyPlayerList);
+
+            // Released and set up again (as the next game scene does), the pools start empty.
+            Host.RunSeconds(2.5f);
+            manager.Release();
+            sound.Init();
+            sound.PlayOneShotAudio("Beep");
+            Assert.Single(manager.oneShotSoundList);
+            Assert.Equal(0, sound.PlayMultyAudio("Engine", 0f));
         }
 
         [Fact]

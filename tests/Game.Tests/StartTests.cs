@@ -140,6 +140,7 @@ namespace Game.Tests
             steps.SetActive(false);
             steps.AddComponent<WaitTutorialStep>().time = 0.5f;
             steps.AddComponent<AddItemStep>();
+            steps.AddComponent<UIEnableStep>().rootName = "NoSuchRoot";   // a root not in the scene: the step just ends
             steps.AddComponent<StopStep>().stop = false;
             tutorial.tutorialList = new List<GameTutorial.Tutorial> { new GameTutorial.Tutorial { tutorialName = "Tutorial01", stepObject = steps } };
             uint items = Account.itemData.shopItem[0].Value;

@@ -19,7 +19,7 @@ namespace Game.Tests
         {
             new GameObject("GameTimer").AddComponent<GameTimer>();
             PathManager paths = new GameObject("PathManager").AddComponent<PathManager>();
-            paths.pathList.Add(NewPath("Path1", new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 50, 0), new Vector3(0, 100, 0), new Vector3(0, 100, 0)));
+            paths.pathList.Add(NewPath("Path1", new Vector3(0, 0, 0), new Vector3(0, 50, 0), new Vector3(0, 100, 0)));
             paths.pathList.Add(NewPath("Path2", new Vector3(40, 100, 0)));
 
             StateManager manager = NewStateManager();
@@ -92,6 +92,16 @@ namespace Game.Tests
             Host.ClickGUI("Remove");
             Host.Step(2);
             Assert.Equal(0, machine.GetStateCount());
+
+            Host.ClickGUI("State Start");
+            Host.Step(2);
+            machine.RemoveGroup("StateTest");
+            machine.AddGroup("StateTest");                 // asked back within the same frame: it plays on
+            Host.Step(2);
+            Assert.Equal(1, machine.GetStateCount());
+            Assert.True(machine.FindStateGroup("StateTest").enabled);
+            Host.ClickGUI("Remove");
+            Host.Step(2);
 
             Host.ClickGUI("State Start");
             Host.Step(2);
