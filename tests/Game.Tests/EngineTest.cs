@@ -18,6 +18,7 @@ namespace Game.Tests
             Host.SetDataPath(folder);
             Host.SetPlayerPrefsFile(Path.Combine(folder, "PlayerPrefs.json"));
             Host.Reset();
+            GameTimer.Pause = false;                       // the game's clock is static: a test may end paused
         }
 
         public virtual void Dispose()
