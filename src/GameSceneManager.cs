@@ -798,7 +798,8 @@ public class GameSceneManager : MonoBehaviour
 	
 	public void ShowResultUI()
 	{
-		if (resultUI.gameObject.activeSelf)
+		// Dying after the clear result has started leaves the clear result in place.
+		if (resultUI.gameObject.activeSelf || stageEnd)
 			return;
 		StartCoroutine(ResultUI());
 	}
@@ -985,7 +986,7 @@ public class GameSceneManager : MonoBehaviour
 		UpdataCharacterPosY();
 		UpdataAddWeaponPos();
 		// Once both axes are done, the add weapon is held at the character's slot every frame.
-		if (dirX == 0 && dirY == 0 && unitControlManager.AddWeapon != null)
+		if (dirX == 0 && dirY == 0 && unitControlManager.AddWeapon != null && unitControlManager.MainCharacter.addWeaponSlot != null)
 		{
 			unitControlManager.AddWeapon.transform.position = unitControlManager.MainCharacter.addWeaponSlot.position;
 		}
@@ -1294,7 +1295,7 @@ public class GameSceneManager : MonoBehaviour
 	void OnStageClear()
 	{
 		// Clearing the stage after the fail result has started leaves the fail result in place.
-		if (resultUI.gameObject.activeSelf)
+		if (resultUI.gameObject.activeSelf || stageEnd)
 			return;
 		StartCoroutine(ResultUI(true));
 	}

@@ -19,7 +19,7 @@ namespace Game.Tests
         {
             new GameObject("GameTimer").AddComponent<GameTimer>();
             PathManager paths = new GameObject("PathManager").AddComponent<PathManager>();
-            paths.pathList.Add(NewPath("Path1", new Vector3(0, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 50, 0), new Vector3(0, 100, 0), new Vector3(0, 100, 0)));
+            paths.pathList.Add(NewPath("Path1", new Vector3(0, 0, 0), new Vector3(0, 50, 0), new Vector3(0, 100, 0)));
             paths.pathList.Add(NewPath("Path2", new Vector3(40, 100, 0)));
 
             StateManager manager = NewStateManager();
@@ -95,6 +95,16 @@ namespace Game.Tests
 
             Host.ClickGUI("State Start");
             Host.Step(2);
+            machine.RemoveGroup("StateTest");
+            machine.AddGroup("StateTest");                 // asked back within the same frame: it plays on
+            Host.Step(2);
+            Assert.Equal(1, machine.GetStateCount());
+            Assert.True(machine.FindStateGroup("StateTest").enabled);
+            Host.ClickGUI("Remove");
+            Host.Step(2);
+
+            Host.ClickGUI("State Start");
+            Host.Step(2);
             playing = machine.FindStateGroup("StateTest");
             Host.ClickGUI("Release");
             Host.Step(2);
@@ -132,7 +142,8 @@ namespace Game.Tests
             Host.Step();
             Assert.Equal(new Vector3(100, 400, 0), enemy.transform.position);
             Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(100, 300, 0), 30));
-            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(150, 300, 0), 60));
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(100, 200, 0), 30));
+            Assert.True(Host.RunUntil(() => enemy.transform.position == new Vector3(200, 200, 0), 60));
         }
     }
 }
