@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class BossSkillTests : EngineTest
     {
-        // J30: a boss pattern, picked by the AI's "skillIndex" value, runs from Boss.CallUseSkill:
+        // A boss pattern, picked by the AI's "skillIndex" value, runs from Boss.CallUseSkill:
         // while it runs the boss shows what the pattern does (parts or the boss play its animation,
         // its weapons are equipped, it moves, shoots or summons), and at its end UseSkillend hands
         // the boss back to its AI (UseSkill false, Move true). WidleBeetle's grenade bursts come

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// J32: the debug scenes, from their Awake and their buttons (TestMachine's in StateMachineTests).
+    /// The debug scenes, from their Awake and their buttons (TestMachine's in StateMachineTests).
     public class DebugSceneTests : EngineTest
     {
         [Fact]

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// J34: HFEffectManager, HFAutoRelease, HFBillboard. J35: LogManager.
+    /// HFEffectManager, HFAutoRelease, HFBillboard; LogManager.
     public class EffectAndLogTests : EngineTest
     {
         [Fact]

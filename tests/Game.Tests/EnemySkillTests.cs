@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class EnemySkillTests : EngineTest
     {
-        // J30: an enemy whose row names a trigger skill takes it at spawn (SetSkill); the trigger
+        // An enemy whose row names a trigger skill takes it at spawn (SetSkill); the trigger
         // then acts through BuffState as the enemy is hit (suicide, split, shield, bomber cross)
         // or through ActSkillTimer once shown for its run time (body rush, also on a big enemy):
         // the effect is seen, and the state that acts ends (not running, its buff gone).
@@ -49,7 +49,7 @@ namespace Game.Tests
             if (shows == "rush") Assert.False(unit.gameObject.activeSelf);
         }
 
-        // J30 guided rush: a phase's GuidBodyRushAction, beside the create action that made its
+        // Guided rush: a phase's GuidBodyRushAction, beside the create action that made its
         // enemy, starts GUID_BODY_RUSH: after its delay the enemy turns to the pilot and dashes at
         // it, and at the end of its run it is taken out (ForceDieByTimeLimit).
         [Fact]
@@ -78,7 +78,7 @@ namespace Game.Tests
             Assert.False(rusher.gameObject.activeSelf);
         }
 
-        // J30 WP absorber: the main pilot's weapon part, its skill timer run out while attacking
+        // WP absorber: the main pilot's weapon part, its skill timer run out while attacking
         // (CheckActSkillTime), starts WPAbsorberSkillState: the part moves out to its offset, draws
         // in an enemy shot within reach and destroys it, then comes back, and the state ends,
         // handing the part its movement back.

@@ -6,7 +6,7 @@ namespace Game.Tests
 {
     public class ItemSkillTests : EngineTest
     {
-        // J29: an item or store skill row used on the main pilot runs through its SkillFSM state:
+        // An item or store skill row used on the main pilot runs through its SkillFSM state:
         // what the state changes shows while it runs (a timed one for its run time of 1 s) and is
         // undone at its end, where it has one.
         [Theory]

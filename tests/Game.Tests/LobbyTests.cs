@@ -6,7 +6,7 @@ namespace Game.Tests
     public class LobbyTests : LobbyTest
     {
         [Fact]
-        public void J7_MainMenuStartOpensThePackageStoreAndShowsPilotsLevelAndJewels()
+        public void MainMenuStartOpensThePackageStoreAndShowsPilotsLevelAndJewels()
         {
             Lobby(a => { a.level.Value = 2; a.jewel.Value = 4321; });
 
@@ -20,7 +20,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J8_SlideToAnOwnedPilotAndEquipItAsMainEmptiesTheSubSlotThatHeldIt()
+        public void SlideToAnOwnedPilotAndEquipItAsMainEmptiesTheSubSlotThatHeldIt()
         {
             Lobby(a => { a.AddCharacterList(2); a.SaveMainCharacterSlot(1); a.SaveSubCharacterSlot(2); });
 
@@ -34,7 +34,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_BuyAPilotWithJewelsTooFewOpenTheJewelShop()
+        public void BuyAPilotWithJewelsTooFewOpenTheJewelShop()
         {
             UnitPrefabs();
             Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 2999; });
@@ -57,7 +57,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_UpgradeTakesJewelsAndBothMaterialsAndAddsAStarAndIsRefusedWithoutMaterials()
+        public void UpgradeTakesJewelsAndBothMaterialsAndAddsAStarAndIsRefusedWithoutMaterials()
         {
             Lobby(a => a.SaveMainCharacterSlot(1));
             lobby.upperViewManager.packageStoreBtn.OnUpgradeButtonClick();
@@ -81,7 +81,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_BuyAMaterialWithJewels()
+        public void BuyAMaterialWithJewels()
         {
             Lobby(a => a.SaveMainCharacterSlot(1));
             lobby.upperViewManager.packageStoreBtn.OnUpgradeButtonClick();
@@ -94,7 +94,7 @@ namespace Game.Tests
         }
     
         [Fact]
-        public void J12_WeaponPartsBrowseEquipAnOwnedPartAndBuyTheNextWithJewels()
+        public void WeaponPartsBrowseEquipAnOwnedPartAndBuyTheNextWithJewels()
         {
             UnitPrefabs();
             Lobby(a => { a.SaveMainCharacterSlot(1); a.AddWeaponPartsList(1); });
@@ -117,7 +117,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_StageMapSelectsAClearedOrNextStageNotALockedOneAndPaysTheBossRaidReward()
+        public void StageMapSelectsAClearedOrNextStageNotALockedOneAndPaysTheBossRaidReward()
         {
             Lobby(a =>
             {
@@ -149,7 +149,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_PreGameItemsUseOwnedItemsThenJewelsFillTheBuyListSaveAndLoadTheGame()
+        public void PreGameItemsUseOwnedItemsThenJewelsFillTheBuyListSaveAndLoadTheGame()
         {
             Host.RegisterScene("GameScene", () => { });
             Lobby(a => { a.SaveMainCharacterSlot(1); a.itemData.shopItem[1].Value = 0; a.itemData.shopItem[2].Value = 0; });
@@ -175,7 +175,7 @@ namespace Game.Tests
 
         // An owned item costs no jewels, so it is chosen with none left.
         [Fact]
-        public void J14_AnOwnedItemIsChosenWithNoJewels()
+        public void AnOwnedItemIsChosenWithNoJewels()
         {
             Host.RegisterScene("GameScene", () => { });
             Lobby(a => { a.SaveMainCharacterSlot(1); a.jewel.Value = 0; a.itemData.shopItem[0].Value = 1; });
@@ -196,7 +196,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_JewelShopUnpaidShowsTheFailureAndGrantsNothingThePaidAnswerGrantsAndSaves()
+        public void JewelShopUnpaidShowsTheFailureAndGrantsNothingThePaidAnswerGrantsAndSaves()
         {
             Lobby();
             lobby.upperViewManager.property.OnAccountJewel();
@@ -220,7 +220,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_PaidStageUnlockIsRefusedUnpaidAndOpensTheStageWhenPaid()
+        public void PaidStageUnlockIsRefusedUnpaidAndOpensTheStageWhenPaid()
         {
             Lobby(a => { a.SaveMainCharacterSlot(1); a.SaveClearStageIndex(1); a.SaveStageScore(1, 500, 2); });
             OpenStageMap();
@@ -239,7 +239,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_PackageAndBossRaidRetryUnpaidShowTheFailureAndGrantNothingPaidGrantAndSave()
+        public void PackageAndBossRaidRetryUnpaidShowTheFailureAndGrantNothingPaidGrantAndSave()
         {
             Lobby(a =>
             {
@@ -278,7 +278,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_BossRaidShowsAttemptsPointsAndGradeAndResetsOnANewDay()
+        public void BossRaidShowsAttemptsPointsAndGradeAndResetsOnANewDay()
         {
             Lobby(a =>
             {
@@ -303,7 +303,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_StoreCoverShowsTheOwnedPilotsStarsTheUnownedOneDimmedAndThePackageBanner()
+        public void StoreCoverShowsTheOwnedPilotsStarsTheUnownedOneDimmedAndThePackageBanner()
         {
             UnitPrefabs();
             Lobby(a => { a.SaveMainCharacterSlot(1); a.FindCharacter(1).power.Value = 1; });

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// J31: NetworkTest and NetworkManager against the game server stand-in, started as its own process.
+    /// NetworkTest and NetworkManager against the game server stand-in, started as its own process.
     public class NetworkTests : EngineTest
     {
         readonly Process server;

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class PilotSkillTests : EngineTest
     {
-        // J28: the skill button uses the main pilot's skill while a chain step is filled; it
+        // The skill button uses the main pilot's skill while a chain step is filled; it
         // damages the enemy on screen and clears the shots there but leaves skill effects to their
         // skills, and the button is refused while the cooldown runs. With no step left, the buy
         // button opens SkillPurchase, which buys three steps for jewels and saves.
@@ -60,7 +60,7 @@ namespace Game.Tests
             Assert.True(Host.RunUntil(() => !GameTimer.Pause, 300));
         }
     
-        // J28 (J27's projectile moves): on a stage, each other pilot's skill (the pilot row's main
+        // On a stage, each other pilot's skill (the pilot row's main
         // skill), used from the skill button, runs through SkillFSM to its end and hits or kills the
         // enemy beyond the gun's reach: GuiltyDragon itself, the others through their projectile
         // prefabs, which fly straight up (ProjectileChangeMove) or home in on their target

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// J33: SoundManager through GameSound, and SetPlayMultySound.
+    /// SoundManager through GameSound, and SetPlayMultySound.
     public class SoundTests : EngineTest
     {
         [Fact]

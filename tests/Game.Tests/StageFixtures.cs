@@ -11,7 +11,7 @@ namespace Game.Tests
     /// game scene's managers and UI, and the stage, phase, unit, weapon, projectile and item prefabs.
     public static class StageFixtures
     {
-        // Layers of the prefabs (eUnitType numbering, GAPS.md).
+        // Layers of the prefabs (eUnitType numbering).
         public const int PlayerLayer = 10, EnemyLayer = 12, BossLayer = 15, ItemCatchLayer = 20;
 
         /// Sets a component's inspector references that are still empty to new child objects of

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// J1-J6: the start, the title, attendance, the tutorial and the support menu.
+    /// The start, the title, attendance, the tutorial and the support menu.
     public class StartTests : EngineTest
     {
         static AccountData.AccountDataInfo Account { get { return DataManager.Instance.GetAccountData; } }
@@ -55,7 +55,7 @@ namespace Game.Tests
             Assert.NotEqual("TitleScene", Application.loadedLevelName);
         }
 
-        // J1: the splash logo fades in from transparent, then out, before the title.
+        // The splash logo fades in from transparent, then out, before the title.
         [Fact]
         public void TheSplashLogoFadesInThenOutBeforeTheTitle()
         {

@@ -8,7 +8,7 @@ namespace Game.Tests
 {
     public class StateMachineTests : EngineTest
     {
-        // J27, J32: TestMachine's "State Start" plays the pooled group "StateTest" under its
+        // TestMachine's "State Start" plays the pooled group "StateTest" under its
         // machine: its root state sets a value and moves the unit along a path; once there, the
         // child whose conditions pass (value compare on the button's TestValue, dice, method call;
         // not the hit count) sets an animator trigger and moves the unit linearly to a second path;
@@ -114,7 +114,7 @@ namespace Game.Tests
             Assert.NotSame(manager.GetStateGroup("StateTest"), manager.GetStateGroup("StateTest"));
         }
 
-        // J27: an enemy's AI group with the paths of its PathSystem (SetStateMachineByPath, as a
+        // An enemy's AI group with the paths of its PathSystem (SetStateMachineByPath, as a
         // summon gets them) moves it along the first path by time (CharacterMove), then along the
         // second as offsets from where it stands (SummonEnemyMove); both pick points by FSM.Util.
         [Fact]
