@@ -28,16 +28,16 @@ public class BattleShipFrontReadyState : TSkillState<eSKILL>
         base.BeginState();
 
 
-        DataTable.ST_SKILL m_skill = (DataTable.ST_SKILL)m_arg[0];
+        DataTable.ST_SKILL skill = (DataTable.ST_SKILL)m_arg[0];
 
-        if (m_skill == null || UnitControlManager.Instance.CurrentBoss == null)
+        if (skill == null || UnitControlManager.Instance.CurrentBoss == null)
         {
             EndState();
             return;
         }
 
 
-        _ActTime = m_skill.CastingTime;
+        _ActTime = skill.CastingTime;
         _Time = 0;
 
         _Stage1 = false;

@@ -18,16 +18,16 @@ public class BattleShipMiddleReadyState : TSkillState<eSKILL>
         base.BeginState();
 
 
-        DataTable.ST_SKILL m_skill = (DataTable.ST_SKILL)m_arg[0];
+        DataTable.ST_SKILL skillData = (DataTable.ST_SKILL)m_arg[0];
 
-        if (m_skill == null || UnitControlManager.Instance.CurrentBoss == null)
+        if (skillData == null || UnitControlManager.Instance.CurrentBoss == null)
         {
             EndState();
             return;
         }
 
 
-        _ActTime = m_skill.CastingTime;
+        _ActTime = skillData.CastingTime;
         _Time = 0;
 
 

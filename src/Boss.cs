@@ -1327,8 +1327,9 @@ public class Boss : BaseUnit
     #region Trigger
     /// <summary>
     /// Projectiles on the player-attack layer are ignored; only the player's body takes contact
-    /// damage. The skill collider deals skill damage, and skill state 47 also stuns the player for
-    /// Arg2[0] seconds. Body contact deals attack power once, however many colliders are enabled.
+    /// damage. The skill collider deals skill damage, and skill state WILDBEETLE_04 also stuns the
+    /// player for Arg2[0] seconds. Body contact deals attack power once, however many colliders are
+    /// enabled.
     /// </summary>
     void OnTriggerEnter2D (Collider2D other)
     {
@@ -1352,9 +1353,9 @@ public class Boss : BaseUnit
             !unitControlManagerInstance.MainCharacter.ActSkill)
         {
             unitControlManagerInstance.MainCharacter.HarmDamage(SkillActDamage);
-            if (unitControlManagerInstance.GetSkill(m_nSkillTableIndex).SkillState == 47)
+            if (unitControlManagerInstance.GetSkill(m_nSkillTableIndex).SkillState == (int)eSKILL.WILDBEETLE_04)
             {
-                unitControlManagerInstance.MainCharacter.SetUnitState(eUnitState.STUN, (float)unitControlManagerInstance.GetSkill(m_nSkillTableIndex).Arg2[0]);
+                unitControlManagerInstance.MainCharacter.SetUnitState(eUnitState.STUN, unitControlManagerInstance.GetSkill(m_nSkillTableIndex).Arg2[0]);
                 unitControlManagerInstance.MainCharacter.SetStun(true);
 
                 gameSound.PlayOneShotAudio("WBeetle_Attack_HornBody_Hit", eSoundType.FX);
@@ -1410,9 +1411,9 @@ public class Boss : BaseUnit
             !unitControlManagerInstance.MainCharacter.ActSkill)
         {
             unitControlManagerInstance.MainCharacter.HarmDamage(SkillActDamage);
-            if (unitControlManagerInstance.GetSkill(m_nSkillTableIndex).SkillState == 47)
+            if (unitControlManagerInstance.GetSkill(m_nSkillTableIndex).SkillState == (int)eSKILL.WILDBEETLE_04)
             {
-                unitControlManagerInstance.MainCharacter.SetUnitState(eUnitState.STUN, (float)unitControlManagerInstance.GetSkill(m_nSkillTableIndex).Arg2[0]);
+                unitControlManagerInstance.MainCharacter.SetUnitState(eUnitState.STUN, unitControlManagerInstance.GetSkill(m_nSkillTableIndex).Arg2[0]);
                 unitControlManagerInstance.MainCharacter.SetStun(true);
 
                 gameSound.PlayOneShotAudio("WBeetle_Attack_HornBody_Hit", eSoundType.FX);

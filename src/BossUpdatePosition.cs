@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class BossUpdatePosition
 {
-    private Vector3 mainCharacterPos = Vector3.zero;
+    private Vector3 bossPos = Vector3.zero;
 
     private Vector3 myPos = Vector3.zero;
 
@@ -26,22 +26,22 @@ public class BossUpdatePosition
             return false;
         }
 
-        mainCharacterPos = UnitControlManager.Instance.CurrentBoss.transform.position;
-        myPos = this.mainCharacterPos;
+        bossPos = UnitControlManager.Instance.CurrentBoss.transform.position;
+        myPos = this.bossPos;
 
         SCREEN_WIDTH = 240.0f;
         dirX = 0;
 
-        if (mainCharacterPos.x > SCREEN_WIDTH)
+        if (bossPos.x > SCREEN_WIDTH)
         {
             dirX = -1;
         }
-        else if (mainCharacterPos.x < SCREEN_WIDTH)
+        else if (bossPos.x < SCREEN_WIDTH)
         {
             dirX = 1;
         }
 
-        mainCharacterPos.x = 240.0f;
+        bossPos.x = 240.0f;
 
         return true;
     }

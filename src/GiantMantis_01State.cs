@@ -29,7 +29,7 @@ public class GiantMantis_01State : TSkillState<eSKILL>
 		}
 
 		castingTime = skillInfo.CastingTime;
-		reloadSpeed = (float)skillInfo.Arg1[0];
+		reloadSpeed = skillInfo.Arg1[0];
 		runTime = 0;
 		left = 0;
 		right = 1;

@@ -33,7 +33,7 @@ public class GiantMantis_02State : TSkillState<eSKILL>
 		// RunTime is used as the firing start here. If it is at or above castingTime, the weapons
 		// never fire.
 		startTime = skillInfo.RunTime;
-		reloadSpeed = (float)skillInfo.Arg1[0];
+		reloadSpeed = skillInfo.Arg1[0];
 		runTime = 0;
 		left = 4;
 		right = 5;

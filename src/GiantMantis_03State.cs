@@ -35,7 +35,7 @@ public class GiantMantis_03State : TSkillState<eSKILL>
         skillRunTime = st_skill.RunTime;
 
         // The first Arg1 value is used as the fire rate for both weapons.
-        fireSpeed = (float)st_skill.Arg1[0];
+        fireSpeed = st_skill.Arg1[0];
 
         fireTime = 0;
 

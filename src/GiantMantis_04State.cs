@@ -9,7 +9,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
 {
     #region Variable
     // EffectName
-    private string skillName;
+    private string effectName;
 
     private enum eSkillStep
     {
@@ -42,7 +42,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
     private Quaternion targetLocalrot;
     private Quaternion beforeRot;
 
-    private float fDir;
+    private float turnFactor;
 
     private bool rotateEnd;
 
@@ -65,7 +65,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
             return;
         }
 
-        skillName = st_skill.EffectName[0];
+        effectName = st_skill.EffectName[0];
         effectAction = false;
         castingTime = 0;
         // The charge speed starts at the boss's move speed and grows by attackSpeed every frame.
@@ -85,7 +85,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
 
         originLocalRot = UnitControlManager.Instance.CurrentBoss.transform.localRotation;
 
-        fDir = 0.1f;
+        turnFactor = 0.1f;
 
         rotateEnd = false;
 
@@ -133,14 +133,14 @@ public class GiantMantis_04State : TSkillState<eSKILL>
 
         // Each frame adds 0.2 to the lerp factor: 0.3, 0.5, 0.7, 0.9, 1.1. Lerp clamps at 1, so
         // the turn ends once the factor passes 1, after five frames.
-        if (fDir < 1f)
+        if (turnFactor < 1f)
         {
-            fDir += 0.2f;
-            UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(originLocalRot, targetLocalrot, fDir);
+            turnFactor += 0.2f;
+            UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(originLocalRot, targetLocalrot, turnFactor);
         }
         else
         {
-            fDir = 0.1f;
+            turnFactor = 0.1f;
             rotateEnd = true;
         }
     }
@@ -186,14 +186,14 @@ public class GiantMantis_04State : TSkillState<eSKILL>
             tPos = UnitControlManager.Instance.MainCharacter.transform.position;
         }
 
-        Vector3 fDir = UnitControlManager.Instance.CurrentBoss.transform.position;
+        Vector3 bossPos = UnitControlManager.Instance.CurrentBoss.transform.position;
         // This local points from the player to the boss, and it is what sets the facing. The field
         // below points the other way and sets the direction of travel.
-        Vector3 dirLookTarget = fDir - tPos;
+        Vector3 dirLookTarget = bossPos - tPos;
         dirLookTarget.z = 0;
         dirLookTarget.Normalize();
 
-        this.dirLookTarget = (tPos - fDir);
+        this.dirLookTarget = (tPos - bossPos);
         this.dirLookTarget.z = 0;
         this.dirLookTarget.Normalize();
 
@@ -254,7 +254,7 @@ public class GiantMantis_04State : TSkillState<eSKILL>
                             if (collisionEffect == null)
                             {
                                 collisionEffect = HFEffectManager.Instance.PlayEffect(
-                                           skillName,
+                                           effectName,
                                            false,
                                            UnitControlManager.Instance.CurrentBoss.effectSlot,
                                            Vector3.zero,
@@ -351,8 +351,8 @@ public class GiantMantis_04State : TSkillState<eSKILL>
             delayTime -= GameTimer.smoothDeltaTime;
             if (delayTime > 0)
             {
-                fDir += 0.3f;
-                UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(beforeRot, originLocalRot, fDir);
+                turnFactor += 0.3f;
+                UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(beforeRot, originLocalRot, turnFactor);
             }
             else
             {

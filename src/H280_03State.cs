@@ -11,11 +11,11 @@ public class H280_03State : TSkillState<eSKILL>
 		m_eState = eSKILL.H280_03;
 	}
 
-	private Vector3 TntPosition = new Vector3();
+	private Vector3 bossPosition = new Vector3();
     private Vector3 EndPosition = new Vector3();
     private Vector3 ExplosionPosition = new Vector3();
     private float currentTime;
-	private int currentBoosterCount = 4;
+	private int boosterPartIndex = 4;
 	private int bossBoosterListLength;
 	private float effectTime = 0.1f;
 	private int effectCount;
@@ -35,12 +35,12 @@ public class H280_03State : TSkillState<eSKILL>
 		// hold at least five entries.
 		bossBoosterListLength = (int)skillData.Arg1[0];
 		currentTime = 0f;
-		TntPosition = UnitControlManager.Instance.CurrentBoss.gameObject.transform.position;
+		bossPosition = UnitControlManager.Instance.CurrentBoss.gameObject.transform.position;
 		deathOnce = false;
 
 		effectTime = 0.1f;
 		effectCount = 0;
-		currentBoosterCount = 4;
+		boosterPartIndex = 4;
 
 		// Weapons and boosters are stopped before the boss starts sinking.
 		UnitControlManager.Instance.CurrentBoss.SetAttack(false);
@@ -57,8 +57,8 @@ public class H280_03State : TSkillState<eSKILL>
 			// The boss sinks by its own move speed each second, for example 0.016 × 120 = about
 			// 1.9 units a frame.
 			float speed = GameTimer.smoothDeltaTime * UnitControlManager.Instance.CurrentBoss.moveSpeed;
-			TntPosition.y -= speed;
-			UnitControlManager.Instance.CurrentBoss.gameObject.transform.position = TntPosition;
+			bossPosition.y -= speed;
+			UnitControlManager.Instance.CurrentBoss.gameObject.transform.position = bossPosition;
 			BossExplosionEffect();
 		}
 		else
@@ -68,14 +68,14 @@ public class H280_03State : TSkillState<eSKILL>
 				UnitControlManager.Instance.CurrentBoss.unitObject.SetBool("Destroy", true);
 				GameSceneManager.Instance.gameSound.PlayOneShotAudio("HE280_off", eSoundType.FX);
 
-                if (UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy != null)
+                if (UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy != null)
                 {
                     // The part is detached so it can move apart from the sinking boss.
-                    UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.transform.parent = null;
-                    EndPosition = UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.transform.position;
-                    if (UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.unitObject != null)
+                    UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.transform.parent = null;
+                    EndPosition = UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.transform.position;
+                    if (UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.unitObject != null)
                     {
-                        UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.unitObject.SetTrigger("Exit");
+                        UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.unitObject.SetTrigger("Exit");
                     }
                 }
 				deathOnce = true;
@@ -87,9 +87,9 @@ public class H280_03State : TSkillState<eSKILL>
 				// until 5 seconds.
 				float speed = GameTimer.smoothDeltaTime * 60;
 				EndPosition.y += speed;
-				if (UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy != null)
+				if (UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy != null)
 				{
-					UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.transform.position = EndPosition;
+					UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.transform.position = EndPosition;
 				}
 				BossExplosionEffect();
 			}
@@ -97,21 +97,21 @@ public class H280_03State : TSkillState<eSKILL>
 			{
 				float speed = GameTimer.smoothDeltaTime * 800f;
 				EndPosition.y += speed;
-				if (UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy != null)
+				if (UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy != null)
 				{
-					UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.transform.position = EndPosition;
-					UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.ShowBooster(true);
+					UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.transform.position = EndPosition;
+					UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.ShowBooster(true);
 				}
 				BossExplosionEffect();
 			}
 			else
 			{
-				if (UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy != null)
+				if (UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy != null)
 				{
 					ExplosionPosition = UnitControlManager.Instance.CurrentBoss.transform.position;
 					ExplosionPosition.z -= 30f;
 
-                    UnitControlManager.Instance.CurrentBoss.enemyPart[currentBoosterCount].enemy.ForceDieByTimeLimit();
+                    UnitControlManager.Instance.CurrentBoss.enemyPart[boosterPartIndex].enemy.ForceDieByTimeLimit();
 				}
 				EndState();
 				return;

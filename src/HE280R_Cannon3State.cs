@@ -7,7 +7,7 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 {
 	private float runTime;
 	private float castingTime;
-	private float moveSpeed;
+	private float elapsedTime;
 	private float attackTime;
 	private bool HaveChangeEnemy;
 	private bool haveFire;
@@ -34,8 +34,8 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 		castingTime = skillInfo.CastingTime;
 		runTime = skillInfo.RunTime;
 		// Arg1[0] is the stop-firing time, counted from the start of the phase.
-		attackTime = (float)skillInfo.Arg1[0];
-		moveSpeed = 0;
+		attackTime = skillInfo.Arg1[0];
+		elapsedTime = 0;
 		HaveChangeEnemy = false;
 		haveFire = false;
 		currentWeapon = 0;
@@ -58,9 +58,9 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 		}
 
 		// The timer advances before the checks in this phase.
-		moveSpeed += GameTimer.smoothDeltaTime;
+		elapsedTime += GameTimer.smoothDeltaTime;
 		// The fixed 1 second wait is for the swap to part 4.
-		if (moveSpeed >= 1.0f && HaveChangeEnemy == false)
+		if (elapsedTime >= 1.0f && HaveChangeEnemy == false)
 		{
 			for (int i = 0; i < 4; ++i)
 			{
@@ -75,7 +75,7 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 		}
 
 
-		if (moveSpeed >= castingTime && haveFire == false)
+		if (elapsedTime >= castingTime && haveFire == false)
 		{
 			UnitControlManager.Instance.CurrentBoss.enemyPart[changeWeapon].enemy.SetFire(true);
 			haveFire = true;
@@ -83,12 +83,12 @@ public class HE280R_Cannon3State : TSkillState<eSKILL>
 
 		// This is applied every frame after attackTime. If attackTime is at or below castingTime,
 		// the cannon stops on the same frame it starts.
-		if (moveSpeed >= attackTime && haveFire == true)
+		if (elapsedTime >= attackTime && haveFire == true)
 		{
 			UnitControlManager.Instance.CurrentBoss.enemyPart[changeWeapon].enemy.SetFire(false);
 		}
 
-		if (moveSpeed >= runTime)
+		if (elapsedTime >= runTime)
 		{
 			EndState();
 			return;

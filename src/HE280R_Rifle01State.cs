@@ -6,7 +6,7 @@ public class HE280R_Rifle01State : TSkillState<eSKILL>
 {
 	private float runTime;
 	private float castingTime;
-	private float moveSpeed;
+	private float elapsedTime;
 	private bool haveFire;
 
 	private int currentWeapon = 0;// 현재 사용 무기
@@ -34,7 +34,7 @@ public class HE280R_Rifle01State : TSkillState<eSKILL>
 
 		castingTime = skillInfo.CastingTime;
 		runTime = skillInfo.RunTime;
-		moveSpeed = 0;
+		elapsedTime = 0;
 		haveFire = false;
 		currentWeapon = 0;
 
@@ -63,15 +63,14 @@ public class HE280R_Rifle01State : TSkillState<eSKILL>
 			}
 		}
 
-		// moveSpeed is the elapsed time here, not a speed. haveFire makes SetFire(true) happen
-		// only once per phase.
-		if (moveSpeed >= castingTime && haveFire == false)
+		// haveFire makes SetFire(true) happen only once per phase.
+		if (elapsedTime >= castingTime && haveFire == false)
 		{
 			UnitControlManager.Instance.CurrentBoss.enemyPart[currentWeapon].enemy.SetFire(true);
 			haveFire = true;
 		}
 
-		if (moveSpeed >= runTime)
+		if (elapsedTime >= runTime)
 		{
 			EndState();
 			return;
@@ -79,7 +78,7 @@ public class HE280R_Rifle01State : TSkillState<eSKILL>
 
 		// Time is added after both checks, so on the first frame the elapsed time is 0. A
 		// castingTime of 0 fires on that first frame.
-		moveSpeed += GameTimer.smoothDeltaTime;
+		elapsedTime += GameTimer.smoothDeltaTime;
 	}
 
 	/// <summary>

@@ -7,7 +7,7 @@ public class HE280R_Rifle04State : TSkillState<eSKILL>
 {
 	private float runTime;
 	private float castingTime;
-	private float moveSpeed;
+	private float elapsedTime;
 	private bool haveFire;
 	private int currentWeapon = 3;// 현재 사용 무기
 
@@ -34,7 +34,7 @@ public class HE280R_Rifle04State : TSkillState<eSKILL>
 
 		castingTime = skillInfo.CastingTime;
 		runTime = skillInfo.RunTime;
-		moveSpeed = 0;
+		elapsedTime = 0;
 		haveFire = false;
 		currentWeapon = 3;
 
@@ -62,21 +62,21 @@ public class HE280R_Rifle04State : TSkillState<eSKILL>
 			}
 		}
 
-		// moveSpeed holds elapsed seconds. haveFire makes fire start only once.
-		if (moveSpeed >= castingTime && haveFire == false)
+		// elapsedTime holds elapsed seconds. haveFire makes fire start only once.
+		if (elapsedTime >= castingTime && haveFire == false)
 		{
 			UnitControlManager.Instance.CurrentBoss.enemyPart[currentWeapon].enemy.SetFire(true);
 			haveFire = true;
 		}
 
-		if (moveSpeed >= runTime)
+		if (elapsedTime >= runTime)
 		{
 			EndState();
 			return;
 		}
 
 		// The timer advances after the checks, so castingTime 0 fires on the first frame.
-		moveSpeed += GameTimer.smoothDeltaTime;
+		elapsedTime += GameTimer.smoothDeltaTime;
 	}
 
 	/// <summary>

@@ -28,9 +28,9 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 
 	private eRollingState state;
 	private Effect effectHandle;
-	private Quaternion startlot;
-	private Quaternion midlot;
-	private Quaternion resetlot;
+	private Quaternion startRotation;
+	private Quaternion midRotation;
+	private Quaternion targetRotation;
 
 	private float t;
 	private bool HaveMoveStart;
@@ -74,7 +74,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 		spin = false;
 		HaveEffect = false;
 		state = eRollingState.READY;
-		startlot = UnitControlManager.Instance.CurrentBoss.transform.localRotation;
+		startRotation = UnitControlManager.Instance.CurrentBoss.transform.localRotation;
 
 		HaveMoveStart = false;
 		spinTime = 0.5f;
@@ -110,7 +110,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 	}
 
 	/// <summary>
-	/// This turns the boss toward resetlot by adding 0.4 to t each frame, so it takes about 3
+	/// This turns the boss toward targetRotation by adding 0.4 to t each frame, so it takes about 3
 	/// frames. Lerp clamps t at 1.
 	/// </summary>
 	public void RotateToTaget()
@@ -124,10 +124,10 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 		{
 			// Once the angle is reached, t is reset to 0.1, which is also its starting value for
 			// the later spin back.
-			if (resetlot.eulerAngles.z != UnitControlManager.Instance.CurrentBoss.transform.localRotation.eulerAngles.z)
+			if (targetRotation.eulerAngles.z != UnitControlManager.Instance.CurrentBoss.transform.localRotation.eulerAngles.z)
 			{
 				t += 0.4f;
-				UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(startlot, resetlot, t);
+				UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(startRotation, targetRotation, t);
 			}
 			else
 			{
@@ -173,7 +173,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 
 				temp.z = 0;
 				temp.Normalize();
-				resetlot = Quaternion.LookRotation(new Vector3(0f, 0f, 1f), temp);
+				targetRotation = Quaternion.LookRotation(new Vector3(0f, 0f, 1f), temp);
 
 				Vector3 targetPos = new Vector3(240, -100, UnitControlManager.Instance.CurrentBoss.transform.position.z);;
 				if (UnitControlManager.Instance != null && UnitControlManager.Instance.MainCharacter != null) targetPos = UnitControlManager.Instance.MainCharacter.transform.position;
@@ -267,7 +267,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 									UnitControlManager.Instance.CurrentBoss.unitObject.SetBool("Rolling", false);
 									spin = true;
 
-									midlot = UnitControlManager.Instance.CurrentBoss.transform.localRotation;
+									midRotation = UnitControlManager.Instance.CurrentBoss.transform.localRotation;
 
 									UnitControlManager.Instance.CurrentBoss.transform.position = startPosition;
 
@@ -298,7 +298,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 				if (spinTime > 0)
 				{
 					t += 0.3f;
-					UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(midlot, startlot, t);
+					UnitControlManager.Instance.CurrentBoss.transform.localRotation = Quaternion.Lerp(midRotation, startRotation, t);
 					return;
 				}
 
@@ -316,7 +316,7 @@ public class HE280R_RollingState : TSkillState<eSKILL>
 	{
 		if (UnitControlManager.Instance.CurrentBoss != null)
 		{
-			UnitControlManager.Instance.CurrentBoss.transform.localRotation = startlot;
+			UnitControlManager.Instance.CurrentBoss.transform.localRotation = startRotation;
 
 			if (UnitControlManager.Instance.CurrentBoss.skillCollisionCollider != null)
 				UnitControlManager.Instance.CurrentBoss.skillCollisionCollider.enabled = false;

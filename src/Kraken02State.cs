@@ -32,7 +32,7 @@ public class Kraken02State : TSkillState<eSKILL>
 		castingTime = skillData.CastingTime;
 		runTime = skillData.RunTime;
 		// The first argument is the fire speed that gets restored after the weapon is equipped.
-		speed = (float)skillData.Arg1[0];
+		speed = skillData.Arg1[0];
 		currentRunTime = 0f;
 
 		SetAtkAnim(true);

@@ -50,7 +50,7 @@ public class Kraken03State : TSkillState<eSKILL>
 		currentTime = 0f;
 		mainWeaponName = skillData.EffectName[1];
 		// The second argument is the delay before the warning effect appears.
-		waitTime = (float)skillData.Arg1[1];
+		waitTime = skillData.Arg1[1];
 		showEffectOnce = false;
 		fireOnce = false;
 		endflag = false;
@@ -131,18 +131,18 @@ public class Kraken03State : TSkillState<eSKILL>
 
 		// Keeps the warning effect on the leg's muzzle point every frame, at the player's depth
 		// when a player exists.
-		Vector3 boosterPos = endEffectTransform[endEffectTransform.Length - 2].position;
+		Vector3 tracePos = endEffectTransform[endEffectTransform.Length - 2].position;
 		Vector3 bossFixedPosition = UnitControlManager.Instance.CurrentBoss.transform.position;
-		boosterPos.z = bossFixedPosition.z;
+		tracePos.z = bossFixedPosition.z;
 
 
 		// 캐릭터와 시점 동일화
 		if (UnitControlManager.Instance != null && UnitControlManager.Instance.MainCharacter != null)
 		{
-			boosterPos.z = UnitControlManager.Instance.MainCharacter.gameObject.transform.position.z;
+			tracePos.z = UnitControlManager.Instance.MainCharacter.gameObject.transform.position.z;
 		}
 
-		effectProjectile.gameObject.transform.position = boosterPos;
+		effectProjectile.gameObject.transform.position = tracePos;
 	}
 
 	private void fire()

@@ -23,7 +23,7 @@ public class Kraken04State : TSkillState<eSKILL>
 	Vector3 spawnPosition = Vector3.zero;
 	Vector3 createRandomPos = Vector3.zero;
 	private float effectRange;
-	private float damageRange;
+	private float damageTime;
 	public override void BeginState()
 	{
 		base.BeginState();
@@ -41,9 +41,9 @@ public class Kraken04State : TSkillState<eSKILL>
 		runTime = skillData.RunTime;
 		currentTime = 0f;
 		// The first argument is the half-width of the hit area and of the effect scatter. The
-		// second is the time at which the damage lands, even though it is named damageRange.
-		effectRange = (float)skillData.Arg1[0];
-		damageRange = (float)skillData.Arg1[1];
+		// second is the time at which the damage lands.
+		effectRange = skillData.Arg1[0];
+		damageTime = skillData.Arg1[1];
 		showEffectOnce = false;
 		damageOnce = false;
 		index = UnityEngine.Random.Range(0, 2);
@@ -107,7 +107,7 @@ public class Kraken04State : TSkillState<eSKILL>
 		// The damage lands at the time given by the second argument, counted from the start of the
 		// skill. If this comes before the casting time, the marker is released before it is ever
 		// shown.
-		if (currentTime >= damageRange)
+		if (currentTime >= damageTime)
 		{
 			GameSceneManager.Instance.gameSound.PlayOneShotAudio("Boss_Skill_Explosion", eSoundType.FX);	
 			if (projectile != null)

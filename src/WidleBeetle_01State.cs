@@ -35,7 +35,7 @@ public class WidleBeetle_01State : TSkillState<eSKILL>
         skillRunTime = st_skill.RunTime;
 
         // The first Arg1 value sets the fire rate on both weapons before they are equipped.
-        fireSpeed = (float)st_skill.Arg1[0];
+        fireSpeed = st_skill.Arg1[0];
 
         firingTime = 0;
 

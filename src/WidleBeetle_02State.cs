@@ -33,7 +33,7 @@ public class WidleBeetle_02State : TSkillState<eSKILL>
         castingTime = st_skill.CastingTime;
         runTime = st_skill.RunTime;
 
-        fireSpeed = (float)st_skill.Arg1[0];
+        fireSpeed = st_skill.Arg1[0];
 
         attackTime = 0;
 

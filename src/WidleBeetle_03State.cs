@@ -14,7 +14,7 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
 
     private float castingTime = 0; // 지연시간
     private float weaponEffectTime = 0; // 무기이펙트 출력 지연시간
-    private float skillPos = 0;
+    private float blastRadius = 0;
 
     private float randPosX = 0;
     private float randPosY = 0;
@@ -61,7 +61,7 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
         bombEffectName = st_skill.EffectName[2];
         // The first Arg1 value is the blast radius. It bounds both the random blast offsets and
         // the horizontal hit range.
-        skillPos = (float)st_skill.Arg1[0];
+        blastRadius = st_skill.Arg1[0];
         // Arg2 needs six entries: the hand offset in x, y and z, then the rotation of the bomb
         // effect.
         pos = st_skill.Arg2;
@@ -146,8 +146,8 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
 
                 // Random.Range on ints excludes the upper end. A radius of 50 gives offsets from
                 // -50 to 49.
-                randPosX = Random.Range(-(int)skillPos, (int)skillPos);
-                randPosY = Random.Range(-(int)skillPos, (int)skillPos);
+                randPosX = Random.Range(-(int)blastRadius, (int)blastRadius);
+                randPosY = Random.Range(-(int)blastRadius, (int)blastRadius);
 
                 sumPos.x += randPosX;
                 sumPos.y += randPosY;
@@ -174,7 +174,7 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
             }
 
             // Only the player's x is checked against the radius, so height does not matter.
-            if(mainPos >= (decalPos.x - skillPos) && mainPos <= (decalPos.x + skillPos))
+            if(mainPos >= (decalPos.x - blastRadius) && mainPos <= (decalPos.x + blastRadius))
             {
                 if (UnitControlManager.Instance != null && UnitControlManager.Instance.MainCharacter != null)
                 {
@@ -218,15 +218,15 @@ public class WidleBeetle_03State : TSkillState<eSKILL>
                     if (childTrans[i].name == "Bip001 R Finger1")
                     {
                         Vector3 vecTemp = childTrans[i].position;
-                        vecTemp.x += (float)pos[0];
-                        vecTemp.y += (float)pos[1];
-                        vecTemp.z += (float)pos[2];
+                        vecTemp.x += pos[0];
+                        vecTemp.y += pos[1];
+                        vecTemp.z += pos[2];
                         HFEffectManager.Instance.PlayEffect(
                                 bombEffectName,
                                 true,
                                 null,
                                 vecTemp,
-                                new Vector3((float)pos[3], (float)pos[4], (float)pos[5]),
+                                new Vector3(pos[3], pos[4], pos[5]),
                                 new Vector3(3f, 3f, 3f)
                                 );
                         effectPlayed = true;

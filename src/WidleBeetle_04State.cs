@@ -12,7 +12,7 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
     private float _FrameTime;
     private float ActTime;
     private float _Speed;
-    private float _Gits = 28f;
+    private float _SpeedStep = 28f;
     private bool _IsTargetLock;
 
     private Effect _Effect;
@@ -20,8 +20,8 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
 
     private float TargetHeightPos;
 
-    private Vector3 ActPosition = Vector3.zero;
-    private Vector3 ActPosition3 = Vector3.zero;
+    private Vector3 StartPosition = Vector3.zero;
+    private Vector3 MovePosition = Vector3.zero;
     private Vector3 PlayerPosition = Vector3.zero;
 
     public WidleBeetle_04State()
@@ -55,16 +55,16 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
         //이동에관한 변수
         _Speed = UnitControlManager.Instance.CurrentBoss.moveSpeed + 100f;
         // Overrides the field default of 28, so each frame of travel adds 14 to the speed.
-        _Gits = 14;
+        _SpeedStep = 14;
 
         //타격 방향에관한 변수
         _IsTargetLock = false;
 
 
-        ActPosition = UnitControlManager.Instance.CurrentBoss.transform.position;
-        // ActPosition keeps the start point for the return; ActPosition3 is the position that is
+        StartPosition = UnitControlManager.Instance.CurrentBoss.transform.position;
+        // StartPosition keeps the start point for the return; MovePosition is the position that is
         // actually moved each frame.
-        ActPosition3 = ActPosition;
+        MovePosition = StartPosition;
         PlayerPosition = Vector3.zero;
         // Seeded above any likely player height so the dive check has a value before the first
         // real read.
@@ -141,10 +141,8 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
                     TargetHeightPos = Mathf.Max(PlayerPosition.y, UnitControlManager.Instance.MainCharacter.transform.position.y);
                 }
 
-                Vector3 pos = new Vector3();
-                pos = UnitControlManager.Instance.CurrentBoss.transform.position;
                 // The dive stops once the boss reaches the target's height.
-                if (pos.y > TargetHeightPos)//목표지점까지 이동
+                if (UnitControlManager.Instance.CurrentBoss.transform.position.y > TargetHeightPos)//목표지점까지 이동
                 {
                     // IsHit makes the charge effect start once per dive.
                     if (IsHit == false)
@@ -167,22 +165,22 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
 
                     // Speed grows every frame. With a boss moveSpeed of 50, the first frame is at
                     // 164 and the tenth at 290.
-                    _Speed += _Gits * 1;
+                    _Speed += _SpeedStep * 1;
 
                     Vector3 normal = PlayerPosition - UnitControlManager.Instance.CurrentBoss.transform.position;
                     normal.z = 0;
                     normal.Normalize();
                     // Heads for the locked PlayerPosition, not the live player, so the dive cannot
                     // be steered after the lock ends.
-                    ActPosition3 += normal * GameTimer.smoothDeltaTime * _Speed;
+                    MovePosition += normal * GameTimer.smoothDeltaTime * _Speed;
 
-                    UnitControlManager.Instance.CurrentBoss.transform.position = ActPosition3;
+                    UnitControlManager.Instance.CurrentBoss.transform.position = MovePosition;
                 }
             }
             else if (_FrameTime > 2)
             {
                 //원점으로 가야한다.
-                if (UnitControlManager.Instance.CurrentBoss.transform.position.y < ActPosition.y)
+                if (UnitControlManager.Instance.CurrentBoss.transform.position.y < StartPosition.y)
                 {
                     // On the first return frame the hit collider and effect go off, so only the
                     // dive can deal damage.
@@ -199,20 +197,20 @@ public class WidleBeetle_04State : TSkillState<eSKILL>
                     }
 
                     // Speed keeps growing from where the dive left it, without a reset.
-                    _Speed += _Gits * 1;
+                    _Speed += _SpeedStep * 1;
 
-                    Vector3 normal = ActPosition - UnitControlManager.Instance.CurrentBoss.transform.position;
+                    Vector3 normal = StartPosition - UnitControlManager.Instance.CurrentBoss.transform.position;
                     normal.z = 0;
                     normal.Normalize();
-                    ActPosition3 += normal * GameTimer.smoothDeltaTime * _Speed;
+                    MovePosition += normal * GameTimer.smoothDeltaTime * _Speed;
                     // Clamps to the start height so the boss cannot overshoot the start point
                     // going up.
-                    if(ActPosition3.y >ActPosition.y)
+                    if(MovePosition.y >StartPosition.y)
                     {
-                        ActPosition3.y = ActPosition.y;
+                        MovePosition.y = StartPosition.y;
                     }
 
-                    UnitControlManager.Instance.CurrentBoss.transform.position = ActPosition3;
+                    UnitControlManager.Instance.CurrentBoss.transform.position = MovePosition;
                     UnitControlManager.Instance.CurrentBoss.gameObject.transform.rotation = Quaternion.LookRotation(new Vector3(0, 0, 1), new Vector3(0, 0 ,0));
                 }
             }
