@@ -3,7 +3,7 @@ using FSM;
 
 public class AtkUpState : TSkillState<eSKILL>
 {
-	private bool	__docheck;
+	private bool	__gameOver;
 	private float	__doTime;
 	private float	__curTime;
 	
@@ -26,7 +26,7 @@ public class AtkUpState : TSkillState<eSKILL>
 		DataTable.ST_SKILL _selectedSkillSlot = (DataTable.ST_SKILL)m_arg[0];
 		
 		__doTime = _selectedSkillSlot.RunTime;
-		__docheck = false;
+		__gameOver = false;
 		__curTime = 0.0f;
 
 		// 현재 레벨 기록
@@ -50,7 +50,7 @@ public class AtkUpState : TSkillState<eSKILL>
 		base.PostUpdateState();
 		
 		// 게임 종료가 되면 갱신하지 않는다
-		if (__docheck)
+		if (__gameOver)
 		{
 			return;
 		}
@@ -72,7 +72,7 @@ public class AtkUpState : TSkillState<eSKILL>
 	private void OnStageClear()
 	{
 		// Freezes the timer; the boost then holds until EndState is called from outside.
-		__docheck = true;
+		__gameOver = true;
 	}
 
 	/**

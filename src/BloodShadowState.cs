@@ -147,11 +147,11 @@ public class BloodShadowState : TSkillState<eSKILL> {
         // The number of projectiles to launch. SetTargetUnit uses up a copy of this count while it
         // assigns boss parts.
         _skillTarget = (int)stiSkill.Arg1[gameInfoLevel];
-        _damage = (float)stiSkill.Arg2[gameInfoLevel];
-        _moveSpeed = (float)stiSkill.Arg3[gameInfoLevel];
+        _damage = stiSkill.Arg2[gameInfoLevel];
+        _moveSpeed = stiSkill.Arg3[gameInfoLevel];
         // The boss share of damage is split across the projectiles. For example, 0.3 over 6
         // targets gives 0.05 of max life per hit.
-        _bossAttackDamageRate = (float)stiSkill.Arg4[0];
+        _bossAttackDamageRate = stiSkill.Arg4[0];
 
         _effectName[0] = stiSkill.EffectName[0];
         _effectName[1] = stiSkill.EffectName[1];
@@ -453,19 +453,19 @@ public class BloodShadowState : TSkillState<eSKILL> {
 
                         // The rate is applied per hit. For example, a boss with 10000 life and a
                         // rate of 0.05 takes 500 per projectile.
-                        attackRate = (float)(boss.BossInfo.Life[boss.GetGameInfo.level - 1] * _damageRate);
+                        attackRate = boss.BossInfo.Life[boss.GetGameInfo.level - 1] * _damageRate;
                     }
                 }
                 else if (targetUnit.unitType == eUnitType.ENEMY_PART) {
                     var rareEnemy = _targetList[_count].gameObject.GetComponent<Enemy>();
                     if (rareEnemy != null) {
-                        attackRate = (float)(rareEnemy.EnemyInfo.Life[rareEnemy.GetGameInfo.level - 1] * _damageRate);
+                        attackRate = rareEnemy.EnemyInfo.Life[rareEnemy.GetGameInfo.level - 1] * _damageRate;
                     }
                 }
                 else if (targetUnit.unitType == eUnitType.BIG_ENEMY) {
                     var bigEnemy = _targetList[_count].gameObject.GetComponent<BigEnemy>();
                     if (bigEnemy != null) {
-                        attackRate = (float)(bigEnemy.EnemyInfo.Life[bigEnemy.GetGameInfo.level - 1] * _damageRate);
+                        attackRate = bigEnemy.EnemyInfo.Life[bigEnemy.GetGameInfo.level - 1] * _damageRate;
                     }
                 }
 

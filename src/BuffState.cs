@@ -40,7 +40,7 @@ public class BuffState
     /// Counts self-destruct stages from 0 to 2. It lives on this BuffState instance, so it is
     /// shared by every unit checked through it.
     /// </summary>
-    int splitIndex = 0;
+    int suicideStage = 0;
 
     private void UseSkillByBuff(BaseUnit unit, int index)
     {
@@ -82,25 +82,25 @@ public class BuffState
 
         // Example: with max life 100 and Arg1 {0.7, 0.4, 0.1}, the stages fire at 70, 40 and 10
         // life, one per check.
-        if (unit.GetGameInfo.life <= life * (float)skill.Arg1[0] && splitIndex == 0)
+        if (unit.GetGameInfo.life <= life * skill.Arg1[0] && suicideStage == 0)
         {
             UseSkillByBuff(unit, (int)skill.Arg2[0]);
-            splitIndex = 1;
+            suicideStage = 1;
         }
-        else if (unit.GetGameInfo.life <= life * (float)skill.Arg1[1] && splitIndex == 1)
+        else if (unit.GetGameInfo.life <= life * skill.Arg1[1] && suicideStage == 1)
         {
             UseSkillByBuff(unit, (int)skill.Arg2[0]);
-            splitIndex = 2;
+            suicideStage = 2;
         }
-        else if (unit.GetGameInfo.life <= life * (float)skill.Arg1[2] && splitIndex == 2)
+        else if (unit.GetGameInfo.life <= life * skill.Arg1[2] && suicideStage == 2)
         {
             DataTable.ST_SKILL act = DataManager.Instance.GetSkillTable((int)skill.Arg3[0]);
             if (act != null)
             {
                 unit.RemoveBuff(eSKILL.TRIGGER_SUICIDE);
 
-                float rate = (float)act.Arg1[0];
-                float radius = (float)act.Arg2[0];
+                float rate = act.Arg1[0];
+                float radius = act.Arg2[0];
 
                 // Blast damage is a share of the bomber's max life: 100 × 0.5 gives 50.
                 int harmDamage = (int)(life * rate);
@@ -157,7 +157,7 @@ public class BuffState
                 }
             }
 
-            splitIndex = 0;
+            suicideStage = 0;
         }
     }
 
@@ -229,7 +229,7 @@ public class BuffState
 
         // Example: max life 200 with Arg1[0] 0.5 raises the shield at 100 life; the trigger buff
         // is swapped for MAKE_SHIELD so it happens once.
-        if (unit.GetGameInfo.life <= life * (float)skill.Arg1[0])
+        if (unit.GetGameInfo.life <= life * skill.Arg1[0])
         {
             unit.RemoveBuff(eSKILL.TRIGGER_SHIELD);
             unit.AddBuff(eSKILL.MAKE_SHIELD);

@@ -206,7 +206,7 @@ public class MagneticUpState : TSkillState<eSKILL>
 		
 		DataTable.ST_SKILL skillinfo = (DataTable.ST_SKILL)m_arg[0];		
 		duration = skillinfo.RunTime;
-		magneticUp = (float)skillinfo.Arg1[0];
+		magneticUp = skillinfo.Arg1[0];
 		bEnd = false;
 		curTime = 0;
 
@@ -452,7 +452,7 @@ public class BuyScoreBonusState : TSkillState<eSKILL>
 		UnitControlManager.Instance.MainCharacter.AddBuff(eSKILL.BUY_SCOREBONUS);
 		// The score rate is added only once per run, because the BUY_SCOREBONUS buff check above
 		// blocks repeats.
-		UnitControlManager.Instance.ScoreRate += (float)skillinfo.Arg1[0];
+		UnitControlManager.Instance.ScoreRate += skillinfo.Arg1[0];
 
 		EndState();
 	}
@@ -694,7 +694,7 @@ public class ScaleUpState : TSkillState<eSKILL>
 		Vector3 scale = unit.transform.localScale;
 		// Position is saved and restored around the scale change so scaling does not shift the
 		// unit.
-		scale *= (float)skillinfo.Arg1[0];
+		scale *= skillinfo.Arg1[0];
 		unit.transform.localScale = scale;
         unit.transform.position = pos;
 
@@ -741,20 +741,20 @@ public class RangeExplosionState : TSkillState<eSKILL>
 			tempEnemy = unit as Enemy;
 			enemyLife = tempEnemy.GetGameInfo.life;
 		}
-		damagePer = (float)skillinfo.Arg1[0];
-		radious = (float)skillinfo.Arg2[0];
+		damagePer = skillinfo.Arg1[0];
+		radious = skillinfo.Arg2[0];
 		// The damage is a fraction of the exploding enemy's remaining life. For example, 200 life
 		// × 0.3 gives 60 to every other enemy within the radius. A unit that is not an ENEMY gives
 		// 0.
 		int damage = (int)(enemyLife*damagePer);
 
 		// 해당범위에 있는 적만 대미지 
-		foreach(Enemy tempEnemy2 in UnitControlManager.Instance.EnemyList)
+		foreach(Enemy otherEnemy in UnitControlManager.Instance.EnemyList)
 		{
-			if(tempEnemy2 == null || tempEnemy == tempEnemy2)
+			if(otherEnemy == null || tempEnemy == otherEnemy)
 				continue;
 
-			Vector3 bombEnemypos = tempEnemy2.transform.position;
+			Vector3 bombEnemypos = otherEnemy.transform.position;
 			Vector3 unitPos = tempEnemy.gameObject.transform.position;
 			// Distance is measured in the XY plane only, so differences in depth do not shrink the
 			// blast.
@@ -764,7 +764,7 @@ public class RangeExplosionState : TSkillState<eSKILL>
 			if(radious < Vector3.Distance(unitPos , bombEnemypos))
 				continue;
 
-			tempEnemy2.HarmDamage(damage);
+			otherEnemy.HarmDamage(damage);
 			
 			bombEnemypos.z = 1000f;
 		}
@@ -789,7 +789,7 @@ public class SelfCopyState : TSkillState<eSKILL>
 	int myId=0;
 	int cloneCount = 0;
 	Vector3 pos = Vector3.zero;
-	float randomvalue = 0f;
+	float lifeRate = 0f;
 	float addValue = 0f; 
 	public SelfCopyState()
 	{
@@ -812,7 +812,7 @@ public class SelfCopyState : TSkillState<eSKILL>
 		}
 
 		cloneCount = (int)skillinfo.Arg1[0];
-		randomvalue = (float)skillinfo.Arg1[1];
+		lifeRate = skillinfo.Arg1[1];
 		
 		
 		for(int i=0; i<cloneCount;i++)
@@ -826,7 +826,7 @@ public class SelfCopyState : TSkillState<eSKILL>
 
 			// The clone's life is the table's first-level life scaled by Arg1[1]. For example, 100
 			// × 0.5 gives 50.
-			newenemy.GetGameInfo.life =(int)(clonestEnemy.Life[0]*randomvalue);
+			newenemy.GetGameInfo.life =(int)(clonestEnemy.Life[0]*lifeRate);
 
 			float xpos = pos.x;
 			// When cloneCount is even, clones alternate left and right. When it is odd, they cycle
@@ -836,18 +836,18 @@ public class SelfCopyState : TSkillState<eSKILL>
 			if(cloneCount%2==0)
 			{
 				if(i%2==0)
-					xpos -= (float)(addValue-1f);
+					xpos -= (addValue-1f);
 				else
-					xpos += (float)(addValue+1f);
+					xpos += (addValue+1f);
 			}
 			else
 			{
 				if(i%3 == 0)
-					xpos -= (float)(addValue-2f);
+					xpos -= (addValue-2f);
 				else if(i%3 == 1)
 					xpos = pos.x ;
 				else if(i%3 == 2)
-					xpos += (float)(addValue+2f);
+					xpos += (addValue+2f);
 			}
 			
 			pos.x = xpos;
@@ -892,7 +892,7 @@ public class MakeShieldState : TSkillState<eSKILL>
 		}
 		
 		shieldName = skillinfo.EffectName[0];
-		duration = (float)skillinfo.Arg1[0];
+		duration = skillinfo.Arg1[0];
 
 		unit.AddBuff(eSKILL.MAKE_SHIELD); 
         Vector3 pos = unit.transform.position;
@@ -988,7 +988,7 @@ public class BodyRushState : TSkillState<eSKILL>
 	float speed =0f;
     Vector3 pos = Vector3.zero;
 	float moveFactor = -1f;
-	bool bFlag = true;
+	bool isRushing = true;
 	public BodyRushState()
 	{
 		m_eState = eSKILL.BODY_RUSH;
@@ -1008,26 +1008,26 @@ public class BodyRushState : TSkillState<eSKILL>
 		
 		// Arg1 is indexed by the unit's level, starting at 1, so Arg1 needs at least as many
 		// entries as the highest enemy level.
-		speed =(float)skillinfo.Arg1[unit.GetGameInfo.level-1];	
+		speed =skillinfo.Arg1[unit.GetGameInfo.level-1];	
 		unit.AddBuff(eSKILL.BODY_RUSH);   
 		pos = unit.transform.position;
 
 		moveFactor = -1f;
 		plusMoveYPos =0f;
-		bFlag = true;
+		isRushing = true;
 	}
 
 	public override void PostUpdateState()
 	{
 		base.PostUpdateState();
 		
-		if(!bFlag || unit == null ||!unit.gameObject.activeSelf)
+		if(!isRushing || unit == null ||!unit.gameObject.activeSelf)
 		{
 			EndState();
 			return;
 		}
 	
-		// Once the unit passes below y = -200, it is killed as if by the time limit. bFlag then
+		// Once the unit passes below y = -200, it is killed as if by the time limit. isRushing then
 		// ends the state on the next update rather than in the middle of this one.
 		if(unit.transform.position.y >= -200f)
 		{
@@ -1043,7 +1043,7 @@ public class BodyRushState : TSkillState<eSKILL>
 			unit.RemoveBuff(eSKILL.BODY_RUSH); 
 			unit.ForceDieByTimeLimit();
 			unit = null;
-			bFlag = false;
+			isRushing = false;
 		}
 	}
 	
@@ -1105,8 +1105,8 @@ public class DoomGuardHeadCannonState : TSkillState<eSKILL>
 			return;
 		}
 
-		castingTime = (float)skillinfo.CastingTime;
-		runningTime = (float)skillinfo.RunTime;
+		castingTime = skillinfo.CastingTime;
+		runningTime = skillinfo.RunTime;
 		cloakEffectName = skillinfo.EffectName[0];
 
 		curTime = 0f;

@@ -75,33 +75,33 @@ public class EagleEyesState : TSkillState<eSKILL>
 		base.BeginState();
 		// Character level is 1-based. It becomes an index into the per-level Arg1 and Arg3 arrays,
 		// clamped at 0 so a level of 0 still reads the first entry.
-		int num = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
-		if (num < 0)
+		int levelIndex = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
+		if (levelIndex < 0)
 		{
-			num = 0;
+			levelIndex = 0;
 		}
-		DataTable.ST_SKILL sT_SKILL = (DataTable.ST_SKILL)m_arg[0];
-		cast_time = sT_SKILL.CastingTime;
-		scale_up_time = sT_SKILL.ScaleUpTime;
+		DataTable.ST_SKILL skillInfo = (DataTable.ST_SKILL)m_arg[0];
+		cast_time = skillInfo.CastingTime;
+		scale_up_time = skillInfo.ScaleUpTime;
 		// Targeting starts 0.3 s before the scale-up phase ends. For example, a ScaleUpTime of 1.0
 		// gives targeting at 0.7 s.
 		change_time = scale_up_time - 0.3f;
 		// arrow_max is the number of birds. SetTargetUnit decrements it as boss parts are taken,
 		// so later code sees only the arrows left over.
-		arrow_max = (int)sT_SKILL.Arg1[num];
-		effect_max = sT_SKILL.Arg2[0];
-		arrow_speed = sT_SKILL.Arg3[num];
-		effect1 = sT_SKILL.EffectName[0];
-		this.effect2 = sT_SKILL.EffectName[1];
-		wait_time = sT_SKILL.RunTime;
-		blink_time = sT_SKILL.FxBlinkTime;
+		arrow_max = (int)skillInfo.Arg1[levelIndex];
+		effect_max = skillInfo.Arg2[0];
+		arrow_speed = skillInfo.Arg3[levelIndex];
+		effect1 = skillInfo.EffectName[0];
+		this.effect2 = skillInfo.EffectName[1];
+		wait_time = skillInfo.RunTime;
+		blink_time = skillInfo.FxBlinkTime;
 		time = 0f;
 		isScaleUPTime = true;
 		wait_transform_time = 2f;
 		damage_time = 0.05f;
 		fire = false;
 		fire_bird = false;
-		wait_anim_end = sT_SKILL.CastingTime;
+		wait_anim_end = skillInfo.CastingTime;
 		skill_end_anim_call = false;
 		target_count = 0;
 		effects.Clear();
@@ -225,12 +225,12 @@ public class EagleEyesState : TSkillState<eSKILL>
 			if (UnitControlManager.Instance.BigEnemyList.Count > 0)
 			{
 				// Whatever arrows are left after regular enemies go to big enemies, round-robin.
-				// If num is 0, the division below yields infinity or NaN, but no big enemy is hit
+				// If arrowsLeft is 0, the division below yields infinity or NaN, but no big enemy is hit
 				// in that case.
-				int num = arrow_max - skill_targets.Count;
-				attack_rate = effect_max / (float)num;
-				// If every BigEnemy entry is null, num never drops and this loop does not exit.
-				while (num > 0)
+				int arrowsLeft = arrow_max - skill_targets.Count;
+				attack_rate = effect_max / (float)arrowsLeft;
+				// If every BigEnemy entry is null, arrowsLeft never drops and this loop does not exit.
+				while (arrowsLeft > 0)
 				{
 					// Each big enemy is appended after the last target.
 					foreach (BigEnemy bigEnemy in UnitControlManager.Instance.BigEnemyList)
@@ -238,7 +238,7 @@ public class EagleEyesState : TSkillState<eSKILL>
 						if (!(bigEnemy == null))
 						{
 							skill_targets.Add(bigEnemy);
-							num--;
+							arrowsLeft--;
 						}
 					}
 				}
@@ -324,12 +324,12 @@ public class EagleEyesState : TSkillState<eSKILL>
 			{
 				// Example of the fan: the first even bird goes to 290, the first odd bird to 190,
 				// and the second even bird to 340.
-				birdPos.x += (float)move_bird;
+				birdPos.x += move_bird;
 				move_bird += 50f;
 			}
 			else
 			{
-				birdPos.x += (float)basis_bird;
+				birdPos.x += basis_bird;
 				basis_bird -= 50f;
 			}
 			Projectile.InitData initData = new Projectile.InitData();
@@ -337,35 +337,35 @@ public class EagleEyesState : TSkillState<eSKILL>
 			initData.moveSpeed = arrow_speed;
 			initData.owner = UnitControlManager.Instance.MainCharacter;
 			initData.targetObj = skill_targets[i].gameObject;
-			float num = 0f;
+			float damage = 0f;
 			if (skill_targets[i].unitType == eUnitType.BOSS)
 			{
-				Boss component = skill_targets[i].gameObject.GetComponent<Boss>();
-				if (component != null)
+				Boss boss = skill_targets[i].gameObject.GetComponent<Boss>();
+				if (boss != null)
 				{
-					if (component.skillTargetObj != null)
+					if (boss.skillTargetObj != null)
 					{
-						initData.targetObj = component.skillTargetObj;
+						initData.targetObj = boss.skillTargetObj;
 					}
 					// Boss damage is a share of its level-based life. Boss parts, by contrast,
 					// take the full effect_max share of their own life.
-					num = (float)component.BossInfo.Life[component.GetGameInfo.level - 1] * attack_rate;
+					damage = (float)boss.BossInfo.Life[boss.GetGameInfo.level - 1] * attack_rate;
 				}
 			}
 			else if (skill_targets[i].unitType == eUnitType.ENEMY_PART)
 			{
-				Enemy component2 = skill_targets[i].gameObject.GetComponent<Enemy>();
-				if (component2 != null)
+				Enemy part = skill_targets[i].gameObject.GetComponent<Enemy>();
+				if (part != null)
 				{
-					num = (float)component2.EnemyInfo.Life[component2.GetGameInfo.level - 1] * effect_max;
+					damage = (float)part.EnemyInfo.Life[part.GetGameInfo.level - 1] * effect_max;
 				}
 			}
 			else if (skill_targets[i].unitType == eUnitType.BIG_ENEMY)
 			{
-				BigEnemy component3 = skill_targets[i].gameObject.GetComponent<BigEnemy>();
-				if (component3 != null)
+				BigEnemy bigEnemy = skill_targets[i].gameObject.GetComponent<BigEnemy>();
+				if (bigEnemy != null)
 				{
-					num = (float)component3.EnemyInfo.Life[component3.GetGameInfo.level - 1] * attack_rate;
+					damage = (float)bigEnemy.EnemyInfo.Life[bigEnemy.GetGameInfo.level - 1] * attack_rate;
 				}
 			}
 			Projectile projectile = UnitManager.Instance.CreateProjectile(initData, addToList: true);
@@ -373,7 +373,7 @@ public class EagleEyesState : TSkillState<eSKILL>
 			{
 				projectile.projectileCreateType = eProjectileCreateType.SKILLEFFECT_KILL;
 				projectile.transform.position = birdPos;
-				projectile.OwnDamage = num;
+				projectile.OwnDamage = damage;
 				projectile.SetFire(act: true);
 			}
 		}

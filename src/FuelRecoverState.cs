@@ -23,7 +23,7 @@ public class FuelRecoverState : TSkillState<eSKILL>
 		DataTable.ST_SKILL _selectedSkillSlot = (DataTable.ST_SKILL)m_arg[0];
 
 		__effName = _selectedSkillSlot.EffectName[0];
-		__recoverPercent = (float)_selectedSkillSlot.Arg1[0];
+		__recoverPercent = _selectedSkillSlot.Arg1[0];
 		// Arg1[0] is a fraction of maxLife, truncated. With maxLife 100 and 0.3, 30 is restored.
 		__recoverValue = (int)((float)DataManager.Instance.GetInGameData.maxLife * __recoverPercent);
 

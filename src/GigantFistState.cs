@@ -90,9 +90,9 @@ public class GigantFistState : TSkillState<eSKILL> {
         _castingTime = stiSkill.CastingTime;
         _scaleUpTime = stiSkill.ScaleUpTime;
         // Damage and speed come from the level's row. The rate comes from column 0 at every level.
-        _damage = (float) stiSkill.Arg1[gameInfoLevel];
-        _moveSpeed = (float) stiSkill.Arg2[gameInfoLevel];
-        _attackDamageRate = (float) stiSkill.Arg3[0];
+        _damage = stiSkill.Arg1[gameInfoLevel];
+        _moveSpeed = stiSkill.Arg2[gameInfoLevel];
+        _attackDamageRate = stiSkill.Arg3[0];
 
         //--Blink_Start--//
         _characterFxBlinkTime = stiSkill.FxBlinkTime;

@@ -69,20 +69,20 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 		minionHitCount = 0;
 		bigMinionHitCount = 0;
 		log_wave = false;
-		int num = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
-		if (num < 0)
+		int levelIndex = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
+		if (levelIndex < 0)
 		{
-			num = 0;
+			levelIndex = 0;
 		}
-		DataTable.ST_SKILL sT_SKILL = (DataTable.ST_SKILL)m_arg[0];
-		cast_time = sT_SKILL.CastingTime;
-		change_animation = sT_SKILL.ScaleUpTime;
-		run_time = sT_SKILL.RunTime;
-		damage = sT_SKILL.Arg1[0];
-		attack_power = sT_SKILL.Arg2[0];
-		effect1 = sT_SKILL.EffectName[0];
-		this.effect2 = sT_SKILL.EffectName[1];
-		blink_time = sT_SKILL.FxBlinkTime;
+		DataTable.ST_SKILL skill = (DataTable.ST_SKILL)m_arg[0];
+		cast_time = skill.CastingTime;
+		change_animation = skill.ScaleUpTime;
+		run_time = skill.RunTime;
+		damage = skill.Arg1[0];
+		attack_power = skill.Arg2[0];
+		effect1 = skill.EffectName[0];
+		this.effect2 = skill.EffectName[1];
+		blink_time = skill.FxBlinkTime;
 		time = 0f;
 		isScaleUPTime = true;
 		// This overrides the field default of 2 with 2.1 s.
@@ -154,12 +154,12 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 			cut_in_timer += GameTimer.smoothDeltaTime;
 			if (cut_in_timer >= 0.07f)
 			{
-				Vector3 position2 = UnitControlManager.Instance.CurrentBoss.gameObject.transform.position;
-				position2.x += UnityEngine.Random.Range(-65, 65);
-				position2.y += UnityEngine.Random.Range(-35, 110);
-				position2.z -= 30f;
+				Vector3 explosionPos = UnitControlManager.Instance.CurrentBoss.gameObject.transform.position;
+				explosionPos.x += UnityEngine.Random.Range(-65, 65);
+				explosionPos.y += UnityEngine.Random.Range(-35, 110);
+				explosionPos.z -= 30f;
 				GameSceneManager.Instance.gameSound.PlayAudio("Hit");
-				HFEffectManager.Instance.PlayEffect("SkillExplosion", autoRelease: true, null, position2, Vector3.zero, Vector3.one);
+				HFEffectManager.Instance.PlayEffect("SkillExplosion", autoRelease: true, null, explosionPos, Vector3.zero, Vector3.one);
 				calCount++;
 				cut_in_timer = 0f;
 			}
@@ -259,27 +259,27 @@ public class GuiltyDragonSkill : TSkillState<eSKILL>
 				t = 1f;
 			}
 			// Truncation means the last enemy is hit only when t reaches 1.
-			int num = (int)Mathf.Lerp(0f, enemies.Count, t);
-			while (minionHitCount < num)
+			int hitTarget = (int)Mathf.Lerp(0f, enemies.Count, t);
+			while (minionHitCount < hitTarget)
 			{
 				Enemy enemy = enemies[minionHitCount];
 				if (enemy != null && IsInArea(enemy.transform.position))
 				{
-					int num2 = (int)damage;
+					int hitDamage = (int)damage;
 					// Same-property enemies take damage scaled by the character's PropertyDamage
 					// multiplier.
 					if (UnitControlManager.Instance.MainCharacter.property == enemy.property)
 					{
-						num2 = (int)(damage * UnitControlManager.Instance.MainCharacter.CharacterInfo.PropertyDamage);
+						hitDamage = (int)(damage * UnitControlManager.Instance.MainCharacter.CharacterInfo.PropertyDamage);
 					}
 					ShowSkillExplosionEffect(enemy.transform.position);
-					enemy.HarmDamage(num2);
+					enemy.HarmDamage(hitDamage);
 				}
 				// Skipped entries still count, so each snapshot enemy is visited only once.
 				minionHitCount++;
 			}
-			num = (int)Mathf.Lerp(0f, bigEnemies.Count, t);
-			while (bigMinionHitCount < num)
+			hitTarget = (int)Mathf.Lerp(0f, bigEnemies.Count, t);
+			while (bigMinionHitCount < hitTarget)
 			{
 				BigEnemy bigEnemy = bigEnemies[bigMinionHitCount];
 				if (bigEnemy != null && IsInArea(bigEnemy.transform.position))

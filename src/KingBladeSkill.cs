@@ -40,21 +40,21 @@ public class KingBladeSkill : TSkillState<eSKILL>
 	public override void BeginState()
 	{
 		base.BeginState();
-		int num = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
-		if (num < 0)
+		int levelIndex = UnitControlManager.Instance.MainCharacter.GetGameInfo.level - 1;
+		if (levelIndex < 0)
 		{
-			num = 0;
+			levelIndex = 0;
 		}
-		DataTable.ST_SKILL sT_SKILL = (DataTable.ST_SKILL)m_arg[0];
-		effect = sT_SKILL.EffectName[0];
-		cast_time = sT_SKILL.CastingTime;
-		change_animation = sT_SKILL.ScaleUpTime;
+		DataTable.ST_SKILL skillInfo = (DataTable.ST_SKILL)m_arg[0];
+		effect = skillInfo.EffectName[0];
+		cast_time = skillInfo.CastingTime;
+		change_animation = skillInfo.ScaleUpTime;
 		// Unlike the per-level skills, these values always use index 0, so they don't scale with
 		// level.
-		damage = sT_SKILL.Arg1[0];
-		projectile_speed = sT_SKILL.Arg2[0];
-		damage_rate = sT_SKILL.Arg3[0];
-		blink_time = sT_SKILL.FxBlinkTime;
+		damage = skillInfo.Arg1[0];
+		projectile_speed = skillInfo.Arg2[0];
+		damage_rate = skillInfo.Arg3[0];
+		blink_time = skillInfo.FxBlinkTime;
 		time = 0f;
 		isScaleUPTime = true;
 		wait_transform_time = 1.85f;

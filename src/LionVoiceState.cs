@@ -90,7 +90,7 @@ public class LionVoiceState : TSkillState<eSKILL> {
     private int _explosionTick;
 
     // 이펙트 연출 여부
-    private bool _canShake;
+    private bool _openingEffectShown;
 
     // 리스트에 넣기
     private List<Enemy> _enemyList = new List<Enemy>();
@@ -136,10 +136,10 @@ public class LionVoiceState : TSkillState<eSKILL> {
         _scaleUpTime = stiSkill.ScaleUpTime;
         _runTime = stiSkill.RunTime;
         // A flat damage value for normal enemies. It is the same at every level.
-        _damage = (float) stiSkill.Arg1[0];
+        _damage = stiSkill.Arg1[0];
         // A fraction of max life, used for the boss, its parts and big enemies. For example, 0.1
         // against a life of 5000 deals 500.
-        _damageRate = (float) stiSkill.Arg2[0];
+        _damageRate = stiSkill.Arg2[0];
 
         _effectName = stiSkill.EffectName[0];
         _effectName1 = stiSkill.EffectName[1];
@@ -157,7 +157,7 @@ public class LionVoiceState : TSkillState<eSKILL> {
         _explosionShowTime = 0.04f;
 
         _effectShow = false;
-        _canShake = false;
+        _openingEffectShown = false;
         _skillTotalAnimTime = 2.37f;
         _skillAnim = false;
         _explosionTick = 0;
@@ -262,7 +262,7 @@ public class LionVoiceState : TSkillState<eSKILL> {
     private void ShowEffect() {
         // This flag marks that the opening effects have been played. It is not used for any camera
         // shake.
-        if (_canShake)
+        if (_openingEffectShown)
             return;
         //* 연출 시작
         var position = new Vector3(240, 400, 400);
@@ -272,7 +272,7 @@ public class LionVoiceState : TSkillState<eSKILL> {
 
         HFEffectManager.Instance.PlayEffect(_effectName1, true, null, position, Vector3.zero, Vector3.one);
 
-        _canShake = true;
+        _openingEffectShown = true;
     }
 
     private bool IsInArea(Vector3 pos) {
@@ -364,14 +364,14 @@ public class LionVoiceState : TSkillState<eSKILL> {
             // Enemies are hit in snapshot order. The counter advances even for null or off-screen
             // enemies, so each entry is considered only once.
             while (_enemyDamageCount < lerp) {
-                var e = _enemyList[_enemyDamageCount];
-                if (e != null && IsInArea(e.transform.position)) {
+                var enemy = _enemyList[_enemyDamageCount];
+                if (enemy != null && IsInArea(enemy.transform.position)) {
                     var damage = (int) _damage;
-                    if (UnitControlManager.Instance.MainCharacter.property == e.property)
+                    if (UnitControlManager.Instance.MainCharacter.property == enemy.property)
                         damage = (int) (_damage * UnitControlManager.Instance.MainCharacter.CharacterInfo.PropertyDamage);
 
-                    ShowSkillExplosionEffect(e.transform.position);
-                    e.HarmDamage(damage);
+                    ShowSkillExplosionEffect(enemy.transform.position);
+                    enemy.HarmDamage(damage);
                 }
                 _enemyDamageCount++;
             }

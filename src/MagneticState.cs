@@ -38,7 +38,7 @@ public class MagneticState : TSkillState<eSKILL>
 
 		// 기존 스킬을 업글해준다
 		__character.ActMagnetic = true;
-		__character.MagneticRadius = (float)_selectedSkillSlot.Arg1[_index];
+		__character.MagneticRadius = _selectedSkillSlot.Arg1[_index];
 
 		// Applied once and ended at once; the magnet flag and radius stay set after the state is
 		// removed.

@@ -113,11 +113,11 @@ public class WPAbsorberSkillState  : TSkillState<eSKILL>
 		// 캐스팅 시간
 		__skillCastingTime = _selectedSkillSlot.CastingTime;
 		// 적 탄환 회수 반경
-		__wpAbsorberRadius = (float)_selectedSkillSlot.Arg1[0];
+		__wpAbsorberRadius = _selectedSkillSlot.Arg1[0];
 		// 적 발사체 회수 중심의 오프셋
-		__wpAbsorberOffset.x = (float)_selectedSkillSlot.Arg2[0];
-		__wpAbsorberOffset.y = (float)_selectedSkillSlot.Arg2[1];
-		__wpAbsorberOffset.z = (float)_selectedSkillSlot.Arg2[2];
+		__wpAbsorberOffset.x = _selectedSkillSlot.Arg2[0];
+		__wpAbsorberOffset.y = _selectedSkillSlot.Arg2[1];
+		__wpAbsorberOffset.z = _selectedSkillSlot.Arg2[2];
 		// 이펙트 
 		__effName = _selectedSkillSlot.EffectName[0];
 

@@ -65,11 +65,11 @@ using FSM;
 			return;
 		}
 
-		eUnitProperty _t = UnitControlManager.Instance.MainCharacter.property;
+		eUnitProperty _property = UnitControlManager.Instance.MainCharacter.property;
 
 		string _selectWeaponStr = __fileName;
 		// Blue units take the second effect name; every other property takes the first.
-		if (_t == eUnitProperty.BLUE)
+		if (_property == eUnitProperty.BLUE)
 			_selectWeaponStr = __fileNameB;
 		
 		// 주 무기 변경
