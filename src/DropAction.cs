@@ -129,7 +129,7 @@ public class DropAction : CustomAction
       
       endPos = mover.transform.position;
       
-      string rPath = "";
+      string pathName = "";
     
       pathIndex = UnityEngine.Random.Range(0, 3);
   
@@ -137,11 +137,11 @@ public class DropAction : CustomAction
       // 380) a left-hand one, and in between a random side.
       if(endPos.x < 100f)
       { 
-        rPath = rightPath[pathIndex];
+        pathName = rightPath[pathIndex];
       }
       else if(endPos.x > 380f)
       {
-        rPath = leftPath[pathIndex];
+        pathName = leftPath[pathIndex];
       }
       else
       {
@@ -149,17 +149,17 @@ public class DropAction : CustomAction
         pathSubIndex = UnityEngine.Random.Range(1, 3);
         if(pathSubIndex == 1)
         {
-          rPath = rightPath[pathIndex];
+          pathName = rightPath[pathIndex];
         }
         else
         {
-          rPath = leftPath[pathIndex];
+          pathName = leftPath[pathIndex];
         }
       }
       
       // Paths are looked up by name hash on the machine; the arc is added to the item's start
       // position.
-      path = GetObjectValue(BaseAction.EnemyType.MACHINE, rPath.GetHashCode()) as Path;
+      path = GetObjectValue(BaseAction.EnemyType.MACHINE, pathName.GetHashCode()) as Path;
       
       pointInTime = path.transPos;
       pathLength = path.pathLength;
@@ -207,9 +207,7 @@ public class DropAction : CustomAction
   {
       // Downward speed scales with the start height, e.g. y 400 gives 400/800 × -1.5 = -0.75,
       // rounded to two places.
-      float newY = Mathf.Round((startPosition.y / 800f * maxY) * 100f) / 100f ;
-
-      end.y = newY;
+      end.y = Mathf.Round((startPosition.y / 800f * maxY) * 100f) / 100f ;
     
       // The result is kept between -1.5 and -0.2 so the item always falls, neither too fast nor
       // too slow.
@@ -226,23 +224,23 @@ public class DropAction : CustomAction
   
   void SwimmingDrop()
   {
-    Vector3 v3 = mover.transform.position;
-    Vector3 v = end * GameTimer.smoothDeltaTime * moveSpeed;
+    Vector3 position = mover.transform.position;
+    Vector3 step = end * GameTimer.smoothDeltaTime * moveSpeed;
 
     // The drift ends once the item passes limitX in its horizontal direction.
-    if (end.x < 0f && v3.x < limitX)
+    if (end.x < 0f && position.x < limitX)
     {
       SetFinish(true);
       return;
     }
     
-    if (end.x > 0f && v3.x > limitX)
+    if (end.x > 0f && position.x > limitX)
     {
       SetFinish(true);
       return;
     }
     
-    mover.MovePosition(v);
+    mover.MovePosition(step);
   }
   
   public override void DoLateUpdate()

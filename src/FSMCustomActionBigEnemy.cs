@@ -9,7 +9,7 @@ public class BigEnemyPathMovePauseControl : FSM.CustomAction
     public float time ;
 
     private FSM.StateMachine i_parentMachine ;
-    private BigEnemy     i_enemyType ;
+    private BigEnemy     i_bigEnemy ;
 
     public override void BeginState ()
     {
@@ -20,13 +20,13 @@ public class BigEnemyPathMovePauseControl : FSM.CustomAction
         // A zero hash key means no unit is bound; the action then does nothing.
         if(unitKey.hashKey != 0)
         {
-            i_enemyType = i_parentMachine.GetMonoValue(unitKey.hashKey) as BigEnemy;
+            i_bigEnemy = i_parentMachine.GetMonoValue(unitKey.hashKey) as BigEnemy;
         }
 
-        if(i_enemyType == null) {
+        if(i_bigEnemy == null) {
             return ;
         }
-        i_enemyType.SetPathMovePause(time);
+        i_bigEnemy.SetPathMovePause(time);
     }
 }
 
@@ -44,7 +44,7 @@ public class BigEnemyWeaponControl : FSM.CustomAction
     public bool allStop ;
 
     private BaseUnit  i_unitInstance ;
-    private BigEnemy  i_enemyType ;
+    private BigEnemy  i_bigEnemy ;
 
     float i_elapsedTime ;
 
@@ -63,9 +63,9 @@ public class BigEnemyWeaponControl : FSM.CustomAction
             return ;
         }
 
-        i_enemyType = i_unitInstance as BigEnemy ;
+        i_bigEnemy = i_unitInstance as BigEnemy ;
 
-        if(i_enemyType == null) {
+        if(i_bigEnemy == null) {
             return ;
         }
 
@@ -84,7 +84,7 @@ public class BigEnemyWeaponControl : FSM.CustomAction
     }
 
     private void SetWeaponControl(bool fire){
-        i_enemyType.ControlMainWeapon(weaponIndex,fire,allStop);
+        i_bigEnemy.ControlMainWeapon(weaponIndex,fire,allStop);
     }
 
     public override void DoLateUpdate ()
@@ -93,7 +93,7 @@ public class BigEnemyWeaponControl : FSM.CustomAction
             return ;
         }
 
-        if(i_enemyType == null) {
+        if(i_bigEnemy == null) {
             return ;
         }
 

@@ -354,24 +354,24 @@ public class CharacterMove : CustomAction
   
   void BossMove()
   {
-    Vector3 v3 = mover.transform.position;
-    Vector3 v = end * GameTimer.smoothDeltaTime * moveSpeed;
+    Vector3 position = mover.transform.position;
+    Vector3 step = end * GameTimer.smoothDeltaTime * moveSpeed;
     
     // The move ends once the boss passes limitX in the direction it travels; limitY and limitZ are
     // not checked.
-    if (end.x < 0f && v3.x < limitX)
+    if (end.x < 0f && position.x < limitX)
     {
       SetFinish(true);
       return;
     }
 
-    if (end.x > 0f && v3.x > limitX)
+    if (end.x > 0f && position.x > limitX)
     {
       SetFinish(true);
       return;
     }
     
-    mover.MovePosition (v);  
+    mover.MovePosition (step);  
   }
   
   void BossPathMove()

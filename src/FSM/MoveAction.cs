@@ -125,10 +125,10 @@ namespace FSM
                         _curTime = 0.0f;
                         if (moveToPositionKey.hashKey != 0)
                         {
-                            object r = machine.GetObjectValue(moveToPositionKey.hashKey);
-                            if (r != null)
+                            object storedPosition = machine.GetObjectValue(moveToPositionKey.hashKey);
+                            if (storedPosition != null)
                             {
-                                moveToPosition = (Vector3)r;
+                                moveToPosition = (Vector3)storedPosition;
                             }
                         }
 

@@ -22,7 +22,7 @@ namespace FSM
 
         public List<BaseState> stateList = new List<BaseState>();
         public List<int> root = new List<int>();
-        Queue<int> removeList = new Queue<int>();
+        Queue<int> startQueue = new Queue<int>();
         public delegate void OnGroupEndHandler(StateGroup group);
         public OnGroupEndHandler onStateGroupEnd;
 
@@ -58,7 +58,7 @@ namespace FSM
         {
             count = 0;
 
-            removeList.Clear();
+            startQueue.Clear();
             for (int i = 0; i < stateList.Count; ++i)
             {
                 stateList[i].Init();
@@ -129,9 +129,9 @@ namespace FSM
                 ConditionCheck(i);
             }
 
-            while (removeList.Count > 0)
+            while (startQueue.Count > 0)
             {
-                int index = removeList.Dequeue();
+                int index = startQueue.Dequeue();
                 // Starting the states here, after the loop, keeps new starts out of this frame's
                 // condition checks.
                 stateList[index].BeginState();
@@ -218,7 +218,7 @@ namespace FSM
 
         void AddState(int stateID)
         {
-            removeList.Enqueue(stateID);
+            startQueue.Enqueue(stateID);
         }
 
         void RemoveState(int stateID)

@@ -8,12 +8,12 @@ namespace FSM
     /// </summary>
     public class StateManager : MonoBehaviour
     {
-        static StateManager im;
+        static StateManager instance;
         public static StateManager Instance
         {
             get
             {
-                return im;
+                return instance;
             }
         }
 
@@ -27,13 +27,13 @@ namespace FSM
 
         void Awake()
         {
-            im = this;
+            instance = this;
             StateMachine.StateManager = this;
         }
 
         void OnDestroy()
         {
-            im = null;
+            instance = null;
         }
 
         void Start()
@@ -59,14 +59,14 @@ namespace FSM
                 stateGroupPool[hashKey] = new Queue<StateGroup>();
                 stateGroupPool[hashKey].Enqueue(objs[i]);
 
-                GameObject o = Instantiate(objs[i].gameObject) as GameObject;
-                o.transform.parent = transform;
+                GameObject copy = Instantiate(objs[i].gameObject) as GameObject;
+                copy.transform.parent = transform;
                 // The name is reset because the pool key is the hash of the name, and Instantiate
                 // adds a suffix.
-                o.name = objs[i].name;
+                copy.name = objs[i].name;
 
-                stateGroupPool[hashKey].Enqueue(o.GetComponent<StateGroup>());
-                o.SetActive(false);
+                stateGroupPool[hashKey].Enqueue(copy.GetComponent<StateGroup>());
+                copy.SetActive(false);
             }
         }
 
@@ -87,24 +87,24 @@ namespace FSM
                 return null;
             }
 
-            StateGroup s;
+            StateGroup group;
             if (stateGroupPool.ContainsKey(hashKey) && stateGroupPool[hashKey].Count > 0)
             {
-                s = stateGroupPool[hashKey].Dequeue();
+                group = stateGroupPool[hashKey].Dequeue();
             }
             else
             {
-                StateGroup o = stateMap[hashKey];
-                GameObject g = Instantiate(o.gameObject) as GameObject;
-                g.name = o.name;
-                s = g.GetComponent<StateGroup>();
-                s.transform.parent = transform;
+                StateGroup template = stateMap[hashKey];
+                GameObject copy = Instantiate(template.gameObject) as GameObject;
+                copy.name = template.name;
+                group = copy.GetComponent<StateGroup>();
+                group.transform.parent = transform;
             }
 
-            s.gameObject.SetActive(true);
-            s.enabled = true;
+            group.gameObject.SetActive(true);
+            group.enabled = true;
 
-            return s;
+            return group;
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace FSM
             {
                 // Calling the iterator method directly, without StartCoroutine, runs none of its
                 // body, so this call does nothing.
-                RemoveRoolCoroutine(keyCode);
+                RemovePoolCoroutine(keyCode);
             }
         }
 
@@ -159,7 +159,7 @@ namespace FSM
         /// Would keep IsRemoveState true until the pool for the key is empty, checking once per
         /// frame.
         /// </summary>
-        System.Collections.IEnumerator RemoveRoolCoroutine(int keyCode)
+        System.Collections.IEnumerator RemovePoolCoroutine(int keyCode)
         {
             IsRemoveState = true;
             while(stateGroupPool[keyCode].Count > 0)

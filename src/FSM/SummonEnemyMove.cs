@@ -130,18 +130,18 @@ namespace FSM
 			{
 				// Example: time 2 and elapsed 0.5 give 0.25 of the path.
 				float percent = currentTime_ / time;			
-				float index = Util.GetPathIndex(posArray_.Length, percent);				
-				Vector3 trans = posArray_[(int)index];
+				int index = Util.GetPathIndex(posArray_.Length, percent);				
+				Vector3 trans = posArray_[index];
 				
 				
 				if(percent > 1.0f)
 					percent = 0.9999f;
 					
 				if(useScale)
-					mover_.transform.localScale = path_.transScale[(int)index];
+					mover_.transform.localScale = path_.transScale[index];
 				
 				if(useRotation)
-					mover_.transform.localRotation = path_.transRot[(int)index];
+					mover_.transform.localRotation = path_.transRot[index];
 				
 
 				// Depth comes only from the starting position, never from the path.
