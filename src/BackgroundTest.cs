@@ -11,7 +11,7 @@ public class BackgroundTest : MonoBehaviour {
     /// <summary>
     /// Incremented on each press, so every press requests the next loop index.
     /// </summary>
-    int i = 1;
+    int loopIndex = 1;
 	// Use this for initialization
 	void Start () {
         manager.Init();
@@ -26,8 +26,8 @@ public class BackgroundTest : MonoBehaviour {
 
         if(GUILayout.Button("Change Index"))
         {
-            manager.SetChangeLoopIndex(i);
-            i++;
+            manager.SetChangeLoopIndex(loopIndex);
+            loopIndex++;
         }
 
         if (GUILayout.Button("PlayEventStage"))

@@ -376,7 +376,7 @@ public class BaseUnit : MonoBehaviour
 			if(skillData == null)	return damage;
 			// The result is truncated toward zero. With a multiplier of 0.3, 100 damage becomes 30
 			// and 3 damage becomes 0.
-			damage = (int)((float)damage * skillData.Arg2[0]);
+			damage = (int)(damage * skillData.Arg2[0]);
 		}
 		
 		return damage;

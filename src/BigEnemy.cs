@@ -166,7 +166,7 @@ public class BigEnemy : BaseUnit
 
 		if (EnemyInfo.AttackSpeed != null)
 			if (EnemyInfo.AttackSpeed.Count > level - 1)
-				gameInfo.attackSpeed = (float)EnemyInfo.AttackSpeed[level - 1];
+				gameInfo.attackSpeed = EnemyInfo.AttackSpeed[level - 1];
 
 		// Unlike the Life and AttackPower checks, this uses Length >= level, which is the same
 		// bound written another way. With no entry for the level, aiName keeps its previous value.
@@ -232,7 +232,7 @@ public class BigEnemy : BaseUnit
 
 		if (EnemyInfo.AttackSpeed != null)
 			if (EnemyInfo.AttackSpeed.Count > level - 1)
-				gameInfo.attackSpeed = (float)EnemyInfo.AttackSpeed[level - 1];
+				gameInfo.attackSpeed = EnemyInfo.AttackSpeed[level - 1];
 
 		Init(gameInfo);
 		// Restores the property saved in Create or the previous ReUse before the state machine and
@@ -337,7 +337,7 @@ public class BigEnemy : BaseUnit
 			// level. Both branches index by level - 1 without a bounds check. A null atkSpeed
 			// array throws here.
 			if (bigEnemyWeaponInfo[i].atkSpeed.Length <= 0)
-				weaponData.fireSpeed = (float)EnemyInfo.AttackSpeed[GetGameInfo.level - 1];
+				weaponData.fireSpeed = EnemyInfo.AttackSpeed[GetGameInfo.level - 1];
 			else
 				weaponData.fireSpeed = bigEnemyWeaponInfo[i].atkSpeed[GetGameInfo.level - 1];
 			weaponData.ownerUnit = this;
@@ -440,7 +440,7 @@ public class BigEnemy : BaseUnit
 				continue;
 
 			if (bigEnemyWeaponInfo[i].atkSpeed.Length <= 0)
-				bigEnemyWeaponInfo[i].weapon.WeaponInfo.fireSpeed = (float)EnemyInfo.AttackSpeed[GetGameInfo.level - 1];
+				bigEnemyWeaponInfo[i].weapon.WeaponInfo.fireSpeed = EnemyInfo.AttackSpeed[GetGameInfo.level - 1];
 			else
 				bigEnemyWeaponInfo[i].weapon.WeaponInfo.fireSpeed = bigEnemyWeaponInfo[i].atkSpeed[GetGameInfo.level - 1];
 			bigEnemyWeaponInfo[i].weapon.fireDelayTime = bigEnemyWeaponInfo[i].weapon.OrignFireDelayTime;
@@ -489,7 +489,7 @@ public class BigEnemy : BaseUnit
 				{
 					UseSkillImmediate((eSKILL)skill.SkillState, this);
 
-					if (skill.SkillState == 26)
+					if (skill.SkillState == (int)eSKILL.TRIGGER_BODYRUSH)
 					{
 						// For skill state 26, RunTime becomes the delay that ActSkillTimer waits
 						// before the follow-up skill. The cast drops any fraction.
@@ -555,13 +555,13 @@ public class BigEnemy : BaseUnit
 
 		// The count is captured first because Dequeue shrinks the queue during the loop.
 		int dropCount = dropItemQueue.Count;
-		float itemPushDis = 0.01f;
+		float dropDelay = 0.01f;
 		for (int i = 0; i < dropCount; ++i)
 		{
-			// Each item gets a push distance 0.03 larger than the previous one so the items spread
+			// Each item gets a drop delay 0.03 larger than the previous one so the items spread
 			// out: 0.04, 0.07, 0.10, and so on.
-			itemPushDis += 0.03f;
-			dropItemQueue.Dequeue().ReUse(itemPushDis, transform.position);
+			dropDelay += 0.03f;
+			dropItemQueue.Dequeue().ReUse(dropDelay, transform.position);
 		}
 	}
 
@@ -904,7 +904,7 @@ public class BigEnemy : BaseUnit
 				InitSkill(actSkillData);
 				UseSkillImmediate((eSKILL)actSkillData.SkillState, actSkillData, this);
 
-				if (actSkillData.SkillState == 27)
+				if (actSkillData.SkillState == (int)eSKILL.BODY_RUSH)
 				{
 					SkillActDamage = (int)actSkillData.Arg2[GetGameInfo.level - 1];
 				}

@@ -85,7 +85,7 @@ public class CameraManager : MonoBehaviour
 			loadingBarSize = this.loadingBar.transform.localScale;
 			// The bar's full width is 30, so 50% gives an x scale of 15; 0 is raised to 1 so the
 			// bar never disappears.
-			loadingBarSize.x = (float)(this.loadPercent * 30f / 100f);	// 원래값이 30
+			loadingBarSize.x = this.loadPercent * 30f / 100f;	// 원래값이 30
 			if(loadingBarSize.x <= 0)
 			{
 				loadingBarSize.x = 1;

@@ -201,15 +201,15 @@ public class ChainUI : MonoBehaviour
 	/// </summary>
 	IEnumerator SkillBuyCount()
 	{
-		int num = 3;
+		int countdown = 3;
 		if(countText != null)
 		{
 			countText.gameObject.SetActive(true);
-			countText.SetSprite("d" + num.ToString());
+			countText.SetSprite("d" + countdown.ToString());
 		}
 
 		float stepStart = Time.realtimeSinceStartup;
-		while(num > 0)
+		while(countdown > 0)
 		{
 			yield return null;
 
@@ -225,10 +225,10 @@ public class ChainUI : MonoBehaviour
 			}
 
 			stepStart = Time.realtimeSinceStartup;
-			num--;
-			if(num > 0 && countText != null)
+			countdown--;
+			if(countdown > 0 && countText != null)
 			{
-				countText.SetSprite("d" + num.ToString());
+				countText.SetSprite("d" + countdown.ToString());
 			}
 		}
 

@@ -213,13 +213,13 @@ public class Character : BaseUnit {
 			if (init)
 				GetGameInfo.life 			= (int)(m_characterInfo.Life [cLevel - 1] + m_characterInfo.Life [cLevel - 1] * upgradePilotData.Fuel.Value [(int)chracterData.fuel.Value]);
 			GetGameInfo.attackPower  		= (float)(m_characterInfo.AttackPower [cLevel - 1] + m_characterInfo.AttackPower [cLevel - 1] * upgradePilotData.Power.Value [(int)chracterData.power.Value]);
-			GetGameInfo.attackSpeed			= (float)m_characterInfo.AttackSpeed [cLevel - 1];
+			GetGameInfo.attackSpeed			= m_characterInfo.AttackSpeed [cLevel - 1];
 			GetGameInfo.propertyPower 		= (float)(GetGameInfo.attackPower * upgradePilotData.Property.Value [(int)chracterData.property.Value]);
 		} else {
 			if (init)
 				GetGameInfo.life 	= m_characterInfo.Life [cLevel - 1];
 			GetGameInfo.attackPower 	= m_characterInfo.AttackPower [cLevel - 1];
-			GetGameInfo.attackSpeed 	= (float)m_characterInfo.AttackSpeed [cLevel - 1];
+			GetGameInfo.attackSpeed 	= m_characterInfo.AttackSpeed [cLevel - 1];
 			
 		}
 	}

@@ -106,7 +106,7 @@ public class Enemy : BaseUnit
         showHitEffect = false;
         showHitEffectCheckTime = 0f;
 
-        toShowTime = 0f;
+        skillActTimer = 0f;
 
         mainCharacter = UnitControlManager.Instance.MainCharacter;
         subCharacter = UnitControlManager.Instance.SubCharacter;
@@ -814,7 +814,7 @@ public class Enemy : BaseUnit
 		}
 	}
 
-    float toShowTime = 0f;
+    float skillActTimer = 0f;
     void ActSkillTimer()
     {
         if (isShow == false) return;
@@ -823,8 +823,8 @@ public class Enemy : BaseUnit
         if (SkillActTime <= 0f) return;
         if (BuffType.Contains(eSKILL.TRIGGER_BODYRUSH) == false) return;
 
-        toShowTime += GameTimer.smoothDeltaTime;
-        if (toShowTime >= SkillActTime)
+        skillActTimer += GameTimer.smoothDeltaTime;
+        if (skillActTimer >= SkillActTime)
         {
             DataTable.ST_SKILL skill = dataManagerInstance.GetSkillTable((int)this.skill.Arg1[0]);
             if (skill != null)
@@ -838,7 +838,7 @@ public class Enemy : BaseUnit
                     SkillActDamage = (int)skill.Arg2[GetGameInfo.level - 1];
             }
 
-            toShowTime = 0f;
+            skillActTimer = 0f;
             // Setting SkillActTime to 0 makes the timer act only once per spawn.
             SkillActTime = 0f;
         }
@@ -875,9 +875,9 @@ public class Enemy : BaseUnit
         if (gameObject.activeSelf == false) return;
         if (other == null) return;
         // Contact on layer 20 is ignored. Layer 10 is handled as contact with the main character.
-        if (other.gameObject.layer == 20) return;
+        if (other.gameObject.layer == (int)eDefineLayer.NON_TARGET) return;
 
-        if (other.gameObject.layer == 10)
+        if (other.gameObject.layer == (int)eDefineLayer.MAIN_UNIT)
         {
             if (unitControlManagerInstance == null) return;
             mainCharacter = unitControlManagerInstance.MainCharacter;
@@ -908,7 +908,7 @@ public class Enemy : BaseUnit
 
         // Stay damage applies every physics step while the two overlap, unless the character is
         // using a skill or is unbeatable. It relies on mainCharacter already being cached.
-        if (other.gameObject.layer == 10 && mainCharacter != null && mainCharacter.ActSkill == false && mainCharacter.Unbeatable == false)
+        if (other.gameObject.layer == (int)eDefineLayer.MAIN_UNIT && mainCharacter != null && mainCharacter.ActSkill == false && mainCharacter.Unbeatable == false)
         {
             if (unitControlManagerInstance == null) return;
             mainCharacter = unitControlManagerInstance.MainCharacter;

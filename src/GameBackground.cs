@@ -49,12 +49,12 @@ public class GameBackground : MonoBehaviour
 	/// <summary>
 	/// A huge wait keeps speed lines from spawning until SetBlackMaskAlpha sets a short interval.
 	/// </summary>
-	private float coliverDuraionTime = 1000000000;
+	private float speedLineInterval = 1000000000;
 	
 	private float height;
 	private float screenWidth;
 	public float width;
-	private float width1 = 1400.0f;
+	private float scrollSpeed = 1400.0f;
 	public BackgroundNode[] map;
 	
 	public int animatorIndex = -1;	// 애니메이터를 갖고 있는 맵 인덱스
@@ -82,7 +82,7 @@ public class GameBackground : MonoBehaviour
 	#region Unity Base
 	public void Init(tk2dCamera camera)
 	{	
-		width1 = 1400.0f;
+		scrollSpeed = 1400.0f;
 		posX = 0;
 		lastIndex = 0;
 
@@ -115,7 +115,7 @@ public class GameBackground : MonoBehaviour
 	
 	public void StartScroll(int loopIndex = 0)
 	{
-		width1 = 1400.0f;
+		scrollSpeed = 1400.0f;
 		
 		if(loopInfo.Count <= loopIndex || loopIndex < 0)
 		{
@@ -233,17 +233,17 @@ public class GameBackground : MonoBehaviour
 	// 에디터 백그라운드에 배치 기반 코루틴
 	private IEnumerator ShowSpeedLine()
 	{
-		float time1 = 0;
+		float waitTime = 0;
 		int i = 0;
 		int maxLine = speedLine.Length-1;
 		for(;;)
 		{
-			while(time1 < coliverDuraionTime)
+			while(waitTime < speedLineInterval)
 			{
-				time1 += Time.smoothDeltaTime;
+				waitTime += Time.smoothDeltaTime;
 				yield return 0;
 			}
-			time1 = 0;
+			waitTime = 0;
 			
 			StartCoroutine(MoveSpeedLine(i));
 			i++;
@@ -263,8 +263,8 @@ public class GameBackground : MonoBehaviour
 		pos.y = 1536;	
 		while(true)
 		{
-			// Speed lines scale with the background speed width1, so SetSpeed also speeds them up.
-			pos.y -= width1 * speedLineVelocity * GameTimer.smoothDeltaTime;
+			// Speed lines scale with the background speed scrollSpeed, so SetSpeed also speeds them up.
+			pos.y -= scrollSpeed * speedLineVelocity * GameTimer.smoothDeltaTime;
 			
 			if(pos.y < -800)	//화면 크러 800
 			{
@@ -297,7 +297,7 @@ public class GameBackground : MonoBehaviour
 		float createLine = height - map[index].height + createLength;		// 이 길이 이하로 떨어지면 스프라이트를 생성해서 이어 붙인다.
 		while (true)
 		{			
-			float speed = width1 * GameTimer.smoothDeltaTime;			//게임속도에 따른 speed 조절
+			float speed = scrollSpeed * GameTimer.smoothDeltaTime;			//게임속도에 따른 speed 조절
 			// z keeps drifting back; iniPositionZ is restored when the tile is removed, so reused
 			// tiles start at the same depth.
 			float movspeed = 20 * GameTimer.smoothDeltaTime;
@@ -356,7 +356,7 @@ public class GameBackground : MonoBehaviour
 		float elapsedTime = 0;
 		float t = 0;
 		
-		float orgWidth = width1;
+		float orgWidth = scrollSpeed;
 		
 		// A time of zero or less skips the loop and sets the speed at once.
 		while(elapsedTime < orgTime)
@@ -364,11 +364,11 @@ public class GameBackground : MonoBehaviour
 			elapsedTime += GameTimer.smoothDeltaTime;
 			t = elapsedTime / orgTime;
 			
-			width1 = Mathf.Lerp(orgWidth, to, t);
+			scrollSpeed = Mathf.Lerp(orgWidth, to, t);
 			yield return 0;
 		}
 		
-		width1 = to;
+		scrollSpeed = to;
 	}
 	
 	
@@ -380,11 +380,11 @@ public class GameBackground : MonoBehaviour
 		// Darker masks send speed lines more often: above 0.8 every 0.1 second, above 0.4 every
 		// 0.2.
 		if(alpha > 0.8)
-			coliverDuraionTime = 0.1f;
+			speedLineInterval = 0.1f;
 		else if(alpha > 0.4)
-			coliverDuraionTime = 0.2f;
+			speedLineInterval = 0.2f;
 		else
-			coliverDuraionTime = 99999f;
+			speedLineInterval = 99999f;
 	}
 	
 	private IEnumerator AlphaChange(float to, float time)

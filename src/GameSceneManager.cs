@@ -6,11 +6,11 @@ using System.Text;
 public class GameSceneManager : MonoBehaviour
 {
 
-	private List<Projectile> fxItemEffect1 = new List<Projectile>();
-	private List<Projectile> fxItemEffect2 = new List<Projectile>();
-	private List<Projectile> fxItemEffect3 = new List<Projectile>();
-	private List<Projectile> fxItemEffect4 = new List<Projectile>();
-	private List<Projectile> fxItemEffect5 = new List<Projectile>();
+	private List<Projectile> fuelTextEffects = new List<Projectile>();
+	private List<Projectile> laserTextEffects = new List<Projectile>();
+	private List<Projectile> magneticTextEffects = new List<Projectile>();
+	private List<Projectile> maxPowerTextEffects = new List<Projectile>();
+	private List<Projectile> levelUpTextEffects = new List<Projectile>();
 	public StageManager stageManager;
 	public UnitManager unitManager;
 	public UnitControlManager unitControlManager;
@@ -200,25 +200,25 @@ public class GameSceneManager : MonoBehaviour
 	}
 	void CreateFXItemText()
 	{
-		if (fxItemEffect1 == null)
+		if (fuelTextEffects == null)
 		{
-			fxItemEffect1 = new List<Projectile>();
+			fuelTextEffects = new List<Projectile>();
 		}
-		if (fxItemEffect2 == null)
+		if (laserTextEffects == null)
 		{
-			fxItemEffect2 = new List<Projectile>();
+			laserTextEffects = new List<Projectile>();
 		}
-		if (fxItemEffect3 == null)
+		if (magneticTextEffects == null)
 		{
-			fxItemEffect3 = new List<Projectile>();
+			magneticTextEffects = new List<Projectile>();
 		}
-		if (fxItemEffect4 == null)
+		if (maxPowerTextEffects == null)
 		{
-			fxItemEffect4 = new List<Projectile>();
+			maxPowerTextEffects = new List<Projectile>();
 		}
-		if (fxItemEffect5 == null)
+		if (levelUpTextEffects == null)
 		{
-			fxItemEffect5 = new List<Projectile>();
+			levelUpTextEffects = new List<Projectile>();
 		}
 		Projectile.InitData initData = new Projectile.InitData();
 		// Five copies of each of five pickup texts are made, so up to five copies of one text can
@@ -254,23 +254,23 @@ public class GameSceneManager : MonoBehaviour
 					projectileForItemFxText.FxShowTime = 1.1f;
 					if (j == 0)
 					{
-						fxItemEffect1.Add(projectileForItemFxText);
+						fuelTextEffects.Add(projectileForItemFxText);
 					}
 					else if (j == 1)
 					{
-						fxItemEffect2.Add(projectileForItemFxText);
+						laserTextEffects.Add(projectileForItemFxText);
 					}
 					else if (j == 2)
 					{
-						fxItemEffect3.Add(projectileForItemFxText);
+						magneticTextEffects.Add(projectileForItemFxText);
 					}
 					else if (j == 3)
 					{
-						fxItemEffect4.Add(projectileForItemFxText);
+						maxPowerTextEffects.Add(projectileForItemFxText);
 					}
 					else if (j == 4)
 					{
-						fxItemEffect5.Add(projectileForItemFxText);
+						levelUpTextEffects.Add(projectileForItemFxText);
 					}
 				}
 			}
@@ -408,118 +408,119 @@ public class GameSceneManager : MonoBehaviour
 		// draws in front.
 		effectCreatePos.y += 50;
 		effectCreatePos.z -= 50;
-		// Item indexes map to lists out of their own order: 1 goes to list 2, 3 to list 1, 7 to
-		// list 4, 8 to list 3 and 9 to list 5. Any other index shows nothing.
+		// Item indexes map to text lists: 1 laserTextEffects, 3 fuelTextEffects, 7
+		// maxPowerTextEffects, 8 magneticTextEffects, 9 levelUpTextEffects. Any other index shows
+		// nothing.
 		if (itemIndex == 1)
 		{
-			if (fxItemEffect2 == null)
+			if (laserTextEffects == null)
 			{
 				return;
 			}
-			for (int i = 0; i < fxItemEffect2.Count; i++)
+			for (int i = 0; i < laserTextEffects.Count; i++)
 			{
-				if (fxItemEffect2[i] == null)
+				if (laserTextEffects[i] == null)
 				{
 					continue;
 				}
 				// Copies still firing are skipped; when all five are busy, nothing is shown.
-				if (fxItemEffect2[i].BFire)
+				if (laserTextEffects[i].BFire)
 				{
 					continue;
 				}
 				// The copy is taken off its parent so it stays at the pickup spot and does not
 				// follow the character.
-				fxItemEffect2[i].transform.parent = null;
-				fxItemEffect2[i].transform.position = effectCreatePos;
-				fxItemEffect2[i].SetFire(true);
+				laserTextEffects[i].transform.parent = null;
+				laserTextEffects[i].transform.position = effectCreatePos;
+				laserTextEffects[i].SetFire(true);
 				break;
 			}
 		}
 		else if (itemIndex == 3)
 		{
-			if (fxItemEffect1 == null)
+			if (fuelTextEffects == null)
 			{
 				return;
 			}
-			for (int i = 0; i < fxItemEffect1.Count; i++)
+			for (int i = 0; i < fuelTextEffects.Count; i++)
 			{
-				if (fxItemEffect1[i] == null)
+				if (fuelTextEffects[i] == null)
 				{
 					continue;
 				}
-				if (fxItemEffect1[i].BFire)
+				if (fuelTextEffects[i].BFire)
 				{
 					continue;
 				}
-				fxItemEffect1[i].transform.parent = null;
-				fxItemEffect1[i].transform.position = effectCreatePos;
-				fxItemEffect1[i].SetFire(true);
+				fuelTextEffects[i].transform.parent = null;
+				fuelTextEffects[i].transform.position = effectCreatePos;
+				fuelTextEffects[i].SetFire(true);
 				break;
 			}
 		}
 		else if (itemIndex == 7)
 		{
-			if (fxItemEffect4 == null)
+			if (maxPowerTextEffects == null)
 			{
 				return;
 			}
-			for (int i = 0; i < fxItemEffect4.Count; i++)
+			for (int i = 0; i < maxPowerTextEffects.Count; i++)
 			{
-				if (fxItemEffect4[i] == null)
+				if (maxPowerTextEffects[i] == null)
 				{
 					continue;
 				}
-				if (fxItemEffect4[i].BFire)
+				if (maxPowerTextEffects[i].BFire)
 				{
 					continue;
 				}
-				fxItemEffect4[i].transform.parent = null;
-				fxItemEffect4[i].transform.position = effectCreatePos;
-				fxItemEffect4[i].SetFire(true);
+				maxPowerTextEffects[i].transform.parent = null;
+				maxPowerTextEffects[i].transform.position = effectCreatePos;
+				maxPowerTextEffects[i].SetFire(true);
 				break;
 			}
 		}
 		else if (itemIndex == 8)
 		{
-			if (fxItemEffect3 == null)
+			if (magneticTextEffects == null)
 			{
 				return;
 			}
-			for (int i = 0; i < fxItemEffect3.Count; i++)
+			for (int i = 0; i < magneticTextEffects.Count; i++)
 			{
-				if (fxItemEffect3[i] == null)
+				if (magneticTextEffects[i] == null)
 				{
 					continue;
 				}
-				if (fxItemEffect3[i].BFire)
+				if (magneticTextEffects[i].BFire)
 				{
 					continue;
 				}
-				fxItemEffect3[i].transform.parent = null;
-				fxItemEffect3[i].transform.position = effectCreatePos;
-				fxItemEffect3[i].SetFire(true);
+				magneticTextEffects[i].transform.parent = null;
+				magneticTextEffects[i].transform.position = effectCreatePos;
+				magneticTextEffects[i].SetFire(true);
 				break;
 			}
 		}
 		else if (itemIndex == 9)
 		{
-			if (fxItemEffect5 == null)
+			if (levelUpTextEffects == null)
 			{
 				return;
 			}
-			for (int i = 0; i < fxItemEffect5.Count; i++)
+			for (int i = 0; i < levelUpTextEffects.Count; i++)
 			{
-				if (fxItemEffect5[i] == null)
+				if (levelUpTextEffects[i] == null)
 				{
 					continue;
 				}
-				if (fxItemEffect5[i].BFire)
+				if (levelUpTextEffects[i].BFire)
 				{
 					continue;
 				}
-				fxItemEffect5[i].transform.parent = null;
-				fxItemEffect5[i].transform.position = effectCreatePos;
-				fxItemEffect5[i].SetFire(true);
+				levelUpTextEffects[i].transform.parent = null;
+				levelUpTextEffects[i].transform.position = effectCreatePos;
+				levelUpTextEffects[i].SetFire(true);
 				break;
 			}
 		}
@@ -718,14 +719,14 @@ public class GameSceneManager : MonoBehaviour
 	{
 		get
 		{
-			return isTutorialCpmplete;
+			return tutorialStopStep;
 		}
 		set
 		{
-			isTutorialCpmplete = value;
+			tutorialStopStep = value;
 		}
 	}
-	bool isTutorialCpmplete = false;
+	bool tutorialStopStep = false;
 	
 	IEnumerator CharacterDieByRespawnEndAct()
 	{
@@ -1223,54 +1224,54 @@ public class GameSceneManager : MonoBehaviour
 	
 	private void Release()
 	{
-		// fxItemEffect5 is neither released nor set to null here.
-		if (fxItemEffect1 != null)
+		// levelUpTextEffects is neither released nor set to null here.
+		if (fuelTextEffects != null)
 		{
-			for (int i = 0; i < fxItemEffect1.Count; i++)
+			for (int i = 0; i < fuelTextEffects.Count; i++)
 			{
-				if (fxItemEffect1[i] == null)
+				if (fuelTextEffects[i] == null)
 				{
 					continue;
 				}
-				fxItemEffect1[i].Release();
+				fuelTextEffects[i].Release();
 			}
-			fxItemEffect1 = null;
+			fuelTextEffects = null;
 		}
-		if (fxItemEffect2 != null)
+		if (laserTextEffects != null)
 		{
-			for (int i = 0; i < fxItemEffect2.Count; i++)
+			for (int i = 0; i < laserTextEffects.Count; i++)
 			{
-				if (fxItemEffect2[i] == null)
+				if (laserTextEffects[i] == null)
 				{
 					continue;
 				}
-				fxItemEffect2[i].Release();
+				laserTextEffects[i].Release();
 			}
-			fxItemEffect2 = null;
+			laserTextEffects = null;
 		}
-		if (fxItemEffect3 != null)
+		if (magneticTextEffects != null)
 		{
-			for (int i = 0; i < fxItemEffect3.Count; i++)
+			for (int i = 0; i < magneticTextEffects.Count; i++)
 			{
-				if (fxItemEffect3[i] == null)
+				if (magneticTextEffects[i] == null)
 				{
 					continue;
 				}
-				fxItemEffect3[i].Release();
+				magneticTextEffects[i].Release();
 			}
-			fxItemEffect3 = null;
+			magneticTextEffects = null;
 		}
-		if (fxItemEffect4 != null)
+		if (maxPowerTextEffects != null)
 		{
-			for (int i = 0; i < fxItemEffect4.Count; i++)
+			for (int i = 0; i < maxPowerTextEffects.Count; i++)
 			{
-				if (fxItemEffect4[i] == null)
+				if (maxPowerTextEffects[i] == null)
 				{
 					continue;
 				}
-				fxItemEffect4[i].Release();
+				maxPowerTextEffects[i].Release();
 			}
-			fxItemEffect4 = null;
+			maxPowerTextEffects = null;
 		}
 		if (stageManager.CurrentGroup != null)
 		{

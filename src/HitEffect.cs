@@ -21,7 +21,7 @@ public class HitEffect
         set { owner = value; }
     }
 
-    private Color originalColor;
+    private Color bossHitColor;
 
     public void InitColorEffect()
     {
@@ -59,7 +59,7 @@ public class HitEffect
         {
             Boss objBoss = (owner is Boss) ? (owner as Boss) : null;
             if (objBoss != null)
-                originalColor = objBoss.hitColor;
+                bossHitColor = objBoss.hitColor;
 
             Renderer[] tempRenderer = owner.GetComponentsInChildren<Renderer>();
             if(tempRenderer != null)
@@ -127,7 +127,7 @@ public class HitEffect
                 {
                     if (objRender[i] == null) continue;
                     // Bosses flash in their own hitColor instead of white.
-                    objRender[i].material.SetColor("_HitColor", originalColor);
+                    objRender[i].material.SetColor("_HitColor", bossHitColor);
                 }
             }
         }

@@ -21,7 +21,7 @@ public class InputManager : MonoBehaviour
 	private float fHeightSize;
 	private float fWidthSize;
 	
-	private Vector3 vTouchStart;
+	private Vector3 lastTouchPos;
 	private float fSpeed = 10.0f;
 	
 	public static InputManager Instance {
@@ -111,20 +111,20 @@ public class InputManager : MonoBehaviour
 			if( nFingerID == -1 && myTouches[i].phase == TouchPhase.Began )
 			{
 				nFingerID = myTouches[i].fingerId;
-				vTouchStart = myTouches[i].position;
+				lastTouchPos = myTouches[i].position;
 				continue ;
 			}
 			
 			if( nFingerID == myTouches[i].fingerId ) {
 				if( myTouches[i].phase == TouchPhase.Moved )
 				{
-					Vector2 prevPos = vTouchStart;
+					Vector2 prevPos = lastTouchPos;
 					// The delta is taken from the previous frame's position, not the first touch,
 					// so the craft follows the finger incrementally.
 					Vector2 delta = (myTouches[i].position - prevPos);			
 					direction.x = delta.x * fWidthSize;
 					direction.y = delta.y * fHeightSize;
-					vTouchStart = myTouches[i].position;
+					lastTouchPos = myTouches[i].position;
 					// A purely vertical drag (x equal to zero) is reported as LEFT.
 					if( direction.x > 0.0f ) {					
 						unitControlManager.ChangeMainCharacterMove (eCharacterMoveType.RIGHT, direction);
@@ -136,7 +136,7 @@ public class InputManager : MonoBehaviour
 					nFingerID = -1;											
 					direction = Vector3.zero;
 					unitControlManager.ChangeMainCharacterMove (eCharacterMoveType.IDLE, direction);
-					vTouchStart = myTouches[i].position;
+					lastTouchPos = myTouches[i].position;
 				}
 				else if(myTouches[i].phase == TouchPhase.Stationary) {
 					direction = Vector3.zero;

@@ -7,8 +7,8 @@ public class Item : BaseUnit {
 	public eItemType itemType;
 	private bool isDrop;	
 	private bool isMagnetic;
-	private float deltaTime;
-	private float deltaTime2;
+	private float magneticTimer;
+	private float dropTimer;
 	private Vector3 skillStart;
 	private float magneticSpeed = 0.3f;
 	// 등장할때 혹시 동시에 두개가 등장하면 ReleaseBegin할때 이벤트가 두번불려서 문제가 생기는경우가 있다
@@ -25,7 +25,7 @@ public class Item : BaseUnit {
 		InitInstance ();
 		isDrop = false;
 		isMagnetic = false;
-		deltaTime = 0.0f;
+		magneticTimer = 0.0f;
 		magneticSpeed = 0.3f;
 		dropTime = 0.01f;
 	}	
@@ -203,16 +203,16 @@ public class Item : BaseUnit {
 
 		// After magneticSpeed seconds (0.3 by default) the item counts as picked up, even if the
 		// collider never touched.
-		deltaTime += GameTimer.smoothDeltaTime;
+		magneticTimer += GameTimer.smoothDeltaTime;
 		
-		if (deltaTime > magneticSpeed) {
+		if (magneticTimer > magneticSpeed) {
 			isMagnetic = false;		
 			OnTriggerEnter2D (unitControlManagerInstance.MainCharacter.itemCollisionCollider);
 			return;
 		}
 		
 		//이동시간
-		float val = deltaTime / magneticSpeed;
+		float val = magneticTimer / magneticSpeed;
 		
 		if (null != unitControlManagerInstance.MainCharacter) {
 			// The target is read every frame, so the item follows a moving player.
@@ -228,14 +228,14 @@ public class Item : BaseUnit {
 	/// </summary>
 	private void Drop ()
 	{	
-		deltaTime2 += GameTimer.smoothDeltaTime;
-		// deltaTime2 is reset after firing, so one Drop activates the item once per wait.
-		if (deltaTime2 >= dropTime) {
+		dropTimer += GameTimer.smoothDeltaTime;
+		// dropTimer is reset after firing, so one Drop activates the item once per wait.
+		if (dropTimer >= dropTime) {
 			isDrop = true;
 			stateMachine.SetBoolValue ("Drop".GetHashCode (), isDrop);
 			stateMachine.enabled = true;
 			gameObject.SetActive (true);
-			deltaTime2 = 0.0f;
+			dropTimer = 0.0f;
 		}
 	}
 	
@@ -311,11 +311,11 @@ public class Item : BaseUnit {
 		ForceDie ();
 		
 		// 이 아이템 종류가 기존 스킬과 겹치면 기존 스킬은 제거
-		eSKILL s = (eSKILL)unitControlManagerInstance.GetSkill (itemInfo.SkillIndex).SkillState;
+		eSKILL skillState = (eSKILL)unitControlManagerInstance.GetSkill (itemInfo.SkillIndex).SkillState;
 		// These timed skills are removed before being reapplied, so a new pickup restarts them.
-		if (s == eSKILL.WIDE_LASER
-		    || s == eSKILL.ATK_UP
-		    || s == eSKILL.FULL_POWER) {
+		if (skillState == eSKILL.WIDE_LASER
+		    || skillState == eSKILL.ATK_UP
+		    || skillState == eSKILL.FULL_POWER) {
 			unitControlManagerInstance.MainCharacter.RemoveSkillImmediate ((eSKILL)unitControlManagerInstance.GetSkill (itemInfo.SkillIndex).SkillState);
 		}
 		

@@ -36,9 +36,9 @@ public class NumUI : MonoBehaviour
     /// </summary>
     private void UpdateNum()
     {
-        int     value   = 0;
+        int     digit   = 0;
         int     index   = 0;
-        int     R_Value = m_value;
+        int     remaining = m_value;
         float   sum     = 0f;
 
         while (true)
@@ -46,7 +46,7 @@ public class NumUI : MonoBehaviour
             if (m_sprite.Length > index)
             {
                 // Zero is reached either for m_value 0 at index 0 or after the last nonzero digit.
-                if (R_Value == 0)
+                if (remaining == 0)
                 {
                     if (index == 0)
                     {
@@ -84,10 +84,10 @@ public class NumUI : MonoBehaviour
                     }
                     break;
                 }
-                value                           = R_Value % 10;
-                R_Value                         /= 10; 
+                digit                           = remaining % 10;
+                remaining                         /= 10; 
                 m_sprite[index].gameObject.SetActive(true);
-                m_sprite[index].SetSprite(m_spriteName[value]);
+                m_sprite[index].SetSprite(m_spriteName[digit]);
                 sum                             += m_sprite[index].GetBounds().size.x;                
                 
                 index++;
@@ -96,7 +96,7 @@ public class NumUI : MonoBehaviour
             {
                 // More digits than sprites: every sprite shows 9, e.g. 12345 on four sprites shows
                 // 9999.
-                if (R_Value == 0)
+                if (remaining == 0)
                     break;
                 for (int i = 0; i < m_sprite.Length; i++)
                 {
@@ -126,10 +126,10 @@ public class NumUI : MonoBehaviour
         if (m_bShopDot && !m_bSort)
         {
             // One separator per three digits; e.g. 7 digits gives (7-1)/3 = 2 dots.
-            int num = (index - 1) / 3;
+            int dotCount = (index - 1) / 3;
             for (int i = 0; i < m_dot.Length; i++)
             {
-                if (num > i || m_bShopZero)
+                if (dotCount > i || m_bShopZero)
                 {
                     m_dot[i].SetActive(true);
                 }

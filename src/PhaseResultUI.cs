@@ -222,7 +222,7 @@ public class PhaseResultUI : MonoBehaviour
     /// <summary>
     /// 표시 위치 오프셋
     /// </summary>
-    private float m_temp;
+    private float m_displayOffset;
 
     /// <summary>
     /// 아이템 시작 위치 오프셋
@@ -354,12 +354,12 @@ public class PhaseResultUI : MonoBehaviour
         {
             m_placeDisplay = this.gameObject.transform.position;
 
-            // Offsets scale with the camera aspect. With aspect 0.5625: m_temp = 240 * 0.5625 /
+            // Offsets scale with the camera aspect. With aspect 0.5625: m_displayOffset = 240 * 0.5625 /
             // 0.6 = 225 and m_heightMin = 110 * 0.5625 / 0.6 = 103.125.
-            m_temp = 240 * AspectRatio / fMatriaWidth;
+            m_displayOffset = 240 * AspectRatio / fMatriaWidth;
             m_heightMin = 110 * AspectRatio / fMatriaWidth;
 
-            m_placeDisplay.y = UnitControlManager.Instance.gameBoard.transform.position.y - m_temp;
+            m_placeDisplay.y = UnitControlManager.Instance.gameBoard.transform.position.y - m_displayOffset;
             m_fallDistance.y = m_placeDisplay.y - m_heightMin;
 
             this.gameObject.transform.position = m_placeDisplay;
@@ -384,14 +384,14 @@ public class PhaseResultUI : MonoBehaviour
             data.targetObj = null;
             for (int i = 0; i < 12; i++)
             {
-                Projectile t = UnitManager.Instance.CreateProjectile(data);
-                if (t != null)
+                Projectile scoreItem = UnitManager.Instance.CreateProjectile(data);
+                if (scoreItem != null)
                 {
                     // Every item waits inactive at the fall start point until MakeScoreItem turns
                     // it on.
-                    t.gameObject.transform.position = m_fallDistance;
-                    t.gameObject.SetActive(false);
-                    m_scoreItemList.Add(t);
+                    scoreItem.gameObject.transform.position = m_fallDistance;
+                    scoreItem.gameObject.SetActive(false);
+                    m_scoreItemList.Add(scoreItem);
                 }
             }
         }

@@ -142,7 +142,7 @@ public class RespawnUI : MonoBehaviour
     /// </summary>
     void OnEnable()
     {
-        float scaleY = (float)800f / (float)Screen.currentResolution.height;
+        float scaleY = 800f / Screen.currentResolution.height;
 
         Vector3 localPos = gameObject.transform.localPosition;
         if (!m_baseY.HasValue)

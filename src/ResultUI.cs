@@ -282,9 +282,9 @@ public class ResultUI : MonoBehaviour
         int divideNum = exp.Length;
         int score = dataMgr.GetInGameData.gainScore;
         int additionalPref = 0;
-        // This holds the stage high score, not an index. It and isNewStageOpenCash are read before
+        // prevHighScore and isNewStageOpenCash are read before
         // the save below, so later checks use the values as they were at that moment.
-        int currentStageIndex = dataMgr.GetAccountData.GetStageHighScore(dataMgr.GetInGameData.stageSelectIndex);
+        int prevHighScore = dataMgr.GetAccountData.GetStageHighScore(dataMgr.GetInGameData.stageSelectIndex);
         bool isNewStageOpenCash = dataMgr.GetAccountData.clearStageIndex.Value < dataMgr.GetInGameData.stageSelectIndex;
 
         // The perfect bonus only applies when every hit was excellent. Example: 12 excellents with
@@ -347,22 +347,22 @@ public class ResultUI : MonoBehaviour
 
                 int tempLv = maxExp;
                 int preLv = tempMaxExp;
-                int j2 = 0;
+                int levelsGained = 0;
 
                 // When the animated exp passes one or more level caps, this walks up level by
                 // level. The ratio becomes the fraction of the new level, and the level text shows
                 // the level reached.
                 while (tempCnt >= tempLv)
                 {
-                    j2++;
-                    tempLv = dataMgr.GetMaxExp(level + j2);
-                    preLv = dataMgr.GetMaxExp(level + j2 - 1);
+                    levelsGained++;
+                    tempLv = dataMgr.GetMaxExp(level + levelsGained);
+                    preLv = dataMgr.GetMaxExp(level + levelsGained - 1);
 
                     expRatio = (float)(tempCnt - preLv) / (float)(tempLv - preLv);
 
                     levelUpImg.SetActive(true);
                     for (int i2 = 0; i2 < levelText.Length; i2++)
-                        levelText[i2].text = (level + j2).ToString();
+                        levelText[i2].text = (level + levelsGained).ToString();
                 }
 
                 // Lights exp segments up to the ratio. Segment 0 is lit even when the ratio is 0,
@@ -423,7 +423,7 @@ public class ResultUI : MonoBehaviour
 
         // Compared against the high score captured before the save, so "new" means beating the
         // previous best.
-        if (score > currentStageIndex)
+        if (score > prevHighScore)
         {
             newImg.gameObject.SetActive(true);
             highScore.text = score.ToString();
@@ -575,19 +575,19 @@ public class ResultUI : MonoBehaviour
 
                 int tempLv = maxExp;
                 int preLv = tempMaxExp;
-                int j2 = 0;
+                int levelsGained = 0;
 
                 while (tempCnt >= tempLv)
                 {
-                    j2++;
-                    tempLv = dataMgr.GetMaxExp(level + j2);
-                    preLv = dataMgr.GetMaxExp(level + j2 - 1);
+                    levelsGained++;
+                    tempLv = dataMgr.GetMaxExp(level + levelsGained);
+                    preLv = dataMgr.GetMaxExp(level + levelsGained - 1);
 
                     expRatio = (float)(tempCnt - preLv) / (float)(tempLv - preLv);
 
                     levelUpImg.SetActive(true);
                     for (int i2 = 0; i2 < levelText.Length; i2++)
-                        levelText[i2].text = (level + j2).ToString();
+                        levelText[i2].text = (level + levelsGained).ToString();
                 }
 
                 int tempExp = (int)Mathf.Lerp(0, divideNum, expRatio);
@@ -932,13 +932,13 @@ public class ResultUI : MonoBehaviour
         {
             DataTable dataTable = DataManager.Instance.dataTable;
             int currentStageIndex = DataManager.Instance.GetInGameData.stageSelectIndex;
-            List<int> CurrentIndex = dataTable.st_stage_info[currentStageIndex-1].PackageIndex;
+            List<int> packageIndexList = dataTable.st_stage_info[currentStageIndex-1].PackageIndex;
 
             PopupManager.Instance.OpenPopup("PackageStore", 0, null, null, new object[]
             {
                 PackageStorePopup.PACKAGE_STATE.SOLO,
                 0,
-                CurrentIndex
+                packageIndexList
             });
         }
         else

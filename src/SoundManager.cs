@@ -1154,7 +1154,7 @@ public class SoundManager : MonoBehaviour {
 		// Linear ratio of elapsed to total time. With fadeTime 2 s and 0.5 s elapsed, the rate is
 		// 0.25, so a fade-in sets volume 0.25 and a fade-out sets 0.75. Fades always run between 0
 		// and 1 and ignore any volume the caller passed.
-		fFadeRate = (float)( sound.CurrentFadeTime / sound.fadeTime );
+		fFadeRate = sound.CurrentFadeTime / sound.fadeTime;
 
 		if( sound.fadeType == eFadeType.IN ) {
 			sound.audio.volume = Mathf.Lerp( 0.0f, 1.0f, fFadeRate );

@@ -174,8 +174,7 @@ public class StageManager : MonoBehaviour
         while (makeOneMore)
         {
             makeOneMore = false;
-            LinkedList<Projectile> unitList     = UnitControlManager.Instance.ProjectileList;
-            foreach (Projectile item in unitList)
+            foreach (Projectile item in UnitControlManager.Instance.ProjectileList)
             {
                 if (null == item) continue;
                 makeOneMore = item.projectileCreateType != eProjectileCreateType.FX_EFFECT && item.projectileCreateType != eProjectileCreateType.SHOW_UI && item.gameObject.activeSelf

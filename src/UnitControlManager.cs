@@ -1761,13 +1761,13 @@ public class UnitControlManager : MonoBehaviour
 		
 		if(itemList != null)
 		{
-			foreach(Item i in itemList)
+			foreach(Item item in itemList)
 			{
-				if(i == null)
+				if(item == null)
 				{
 					continue;
 				}
-				i.ReleaseAll();
+				item.ReleaseAll();
 			}
 			itemList.Clear();
 			itemList = null;

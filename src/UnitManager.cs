@@ -33,7 +33,7 @@ public class UnitManager : MonoBehaviour
     /// Enemies waiting to leave the enemy list. LateUpdate drains it one per frame, so a removed
     /// enemy stays in the list until its turn comes, or until CreateEnemy reuses it.
     /// </summary>
-    private Queue<Enemy> enemysPool = new Queue<Enemy>();    //오브젝트 풀에서 사용할 적 리스트
+    private Queue<Enemy> pendingEnemyRemovals = new Queue<Enemy>();    //오브젝트 풀에서 사용할 적 리스트
     private int enemyIndex;      //적 인덱스 - 고유값
 
     /// <summary>
@@ -211,13 +211,13 @@ public class UnitManager : MonoBehaviour
         }
         GameObject prefab = null;
         
-        //** prefab Dic ePrefabs 에 캐싱한다.
-        if (ePrefabs == null)
-            ePrefabs = new Dictionary<string, GameObject>();
+        //** prefab Dic EnemyPrefabs 에 캐싱한다.
+        if (EnemyPrefabs == null)
+            EnemyPrefabs = new Dictionary<string, GameObject>();
         
-        if (ePrefabs.ContainsKey(info.PrefabName))
+        if (EnemyPrefabs.ContainsKey(info.PrefabName))
         {
-            prefab = ePrefabs[info.PrefabName];
+            prefab = EnemyPrefabs[info.PrefabName];
         }
         else
         {
@@ -225,7 +225,7 @@ public class UnitManager : MonoBehaviour
             prefab = Resources.Load(path) as GameObject;
             // A failed load is cached as null too. Later calls for the same name skip
             // Resources.Load and go straight to the error log.
-            ePrefabs.Add(info.PrefabName, prefab);
+            EnemyPrefabs.Add(info.PrefabName, prefab);
         }
 
         if (prefab == null)
@@ -552,18 +552,18 @@ public class UnitManager : MonoBehaviour
         }
 
         GameObject prefab = null;
-        if (ePrefabs == null)
-            ePrefabs = new Dictionary<string, GameObject>();
+        if (EnemyPrefabs == null)
+            EnemyPrefabs = new Dictionary<string, GameObject>();
 
-        if (ePrefabs.ContainsKey(info.PrefabName))
+        if (EnemyPrefabs.ContainsKey(info.PrefabName))
         {
-            prefab = ePrefabs[info.PrefabName];
+            prefab = EnemyPrefabs[info.PrefabName];
         }
         else
         {
             string path = ENEMY_PREFAB_PATH + info.PrefabName;
             prefab = Resources.Load(path) as GameObject;
-            ePrefabs.Add(info.PrefabName, prefab);
+            EnemyPrefabs.Add(info.PrefabName, prefab);
         }
 
         if (prefab == null)
@@ -756,7 +756,7 @@ public class UnitManager : MonoBehaviour
 
         return _projectile;
     }
-    Dictionary<string, GameObject> ePrefabs = new Dictionary<string, GameObject>();
+    Dictionary<string, GameObject> EnemyPrefabs = new Dictionary<string, GameObject>();
 
     /// <summary>
     /// Preloads an item prefab so CreateItem does not need Resources.Load. A failed load is cached
@@ -979,7 +979,7 @@ public class UnitManager : MonoBehaviour
         if (!UnitControlManager.Instance.EnemyList.Contains(enemy)) return;
         //List에 넣어서 일정 주기로 파괴함
 
-        if (enemysPool.Contains(enemy)) return;
+        if (pendingEnemyRemovals.Contains(enemy)) return;
 
         int index = enemy.EnemyInfo.Index;
 
@@ -998,7 +998,7 @@ public class UnitManager : MonoBehaviour
         // are pooled but stay in the list.
         if (enemy.unitType == eUnitType.ENEMY)
         {
-            enemysPool.Enqueue(enemy);    //삭제할 오브젝트 목록 등록
+            pendingEnemyRemovals.Enqueue(enemy);    //삭제할 오브젝트 목록 등록
             if (onEnemyRemove != null)
                 onEnemyRemove(enemy, useKillCount);
         }
@@ -1007,12 +1007,12 @@ public class UnitManager : MonoBehaviour
 
     private void CancelPendingRemoval(Enemy enemy)
     {
-        if (!enemysPool.Contains(enemy)) return;
-        int count = enemysPool.Count;
+        if (!pendingEnemyRemovals.Contains(enemy)) return;
+        int count = pendingEnemyRemovals.Count;
         for (int i = 0; i < count; i++)
         {
-            Enemy queued = enemysPool.Dequeue();
-            if (queued != enemy) enemysPool.Enqueue(queued);
+            Enemy queued = pendingEnemyRemovals.Dequeue();
+            if (queued != enemy) pendingEnemyRemovals.Enqueue(queued);
         }
         if (UnitControlManager.Instance.EnemyList != null)
             UnitControlManager.Instance.EnemyList.Remove(enemy);
@@ -1257,10 +1257,10 @@ public class UnitManager : MonoBehaviour
             ItemPrefabs = null;
         }
 
-        if (ePrefabs != null)
+        if (EnemyPrefabs != null)
         {
-            ePrefabs.Clear();
-            ePrefabs = null;
+            EnemyPrefabs.Clear();
+            EnemyPrefabs = null;
         }
 
         if (bossPool != null)
@@ -1289,8 +1289,8 @@ public class UnitManager : MonoBehaviour
     {
         // Removes at most one queued enemy from the list per frame. A backlog of 5 takes 5 frames
         // to clear.
-        if(enemysPool.Count > 0 )
+        if(pendingEnemyRemovals.Count > 0 )
         if (UnitControlManager.Instance != null && UnitControlManager.Instance.EnemyList != null)
-            UnitControlManager.Instance.EnemyList.Remove(enemysPool.Dequeue());
+            UnitControlManager.Instance.EnemyList.Remove(pendingEnemyRemovals.Dequeue());
     }
 }

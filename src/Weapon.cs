@@ -103,7 +103,7 @@ public class Weapon : MonoBehaviour
     private int fireCount;                      // 스킵 발사수
 
     private Animator weaponAnimator;
-    private float fireSpeed        = 1000.0f;               // 프로젝타일 깊이(z)
+    private float projectileDepth        = 1000.0f;               // 프로젝타일 깊이(z)
     private Projectile.InitData pInitData = null;           // 프로젝타일 생성 정보
     private Projectile projectile;                          // 생성한 프로젝타일
     private Vector3 zeroPosition    = Vector3.zero;         // 원점 위치
@@ -335,7 +335,7 @@ public class Weapon : MonoBehaviour
         // flip makes positive angles turn counter-clockwise about z. Example: a target directly
         // right of the slot gives Atan2(1, 0) = 90 degrees, returned as -90, which rotates the
         // projectile to face right.
-        return -((rDir * 180) / 3.1415927f);
+        return -((rDir * 180) / Mathf.PI);
     }
 
     private void CreateProjectile(Projectile.InitData createData)      // 프로젝타일을 생성 slot 위치에 생성한다.
@@ -399,7 +399,7 @@ public class Weapon : MonoBehaviour
 
     public void SetProjectileDepth(float depth)
     {
-        fireSpeed = depth;
+        projectileDepth = depth;
     }
 
     private void PlayAttackAni()
@@ -565,9 +565,9 @@ public class Weapon : MonoBehaviour
             projectile.transform.Rotate(0, 0, targetRotation, Space.World);
 
             localPos = pos;
-            // Despite the field's name, fireSpeed holds the projectile z depth set through
-            // SetProjectileDepth. It has nothing to do with wData.fireSpeed.
-            localPos.z = fireSpeed;
+            // projectileDepth is the z depth set through SetProjectileDepth; it is unrelated to
+            // wData.fireSpeed.
+            localPos.z = projectileDepth;
             projectile.transform.position = localPos;
         }
        

@@ -161,7 +161,7 @@ public class WeaponParts : BaseUnit
 
         if (characterParts.AttackSpeed != null && characterParts.AttackSpeed.Count > level - 1)
         {
-            gameInfo.attackSpeed = (float)characterParts.AttackSpeed[level - 1];
+            gameInfo.attackSpeed = characterParts.AttackSpeed[level - 1];
         }
 
         // Init must run before MakeWeapon, which reads the fire speed back through
@@ -227,10 +227,8 @@ public class WeaponParts : BaseUnit
 
             if (tempWeapon != null)
             {
-                float speed = GetGameInfo.attackSpeed;
-
                 tempWeapon.level = level;
-                tempWeapon.fireSpeed = speed;
+                tempWeapon.fireSpeed = GetGameInfo.attackSpeed;
 
                 tempWeapon.ownerUnit = this;
 
@@ -325,13 +323,13 @@ public class WeaponParts : BaseUnit
         {
             return;
         }
-        DataTable.ST_SKILL t = dataManagerInstance.GetSkillTable(skillInfo.skillIndex);
-        if (t == null)
+        DataTable.ST_SKILL skillData = dataManagerInstance.GetSkillTable(skillInfo.skillIndex);
+        if (skillData == null)
         {
             return;
         }
 
-        InitSkill(t);
+        InitSkill(skillData);
     }
 
     float actSkillTimer = 0.0f;
@@ -571,7 +569,7 @@ public class WeaponParts : BaseUnit
 
         if (characterParts.AttackSpeed != null && characterParts.AttackSpeed.Count > level - 1)
         {
-            gameInfo.attackSpeed = (float)characterParts.AttackSpeed[level - 1];
+            gameInfo.attackSpeed = characterParts.AttackSpeed[level - 1];
         }
 
         Init(gameInfo);
