@@ -51,7 +51,7 @@ public class AttendanceItem : MonoBehaviour
 				if (add)
 				{
 					accountData.SaveJewel (count);
-					UmengMgr.BonusCoin((int)count, 2);
+					UmengMgr.BonusCoin(count, 2);
 					
 				}
 			}
@@ -89,8 +89,7 @@ public class AttendanceItem : MonoBehaviour
 		string day = DataManager.Instance.GetString ("ST_DATE_0000001");
 		// The localized string is a format string with the day number as {0}, for example index 0
 		// is day 1.
-		string text = string.Format(day, (typeIndex + 1) );
-		itemInfo.dayText.text = text;
+		itemInfo.dayText.text = string.Format(day, (typeIndex + 1) );
 
 		return list [typeIndex].AddReward;
 	}

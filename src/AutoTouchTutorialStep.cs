@@ -66,8 +66,7 @@ public class AutoTouchTutorialStep : BaseTutorialStep
 
 	public void OnClick()
 	{
-		tk2dUIItem component = this.targetObject.GetComponent<tk2dUIItem>();
-		component.SimulateClick();
+		this.targetObject.GetComponent<tk2dUIItem>().SimulateClick();
 		this.onEnd();
 	}
 

@@ -146,24 +146,24 @@ void SetPopupText(){
 void SetTotalPoint(){
 	
 	int totalPoint = (int)m_dataManager.GetAccountData.bossRaidData.myPoint.Value;
-	int num = 0;
+	int digit = 0;
 	
 	// Sprite i shows the 10^i digit, so numSpriteList[0] must be the ones digit. Example: 4725
 	// gives d5, d2, d7, d4; points above the sprite count's digits are dropped.
 	for (int i = 0; i < numSpriteList.Count; ++i){
 		
 		if (i == 0){
-			num = totalPoint % 10;
+			digit = totalPoint % 10;
 		}else{
-			int pow2 = 1;
+			int placeValue = 1;
 			for (int j = 0; j < i; ++j){
-				pow2 *= 10;
+				placeValue *= 10;
 			}
 			//.. count2 =  111 / 100 % 10 = 1
-			num = totalPoint / (pow2) % 10;
+			digit = totalPoint / (placeValue) % 10;
 		}
 		// Sprite names are 'd' plus the digit, "d0" to "d9".
-		numSpriteList[i].SetSprite('d' + num.ToString());
+		numSpriteList[i].SetSprite('d' + digit.ToString());
 	}
 	
 }

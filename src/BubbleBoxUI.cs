@@ -25,7 +25,6 @@ public class BubbleBoxUI : MonoBehaviour
 		this.arrow.SetActive(false);
 		long lastTime = DateTime.Now.Ticks;
 		long step = -1L;
-		string current = string.Empty;
 		string sentence = str;
 		int stringCount = 1;
 		for (;;)
@@ -38,8 +37,7 @@ public class BubbleBoxUI : MonoBehaviour
 				if (stringCount < sentence.Length)
 				{
 					stringCount++;
-					current = sentence.Substring(0, stringCount);
-					this.text.text = current;
+					this.text.text = sentence.Substring(0, stringCount);
 					if (stringCount == sentence.Length)
 					{
 						this.arrow.SetActive(true);

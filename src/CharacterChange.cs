@@ -94,10 +94,10 @@ public class CharacterChange : MonoBehaviour
     UnitControlManager.Instance.TagCharacter();
   }
   
-  void MainCharacter(string str1, string str2, bool click)
+  void MainCharacter(string mainSpriteName, string subSpriteName, bool click)
   {
-    mainSprite.SetSprite(str1);
-    subSprite.SetSprite(str2);
+    mainSprite.SetSprite(mainSpriteName);
+    subSprite.SetSprite(subSpriteName);
   }
   
   void Properties(tk2dSprite sprite, int index)

@@ -56,16 +56,14 @@ public class CharacterInfoManager : MonoBehaviour {
 		DataManager data = DataManager.Instance;
 		DataTable st = data.dataTable;
 
-		string str = data.GetString(st.st_character[index].CharacterName);
-		characterName.text = str;		
+		characterName.text = data.GetString(st.st_character[index].CharacterName);		
 		title.text = "<" + data.GetString("ST_CHARACTERS_SHOP_000011") + ">";
-		str = data.GetString(st.st_character[index].Description);
-		contentText.text = str;
+		contentText.text = data.GetString(st.st_character[index].Description);
 		propertySprite.SetSprite(st.st_character[index].PropertyName);
-		CompareTag(index);
+		ComparePilot(index);
 	}
 
-	private void CompareTag(int index) {
+	private void ComparePilot(int index) {
 		DataManager data = DataManager.Instance;
 		DataTable st = data.dataTable;
 		// Account data stores character Index values, not table rows; the loop below turns them
@@ -112,35 +110,35 @@ public class CharacterInfoManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// compareValue is the shown value and myValue the difference; only the difference's sign picks
+	/// shownValue is the shown value and difference the difference; only the difference's sign picks
 	/// the colour and arrow.
 	/// </summary>
-	private void HpPW(tk2dTextMesh textMesh, string str, int compareValue, int myValue) {
-		if(myValue == 0) {
+	private void HpPW(tk2dTextMesh textMesh, string labelKey, int shownValue, int difference) {
+		if(difference == 0) {
 			textMesh.text = 
-				DataManager.Instance.GetString(str) + 
+				DataManager.Instance.GetString(labelKey) + 
 				" : " +
-				compareValue.ToString() +
+				shownValue.ToString() +
 				" (" +
-				Mathf.Abs(myValue) +
+				Mathf.Abs(difference) +
 				")";			
 		}
-		else if(myValue > 0) {
+		else if(difference > 0) {
 			// The ^c colour codes are tk2d inline colour tags, so the text mesh must allow inline
 			// styling or they show as text.
-			textMesh.text = DataManager.Instance.GetString(str) + 
+			textMesh.text = DataManager.Instance.GetString(labelKey) + 
 							" : " + 
-							compareValue.ToString() + 
+							shownValue.ToString() + 
 							"^cff0f (" + 							
-							Mathf.Abs(myValue) +
+							Mathf.Abs(difference) +
 							"▲)";
 		}
 		else {
-			textMesh.text = DataManager.Instance.GetString(str) + 
+			textMesh.text = DataManager.Instance.GetString(labelKey) + 
 							" : " + 
-							compareValue.ToString() + 
+							shownValue.ToString() + 
 							"^cf00f (" + 							
-							Mathf.Abs(myValue) +
+							Mathf.Abs(difference) +
 							"▼)";
 		}
 	}

@@ -79,8 +79,7 @@ public class CoverStateMgr : MonoBehaviour {
 	private void SetText(int index) {
 		DataManager data = DataManager.Instance;
 		DataTable st = data.dataTable;
-		string name = st.st_character[index].SpriteName;
-		qrCode.SetSprite(name);
+		qrCode.SetSprite(st.st_character[index].SpriteName);
 
 		string tag = st.st_character[index].PilotName;
 		string str = data.GetString(tag);

@@ -126,11 +126,11 @@ public class DataManager : MonoBehaviour
     //==================================================
 
     // PlayerPrefabs key Value
-    private const string PackageName = "AccountData";			// 계정 데이터
+    private const string AccountDataKey = "AccountData";			// 계정 데이터
     /// <summary>
     /// Declared as a key but not read by any method in this class.
     /// </summary>
-    private const string PackageTable = "TableData";			// 각 데이터 테이블
+    private const string TableDataKey = "TableData";			// 각 데이터 테이블
 
     //==================================================
     // 초기화
@@ -172,7 +172,7 @@ public class DataManager : MonoBehaviour
 
         // The whole account is stored as one JSON string under "AccountData"; a later save
         // replaces it completely.
-        PlayerPrefs.SetString(PackageName, json);
+        PlayerPrefs.SetString(AccountDataKey, json);
         // Flushes to disk now, so progress survives if the app is killed before a normal quit.
         PlayerPrefs.Save();
     }
@@ -216,7 +216,7 @@ public class DataManager : MonoBehaviour
         // json Data 형식으로 변환.
         string json = JsonMapper.ToJson(accountData);
 
-        PlayerPrefs.SetString(PackageName, json);
+        PlayerPrefs.SetString(AccountDataKey, json);
         PlayerPrefs.Save();
     }
 
@@ -224,7 +224,7 @@ public class DataManager : MonoBehaviour
     public void LoadToPlayerPrefabs()
     {
         // With no saved key this returns an empty string.
-        string json = PlayerPrefs.GetString(PackageName);
+        string json = PlayerPrefs.GetString(AccountDataKey);
 
         accountData = JsonMapper.ToObject<AccountData.AccountDataInfo>(json);
 

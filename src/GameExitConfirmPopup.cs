@@ -21,14 +21,14 @@ public class GameExitConfirmPopup : BasePopup
 	public override void OnOk()
 	{
 		base.OnOk();
-		GameObject gameObject = PopupManager.Instance.FindSavePrefab("Pause");
+		GameObject pausePopupObject = PopupManager.Instance.FindSavePrefab("Pause");
 		// Without a saved Pause popup, there is nothing more to close.
-		if (null == gameObject)
+		if (null == pausePopupObject)
 		{
 			return;
 		}
-		PausePopup component = gameObject.GetComponent<PausePopup>();
-		component.OnCancel();
+		PausePopup pausePopup = pausePopupObject.GetComponent<PausePopup>();
+		pausePopup.OnCancel();
 	}
 
 	public override void OnCancel()

@@ -220,16 +220,16 @@ public class LowerViewManager : MonoBehaviour {
 	/// <summary>
 	/// 선택된 캐릭터를 켜주고 선택되지 않은 것을 꺼준다.
 	/// </summary>
-	private void SetCharacter(List<CharacterSlotState.PilotObject> obj, int index) {
-		for(int i = 0; i < obj.Count; i++) {
+	private void SetCharacter(List<CharacterSlotState.PilotObject> pilotList, int index) {
+		for(int i = 0; i < pilotList.Count; i++) {
 			if(index == i) {
 				// PilotAni is only called for the selected row.
 				MainMenuScene.Instance.pilotManager.PilotAni(i);
-				obj[i].pilot.SetActive(true);
-				obj[i].pilot.GetComponent<Animator>().SetTrigger("Select");
+				pilotList[i].pilot.SetActive(true);
+				pilotList[i].pilot.GetComponent<Animator>().SetTrigger("Select");
 			}
 			else {
-				obj[i].pilot.SetActive(false);
+				pilotList[i].pilot.SetActive(false);
 			}
 		}
 	}
@@ -242,8 +242,7 @@ public class LowerViewManager : MonoBehaviour {
 		if(mainChar == -1) {
 			return 0;
 		} else {
-			int targetIndex = DataManager.Instance.dataTable.st_character[mainChar].Index;
-			return targetIndex;
+			return DataManager.Instance.dataTable.st_character[mainChar].Index;
 		}
 	}
 	
@@ -254,8 +253,7 @@ public class LowerViewManager : MonoBehaviour {
 		if(subChar == -1) {
 			return 0;
 		} else {
-			int targetIndex = DataManager.Instance.dataTable.st_character[subChar].Index;
-			return targetIndex;
+			return DataManager.Instance.dataTable.st_character[subChar].Index;
 		}
 	}
 }

@@ -195,8 +195,7 @@ public class MainMenuScene : MonoBehaviour {
 		unitControlManager.DestroyAll();
 		
 		PopupManager.Instance.Release();
-		AsyncOperation ao = Application.LoadLevelAsync("GameScene");
-		yield return ao;
+		yield return Application.LoadLevelAsync("GameScene");
 	}
 
 	void TutorialStart() {

@@ -10,7 +10,7 @@ public class NetworkTest : MonoBehaviour {
 
     public string address = "http://203.0.113.124";
 
-    string strTmp = string.Empty;
+    string accountIdText = string.Empty;
 
     void Start()
     {
@@ -30,7 +30,7 @@ public class NetworkTest : MonoBehaviour {
         // yields null.
         PK_CreateAccount pc = packet as PK_CreateAccount;
         if (pc == null) return;
-        strTmp = (pc.account_id);
+        accountIdText = (pc.account_id);
     }
 
     void OnGUI()
@@ -47,7 +47,7 @@ public class NetworkTest : MonoBehaviour {
 
             manager.Send(eGameProtocol.CREATE_ACCOUNT, param, this.address);
         }
-        GUILayout.TextArea(strTmp);
+        GUILayout.TextArea(accountIdText);
 
         if (GUILayout.Button("Create Character Send"))
         {

@@ -12,7 +12,7 @@ public class PackageSlot : MonoBehaviour
     public BoxCollider spriteCol2;
     public GameObject prism;
 
-    GameObject[] gn;
+    GameObject[] bossRaidChildren;
 
 
     /// <summary>
@@ -20,22 +20,22 @@ public class PackageSlot : MonoBehaviour
     /// </summary>
     public void Init()
     {
-        if (gn == null)
+        if (bossRaidChildren == null)
         {
-            SetChild(inBossRaid, ref gn);
+            SetChild(inBossRaid, ref bossRaidChildren);
         }
     }
 
 
-    private void SetChild(GameObject obj, ref GameObject[] objs)
+    private void SetChild(GameObject parent, ref GameObject[] children)
     {
-        int childCount = obj.transform.childCount;
+        int childCount = parent.transform.childCount;
 
-        objs = new GameObject[childCount];
+        children = new GameObject[childCount];
 
         for (int i = 0; i < childCount; i++)
         {
-            objs[i] = obj.transform.GetChild(i).gameObject;
+            children[i] = parent.transform.GetChild(i).gameObject;
         }
     }
 
@@ -140,24 +140,24 @@ public class PackageSlot : MonoBehaviour
 
     void OnWeaponPartsStorePopup()
     {
-        MainMenuScene obj = MainMenuScene.Instance;
-        obj.lobbySound.PlayOneShotAudio("Button_04", eSoundType.FX);
+        MainMenuScene mainMenu = MainMenuScene.Instance;
+        mainMenu.lobbySound.PlayOneShotAudio("Button_04", eSoundType.FX);
 
         // In the NONE state the button does nothing except play its click sound.
-        if (obj.upperViewManager.GetInState == UpperViewManager.INSTATE.NONE)
+        if (mainMenu.upperViewManager.GetInState == UpperViewManager.INSTATE.NONE)
         {
             return;
         }
 
-        if (obj.upperViewManager.GetInState == UpperViewManager.INSTATE.INLOBBY)
+        if (mainMenu.upperViewManager.GetInState == UpperViewManager.INSTATE.INLOBBY)
         {
             PopupManager.Instance.OpenPopup("StoreCover", 0, null, null, StoreCoverPopup.POPUPTYPE.PARTS);
         }
-        else if (obj.upperViewManager.GetInState == UpperViewManager.INSTATE.INSTAGE)
+        else if (mainMenu.upperViewManager.GetInState == UpperViewManager.INSTATE.INSTAGE)
         {
             PopupManager.Instance.ShowBlockBox(true, PopupManager.POPUPTYPE.EXCEIPTION);
 
-            obj.upperViewManager.CallOnAnimStart(2f);
+            mainMenu.upperViewManager.CallOnAnimStart(2f);
 
             StartCoroutine(OnWeaponPartsStorePopupCall());
         }

@@ -33,12 +33,12 @@ public class PartsSelect : MonoBehaviour
         this.OnRightSetting();
     }
 
-    void WeaponInit(string wepon, int index)
+    void WeaponInit(string weaponKey, int index)
     {
-        Animator leftAnim = weaponPartsList[wepon][index].leftAnimController;
-        Animator rightAnim = weaponPartsList[wepon][index].rightAnimController;
+        Animator leftAnim = weaponPartsList[weaponKey][index].leftAnimController;
+        Animator rightAnim = weaponPartsList[weaponKey][index].rightAnimController;
 
-        if (wepon == "WeaponEquip")
+        if (weaponKey == "WeaponEquip")
         {
             if (rightAnim != null)
             {
@@ -92,10 +92,7 @@ public class PartsSelect : MonoBehaviour
                     if (wp.GetWeapon[j].weaponLaunchType != eWeaponLaunchType.CASTING)
                         continue;
 
-                    string temp = string.Empty;
-
-                    temp = wp.rightUIWeaponIndex;
-                    wp.ChangeMainWeapon(temp, wp.GetWeapon[j].castingTime[3]);
+                    wp.ChangeMainWeapon(wp.rightUIWeaponIndex, wp.GetWeapon[j].castingTime[3]);
 
                     break;
                 }
@@ -109,7 +106,7 @@ public class PartsSelect : MonoBehaviour
         weaponPartsList.Add(strkey, list);
     }
 
-    void SetPartsViewPosition(WeaponParts weapon, Transform obj)
+    void SetPartsViewPosition(WeaponParts weapon, Transform parent)
     {
         if (weapon == null)
             return;
@@ -124,9 +121,9 @@ public class PartsSelect : MonoBehaviour
             weapon.leftAnimController.transform.localPosition = right;
         }
 
-        weapon.transform.parent = obj.transform;
-        weapon.transform.localScale = obj.transform.localScale;
-        weapon.transform.position = obj.transform.position;
+        weapon.transform.parent = parent.transform;
+        weapon.transform.localScale = parent.transform.localScale;
+        weapon.transform.position = parent.transform.position;
         weapon.gameObject.SetActive(false);
     }
 

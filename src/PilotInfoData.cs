@@ -44,9 +44,7 @@ public class PilotInfoData : MonoBehaviour
         {
             tk2dTextMesh mesh = keyobj.GetChild(0).GetComponent<tk2dTextMesh>();
 
-            string oms = DataManager.Instance.GetString("ST_CHARACTERS_LEVEL_SHOP_000002", 0);
-
-            mesh.text = oms;
+            mesh.text = DataManager.Instance.GetString("ST_CHARACTERS_LEVEL_SHOP_000002", 0);
         }
 
         this.StageClearBuyPilot();
@@ -56,9 +54,7 @@ public class PilotInfoData : MonoBehaviour
     {
         Transform head = parent.FindChild("Head");
 
-        tk2dSpriteAnimator anim = head.GetComponentInChildren<tk2dSpriteAnimator>();
-
-        return anim;
+        return head.GetComponentInChildren<tk2dSpriteAnimator>();
 
     }
 

@@ -74,7 +74,7 @@ public class PilotManager:MonoBehaviour{
 
 		for(int i=0; i<characterLength; i++){
 			InfoData infoData = new InfoData();
-			infoData.index = (int)(dataTable.st_character[i].Index);
+			infoData.index = dataTable.st_character[i].Index;
 			// If no row matches the saved main character, curPilotIndex keeps its previous value,
 			// 0 on first run.
 			if(infoData.index == (int)dataMgr.GetAccountData.mainCharacterIndex.Value) // 실제 선택된 charactrIndex

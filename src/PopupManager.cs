@@ -193,19 +193,19 @@ public class PopupManager : MonoBehaviour
 		return null;
 	}
 
-	private GameObject CreatePopup(GameObject popup, string key)
+	private GameObject CreatePopup(GameObject prefab, string key)
 	{
-		GameObject prefab = Instantiate(popup) as GameObject;
+		GameObject popup = Instantiate(prefab) as GameObject;
 
-		prefab.transform.parent = parentObj.transform;
-		prefab.transform.localPosition = new Vector3(0, 0, prefab.transform.localPosition.z);
+		popup.transform.parent = parentObj.transform;
+		popup.transform.localPosition = new Vector3(0, 0, popup.transform.localPosition.z);
 
 		KeyPair pair = new KeyPair();
 		pair.key = key;
-		pair.prefab = prefab;
+		pair.prefab = popup;
 		pool.Add(pair);
 
-		return prefab;
+		return popup;
 	}
 
 	#endregion
@@ -213,11 +213,11 @@ public class PopupManager : MonoBehaviour
 
 	private GameObject FindPrefab(string key)
 	{
-		KeyPair prefab = prefabList.Find(item => item.key == key);
+		KeyPair pair = prefabList.Find(item => item.key == key);
              
-		if(prefab != null)
+		if(pair != null)
 		{
-			return prefab.prefab;
+			return pair.prefab;
 		}
 
 		return null;
@@ -225,17 +225,17 @@ public class PopupManager : MonoBehaviour
 	// 현재 팝업 창이 열려있는지 체크
 	public bool IsOpenPopup(string key)
 	{
-		KeyPair prefab = pool.Find(item => item.key == key );
-		return prefab != null && prefab.prefab.gameObject.activeSelf;
+		KeyPair pair = pool.Find(item => item.key == key );
+		return pair != null && pair.prefab.gameObject.activeSelf;
 	}
 
 	// 풀에 담겨있는 팝업중에 원하는 팝업을 찾아줌..
 	public GameObject FindSavePrefab(string key)
 	{
-		KeyPair prefab = pool.Find(item => item.key == key);
+		KeyPair pair = pool.Find(item => item.key == key);
              
-		if(prefab != null)
-			return prefab.prefab;
+		if(pair != null)
+			return pair.prefab;
 
 		return null;
 	}
@@ -245,12 +245,12 @@ public class PopupManager : MonoBehaviour
 	/// </summary>
 	public void RemovePopup(string key)
 	{
-		KeyPair prefab = pool.Find(item => item.key == key);
+		KeyPair pair = pool.Find(item => item.key == key);
 
-		if(prefab != null)
+		if(pair != null)
 		{
-			Destroy(prefab.prefab);
-			pool.Remove(prefab);
+			Destroy(pair.prefab);
+			pool.Remove(pair);
 		}
 	}
 

@@ -49,12 +49,12 @@ public class StageStep : MonoBehaviour {
 			tk2dUIToggleButton[] toggleBtns = new tk2dUIToggleButton[parent.transStepsList.Count];
 
 			for(int i = 0 ; i < parent.transStepsList.Count ; i++) {
-				GameObject setps = Resources.Load("Prefabs/MainMenu/SelectStep") as GameObject;
-				setps = (GameObject) Instantiate(setps);
-				setps.transform.parent = parent.transform.parent;
-				setps.transform.localPosition = parent.transStepsList[i].position;
-				setps.transform.localScale = parent.transStepsList[i].scale;
-				tk2dUIToggleButton button = setps.GetComponent<tk2dUIToggleButton>();
+				GameObject stepObj = Resources.Load("Prefabs/MainMenu/SelectStep") as GameObject;
+				stepObj = (GameObject) Instantiate(stepObj);
+				stepObj.transform.parent = parent.transform.parent;
+				stepObj.transform.localPosition = parent.transStepsList[i].position;
+				stepObj.transform.localScale = parent.transStepsList[i].scale;
+				tk2dUIToggleButton button = stepObj.GetComponent<tk2dUIToggleButton>();
 				toggleBtns[i] = button;
 			}
 

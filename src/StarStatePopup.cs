@@ -40,8 +40,7 @@ public class StarStatePopup : MonoBehaviour
 
 		title.text = dataMgr.GetString("ST_PIOLOT_UPGRADE_000014", 0);
 		for(int i = 0 ; i < table.st_character[index].StarStateName.Count ; i++) {
-			string str = dataMgr.GetString(table.st_character[index].StarStateName[i], 0);
-			starState[i].text = str;
+			starState[i].text = dataMgr.GetString(table.st_character[index].StarStateName[i], 0);
 		}
 
 		//별 보유 갯수!

@@ -88,8 +88,8 @@ public class StarUpgradeAction : MonoBehaviour {
 		animStar.parent.gameObject.SetActive(false);
 
 		GameObject storeCover = PopupManager.Instance.FindSavePrefab("StoreCover");
-		StoreCoverPopup stateMgr = storeCover.GetComponent<StoreCoverPopup>();
-		StartCoroutine(stateMgr.stateMgr.CallStarStatePopupActive());
+		StoreCoverPopup coverPopup = storeCover.GetComponent<StoreCoverPopup>();
+		StartCoroutine(coverPopup.stateMgr.CallStarStatePopupActive());
 	}
 
 	/// <summary>

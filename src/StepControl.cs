@@ -97,37 +97,37 @@ public class StepControl : MonoBehaviour
     }
     
     /// <summary>
-    /// b1 sets the open mark and b2 the effect object; the other two visuals are always switched
+    /// showOpenMark sets the open mark and showEffect the effect object; the other two visuals are always switched
     /// off first, so only one stays active.
     /// </summary>
-    private void BossStep(bool b1, bool b2)
+    private void BossStep(bool showOpenMark, bool showEffect)
     {
         normalStep.step.SetActive(false);
         boss.SetActive(true);
         middleStep.step.SetActive(false);
-        bossStep.openMark.SetActive(b1);
-        AnimShow(b2, STEPTYPE.BOSS);
+        bossStep.openMark.SetActive(showOpenMark);
+        AnimShow(showEffect, STEPTYPE.BOSS);
     }
     
-    private void MiddleBossStep(bool b1, bool b2)
+    private void MiddleBossStep(bool showOpenMark, bool showEffect)
     {
         normalStep.step.SetActive(false);
         boss.SetActive(false);
         middleStep.step.SetActive(true);
-        middleStep.openMark.SetActive(b1);
-        AnimShow(b2, STEPTYPE.MIDDLE);
+        middleStep.openMark.SetActive(showOpenMark);
+        AnimShow(showEffect, STEPTYPE.MIDDLE);
     }
     
     /// <summary>
     /// The type defaults to NONE, so a normal marker's effect sits at the non-boss offset.
     /// </summary>
-    private void NormalStep(bool b1, bool b2, STEPTYPE type = STEPTYPE.NONE)
+    private void NormalStep(bool showOpenMark, bool showEffect, STEPTYPE type = STEPTYPE.NONE)
     {
         normalStep.step.SetActive(true);
         boss.SetActive(false);
         middleStep.step.SetActive(false);
-        normalStep.openMark.SetActive(b1);
-        AnimShow(b2, type);
+        normalStep.openMark.SetActive(showOpenMark);
+        AnimShow(showEffect, type);
     }
     
     /// <summary>

@@ -28,7 +28,7 @@ public class StepManager : MonoBehaviour
 	{
 		if(DataManager.Instance.GetStepData.mainMenuStep == GlobalData.MAINMENU_STEP.GO_STAGESELECT)
 		{
-			Flag();
+			ApplyPendingStep();
 		}
 		else
 		{
@@ -42,21 +42,21 @@ public class StepManager : MonoBehaviour
 		{
 			yield return 0;
 		}
-		Flag ();	
+		ApplyPendingStep ();	
 	}
 
-	void Flag()
+	void ApplyPendingStep()
 	{		
-		DataManager step = DataManager.Instance;
-		if(step.GetStepData.mainMenuStep != 0  && step.GetGlobalGameData.currentSceneType == GlobalData.eSceneType.MAINUI_SCENE)
+		DataManager dataMgr = DataManager.Instance;
+		if(dataMgr.GetStepData.mainMenuStep != 0  && dataMgr.GetGlobalGameData.currentSceneType == GlobalData.eSceneType.MAINUI_SCENE)
 		{
-			MainMenuStep(step.GetStepData.mainMenuStep);
+			MainMenuStep(dataMgr.GetStepData.mainMenuStep);
 		}
-		else if( step.GetStepData.inGameStep != 0 && step.GetGlobalGameData.currentSceneType == GlobalData.eSceneType.INGAME_SCENE)
+		else if( dataMgr.GetStepData.inGameStep != 0 && dataMgr.GetGlobalGameData.currentSceneType == GlobalData.eSceneType.INGAME_SCENE)
 		{
-			InGameStep(step.GetStepData.inGameStep);
+			InGameStep(dataMgr.GetStepData.inGameStep);
 		}
-		step.GetStepData.StepClear();
+		dataMgr.GetStepData.StepClear();
 	}
 	
 	void MainMenuStep(GlobalData.MAINMENU_STEP step)

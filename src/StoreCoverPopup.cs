@@ -248,7 +248,7 @@ public class StoreCoverPopup : BasePopup
         {
             int tableIndex = dataTable.st_character[i].Index;
 
-            if ((int)tableIndex != mainCharIndex && (int)tableIndex != subCharIndex 
+            if (tableIndex != mainCharIndex && tableIndex != subCharIndex 
                 && dataMgr.GetAccountData.FindCharacterFromList(tableIndex))
             {
                 characterIndexList.Add(i);
@@ -276,7 +276,7 @@ public class StoreCoverPopup : BasePopup
         {
             int tableIndex = dataTable.st_character[i].Index;
 
-            if (index == (int)tableIndex)
+            if (index == tableIndex)
             {
                 characterIndexList.Add(i);
             }
@@ -436,7 +436,7 @@ public class StoreCoverPopup : BasePopup
         int mainCharIndex = (int)DataManager.Instance.GetAccountData.mainCharacterIndex.Value;
         for (int i = 0; i < count; ++i)
         {
-            if (mainCharIndex == (int)dataTable.st_character[i].Index)
+            if (mainCharIndex == dataTable.st_character[i].Index)
             {
                 mainCharIndex = i;
             }

@@ -14,7 +14,7 @@ public class StoreCoverSlideStep : BaseTutorialStep
 	
 	private IEnumerator slideCheck()
 	{
-		Vector3 vector = Vector3.zero;
+		Vector3 touchStart = Vector3.zero;
 		yield return 0;
 		bool hasFirstTouch = false;
 		float dist = 0f;
@@ -24,12 +24,12 @@ public class StoreCoverSlideStep : BaseTutorialStep
 		{
 			if (Input.GetMouseButtonDown(0))
 			{
-				vector = Input.mousePosition;
+				touchStart = Input.mousePosition;
 				hasFirstTouch = true;
 			}
 			else if (Input.GetMouseButton(0) && hasFirstTouch)
 			{
-				dist = (Input.mousePosition - vector).sqrMagnitude;
+				dist = (Input.mousePosition - touchStart).sqrMagnitude;
 				if (dist > 10000f)
 				{
 					coverObj = PopupManager.Instance.FindSavePrefab("StoreCover");

@@ -25,20 +25,20 @@ public class UIEnableStep : BaseTutorialStep
             // Searching with inactive children included lets this branch find and re-enable an
             // object that GameObject.Find cannot see.
             var root = GameObject.Find(rootName);
-            Transform[] tms = root != null ? root.GetComponentsInChildren<Transform>(true) : new Transform[0];
-            GameObject o = null;
-            for (int i = 0; i < tms.Length; i++)
+            Transform[] transforms = root != null ? root.GetComponentsInChildren<Transform>(true) : new Transform[0];
+            GameObject target = null;
+            for (int i = 0; i < transforms.Length; i++)
             {
                 // No break, so if several children share the name, the last one in hierarchy order
                 // wins.
-                if (tms[i].name == objectName)
+                if (transforms[i].name == objectName)
                 {
-                    o = tms[i].gameObject;
+                    target = transforms[i].gameObject;
                 }
             }
-            if (o != null)
+            if (target != null)
             {
-                o.SetActive(enable);
+                target.SetActive(enable);
             }
             else
             {
@@ -51,17 +51,17 @@ public class UIEnableStep : BaseTutorialStep
 
     IEnumerator StepCoroutine()
     {
-        var o = GameObject.Find(objectName);
+        var target = GameObject.Find(objectName);
         // When enabling, waits frame by frame for the object to appear; when disabling, a missing
         // object simply ends the step.
-        while (o == null && enable)
+        while (target == null && enable)
         {
             yield return 0;
-            o = GameObject.Find(objectName);
+            target = GameObject.Find(objectName);
         }
-        if (o != null)
+        if (target != null)
         {
-            o.SetActive(enable);
+            target.SetActive(enable);
         }
         onEnd();
     }

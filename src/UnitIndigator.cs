@@ -16,12 +16,12 @@ public class UnitIndigator : MonoBehaviour
 	public tk2dUIToggleButtonGroup toggleGroup;
 	
 	public GameObject button;
-	readonly float hh = 26.6f;
-	readonly float b = 7.98f;
+	readonly float dotSpacing = 26.6f;
+	readonly float rowShift = 7.98f;
 	
 	/// <summary>
-	/// Rebuilds the dots: keeps the template button, clones cnt - 1 more spaced hh apart, shifts
-	/// the whole row left by b per clone to keep it centred, then marks index on the next frame.
+	/// Rebuilds the dots: keeps the template button, clones cnt - 1 more spaced dotSpacing apart, shifts
+	/// the whole row left by rowShift per clone to keep it centred, then marks index on the next frame.
 	/// </summary>
 	public void Render(int index, int cnt, INDI indi)
 	{
@@ -30,11 +30,11 @@ public class UnitIndigator : MonoBehaviour
 		// With cnt of 0 or 1 no clones are made and only the template remains.
 		for(int i = 0; i < cnt - 1; i++)
 		{
-			transform.localPosition = new Vector3(transform.localPosition.x - b, transform.localPosition.y, transform.localPosition.z);
+			transform.localPosition = new Vector3(transform.localPosition.x - rowShift, transform.localPosition.y, transform.localPosition.z);
 			GameObject go = (GameObject)Instantiate(button);
 			go.transform.parent = button.transform.parent;
 			go.transform.localScale = button.transform.localScale;
-			go.transform.localPosition = new Vector3(button.transform.localPosition.x + (i + 1) * hh, 
+			go.transform.localPosition = new Vector3(button.transform.localPosition.x + (i + 1) * dotSpacing, 
 				button.transform.localPosition.y, button.transform.localPosition.z);
 		}
 		

@@ -61,7 +61,7 @@ public class WeaponPartsDetail : MonoBehaviour
         {
             characterIndex = (int)DataManager.Instance.GetAccountData.mainCharacterIndex.Value;
         }
-        UnitControlManager unitManager = MainMenuScene.Instance.unitControlManager;
+        UnitControlManager unitControlManager = MainMenuScene.Instance.unitControlManager;
         // The previous preview character is only hidden, not destroyed, before the unit manager
         // supplies a new one.
         if (mainCharacter != null)
@@ -69,8 +69,8 @@ public class WeaponPartsDetail : MonoBehaviour
             mainCharacter.gameObject.SetActive(false);
             mainCharacter = null;
         }
-        unitManager.SetPreViewCharacter(characterIndex);
-        mainCharacter = unitManager.PreViewCharacter;
+        unitControlManager.SetPreViewCharacter(characterIndex);
+        mainCharacter = unitControlManager.PreViewCharacter;
         if (mainCharacter != null)
         {
             mainCharacter.gameObject.SetActive(true);
@@ -122,11 +122,9 @@ public class WeaponPartsDetail : MonoBehaviour
                     {
                         continue; 
                     }
-                    string weaponIndex = string.Empty;
-                    weaponIndex = weaponParts.centerUIWeaponIndex;
                     // Casting weapons are set to their fourth casting time so the preview fires at
                     // that rate.
-                    weaponParts.ChangeMainWeapon(weaponIndex, weaponParts.GetWeapon[y].castingTime[3]);
+                    weaponParts.ChangeMainWeapon(weaponParts.centerUIWeaponIndex, weaponParts.GetWeapon[y].castingTime[3]);
                     break;
                 }
             }
@@ -180,14 +178,14 @@ public class WeaponPartsDetail : MonoBehaviour
     /// </summary>
     private void Update()
     {
-        UnitControlManager unitManager = MainMenuScene.Instance.unitControlManager;
+        UnitControlManager unitControlManager = MainMenuScene.Instance.unitControlManager;
         updateTime += Time.smoothDeltaTime;
         if (updateTime > 1.0f)
         {
             updateTime--;
             weaponLevel++;
 
-            unitManager.PreViewCharacterUpgrade(weaponLevel);
+            unitControlManager.PreViewCharacterUpgrade(weaponLevel);
             // Throws while currentIndex is still -1, so SetCurrentIndex must have run first.
             partsList[currentIndex].Upgrade(weaponLevel);
 

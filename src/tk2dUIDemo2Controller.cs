@@ -7,7 +7,7 @@ using System.Collections;
 public class tk2dUIDemo2Controller : tk2dUIBaseDemoController
 {    
     public tk2dUILayout windowLayout;
-	int i = 0;
+	int currRect = 0;
 	
 	// Screen-relative offsets and sizes
 	Vector3[] minOffsets = new Vector3[] { 
@@ -44,9 +44,9 @@ public class tk2dUIDemo2Controller : tk2dUIBaseDemoController
 			inEvent = false;
 			
 			// With six presets, presses visit 1 to 5, then wrap to 0.
-			i = (i + 1) % minOffsets.Length;
+			currRect = (currRect + 1) % minOffsets.Length;
 
-			yield return StartCoroutine(coResizeLayout(windowLayout, minOffsets[i], maxOffsets[i], 0.15f ));
+			yield return StartCoroutine(coResizeLayout(windowLayout, minOffsets[currRect], maxOffsets[currRect], 0.15f ));
             inEvent = true;
 		}
 	

@@ -154,12 +154,12 @@ namespace AccountData
         /// Experience stops building once the level equals the max level; otherwise the level is
         /// taken from the total experience and never drops below 1.
         /// </summary>
-        public void SaveExp(int vlue)
+        public void SaveExp(int value)
         {
             // 최대 레벨보다 낮은 경우
             if (DataManager.Instance.GetMaxLevel() != this.level.Value)
             {
-                this.exp.Value += (uint)vlue;
+                this.exp.Value += (uint)value;
                 int setLevel = DataManager.Instance.GetLevel((int)this.exp.Value);
                 if (setLevel <= 0)
                 {
