@@ -163,7 +163,7 @@ public class EagleEyesState : TSkillState<eSKILL>
 					// Each live, on-screen boss part uses up one arrow.
 					if (arrow_max <= 0)
 					{
-						return;
+						break;
 					}
 					if (!(UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy == null) && UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy.gameObject.activeSelf && !(UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy.collider2D == null) && UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy.EnemyInfo.Life.Count > 0 && IsInArea(UnitControlManager.Instance.CurrentBoss.enemyPart[i].enemy.transform.position))
 					{
@@ -173,11 +173,12 @@ public class EagleEyesState : TSkillState<eSKILL>
 					}
 				}
 			}
-			// If the boss body is off screen or has no collider, the method returns without
-			// setting unitAdd. The search then runs again next frame, and boss parts can be
-			// inserted again.
+			// If the boss body is off screen, has no collider or no arrows are left, the parts
+			// taken above are the targets. With none taken, the search runs again next frame.
 			if (UnitControlManager.Instance.CurrentBoss.collisionCollider == null || !IsInArea(UnitControlManager.Instance.CurrentBoss.transform.position) || arrow_max <= 0)
 			{
+				unitAdd = skill_targets.Count > 0;
+				target_count = 0;
 				return;
 			}
 			// Boss damage is shared across its remaining arrows. For example, effect_max 0.5 with

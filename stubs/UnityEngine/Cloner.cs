@@ -78,7 +78,7 @@ namespace UnityEngine
             }
             Type type = value.GetType();
             if (type.IsPrimitive || type.IsEnum || value is string || depth > 8) return value;
-            if (type.IsValueType) return value;
+            if (type.IsValueType && !type.IsSerializable) return value;
             if (value is Array array)
             {
                 Array copy = Array.CreateInstance(type.GetElementType(), array.Length);
@@ -93,7 +93,7 @@ namespace UnityEngine
                     list.Add(CopyValue(item, map, depth + 1));
                 return list;
             }
-            if (type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null && !(value is Delegate))
+            if (type.IsSerializable && (type.IsValueType || type.GetConstructor(Type.EmptyTypes) != null) && !(value is Delegate))
             {
                 object copy = Activator.CreateInstance(type);
                 CopyFields(value, copy, map, depth + 1);

@@ -92,7 +92,7 @@ namespace Game.Tests
 
         /// A boss prefab as the editor holds the big ones: part slots with part enemies (those the
         /// patterns use), weapon slots with skill weapons, a body animator and an effect slot.
-        static void BossPrefab(int skill)
+        internal static void BossPrefab(int skill)
         {
             GameObject part = Host.NewPrefab("Prefabs/Enemy/Part");
             part.layer = (int)eUnitType.ENEMY_PART;

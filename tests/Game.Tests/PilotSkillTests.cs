@@ -74,18 +74,7 @@ namespace Game.Tests
         [InlineData(67)]
         public void EachPilotSkillRunsFromTheButtonAndDamagesTheEnemy(int skill, int bigEnemies = 0)
         {
-            StageFixtures.Phase("Phase1", StageFixtures.Enemies(1));
-            Shot("FX_A", "ProjectileMove");
-            Shot("FX_B", "ProjectileGuid");
-            StageFixtures.StartStage(() =>
-            {
-                DataManager.Instance.GetCharacterUnitData(1).MainSkillIndex = skill;
-                ProjectileChangeMove move = Flight<ProjectileChangeMove>(StateManager.Instance, "ProjectileMove");
-                move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
-                ProjectileGuidAction guide = Flight<ProjectileGuidAction>(StateManager.Instance, "ProjectileGuid");
-                guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
-            }, "Phase1");
-            Character main = StageFixtures.Player;
+            Character main = SkillStage(skill);
             Enemy enemy = UnitManager.Instance.CreateEnemy(DataManager.Instance.GetEnemyTable(1), eUnitType.ENEMY);
             enemy.transform.position = main.mainWeaponSlot.position + new Vector3(0, 400, 0);
             enemy.Show(true);
@@ -99,6 +88,42 @@ namespace Game.Tests
             // Hit (life down) or killed.
             Assert.True(Host.RunUntil(() => enemy.GetGameInfo.life < life, 600));
             Assert.True(UnitControlManager.Instance.TagAble);            // the units act again
+        }
+
+        // Eagle Eyes on a boss whose parts take every arrow marks and hits the parts, and ends.
+        [Fact]
+        public void EagleEyesOnABossWhosePartsTakeEveryArrowHitsThePartsAndEnds()
+        {
+            BossSkillTests.BossPrefab(118);
+            Character main = SkillStage((int)eSKILL.EAGLE_EYES);
+            Boss boss = UnitManager.Instance.CreateBoss(DataManager.Instance.GetBossTable(2), 1);
+            boss.transform.position = new Vector3(240, 500, 0);
+            boss.Show(true);
+            Enemy part = boss.enemyPart[0].enemy;
+            int life = part.GetGameInfo.life;
+            Assert.True(Host.RunUntil(() => main.IsAttack, 600));    // the boss's entrance holds fire
+            UnitControlManager.Instance.chainUI.skillBtn.SimulateClick();
+            Host.Step();
+            Assert.True(main.CheckSkill(eSKILL.EAGLE_EYES));
+            Assert.True(Host.RunUntil(() => !main.CheckSkill(eSKILL.EAGLE_EYES), 900));
+            Assert.True(Host.RunUntil(() => part.GetGameInfo.life < life, 600));
+        }
+
+        /// A stage whose player's main skill is the given one, with the projectiles the skills fire.
+        static Character SkillStage(int skill)
+        {
+            StageFixtures.Phase("Phase1", StageFixtures.Enemies(1));
+            Shot("FX_A", "ProjectileMove");
+            Shot("FX_B", "ProjectileGuid");
+            StageFixtures.StartStage(() =>
+            {
+                DataManager.Instance.GetCharacterUnitData(1).MainSkillIndex = skill;
+                ProjectileChangeMove move = Flight<ProjectileChangeMove>(StateManager.Instance, "ProjectileMove");
+                move.unitKey = Key("Unit"); move.moveSpeedKey = Key("MoveSpeed"); move.moveDirection = Vector3.up;
+                ProjectileGuidAction guide = Flight<ProjectileGuidAction>(StateManager.Instance, "ProjectileGuid");
+                guide.guidType = ProjectileGuidAction.GuidType.Targetting; guide.unitKey = Key("Unit"); guide.moveSpeedKey = Key("MoveSpeed"); guide.moveDirection = Vector3.up;
+            }, "Phase1");
+            return StageFixtures.Player;
         }
 
         /// A group whose state flies the projectile until a hit-count child takes over.
