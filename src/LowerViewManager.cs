@@ -128,15 +128,17 @@ public class LowerViewManager : MonoBehaviour {
 		MainMenuScene.Instance.lobbySound.PlayOneShotAudio("UI_Purchase", eSoundType.FX);
 		// Straight after a purchase CharBuy is true and BuyIndex's row is kept; otherwise the
 		// slide's current pilot is used.
+		int pilot = charIndex;
 		if(!CharBuy) {
-			charIndex = MainMenuScene.Instance.pilotManager.CurrentPilot;
+			pilot = MainMenuScene.Instance.pilotManager.CurrentPilot;
 		}
-		BuyIndex = charIndex;
-		int targetIndex = st.st_character[charIndex].Index;
+		BuyIndex = pilot;
+		int targetIndex = st.st_character[pilot].Index;
 		if(!data.GetAccountData.FindCharacterFromList(targetIndex)) {
 		}
 
 		if(data.GetAccountData.FindCharacterFromList(targetIndex)) {
+			charIndex = pilot;
 			// When both slots hold the same pilot, the other slot is emptied so a pilot never
 			// fills both.
 			if(mainChar == subChar) {
@@ -144,8 +146,8 @@ public class LowerViewManager : MonoBehaviour {
 				subCharIndex = - 1;
 			}
 			CharacterRender();
-			// Saves only when the pilot is owned; choosing one that is not owned changes the field
-			// but is not saved.
+			// Sets and saves only when the pilot is owned; choosing one that is not owned leaves
+			// the slot as it was.
 			Save();
 			MainMenuScene.Instance.upperViewManager.EquipButton(charIndex);
 			CharBuy = false;		

@@ -34,6 +34,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EquippingAPilotNotOwnedLeavesTheSlotForTheNextSave()
+        {
+            Lobby(a => { a.AddCharacterList(2); a.SaveMainCharacterSlot(1); });
+            lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.LEFT);
+            lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.LEFT);
+            Click(lobby.upperViewManager.equipBtn, "OnMainSelectBtn");
+            lobby.pilotManager.PilotSlideMove(UITouchSlide.Direction.RIGHT);
+            Click(lobby.upperViewManager.equipBtn, "OnSubSelectBtn");
+
+            Assert.Equal(1u, Saved().mainCharacterIndex.Value);
+            Assert.Equal(2u, Saved().subCharacterIndex.Value);
+        }
+
+        [Fact]
         public void BuyAPilotWithJewelsTooFewOpenTheJewelShop()
         {
             UnitPrefabs();
