@@ -1,12 +1,13 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Field types match what HFParticleSystem.Create and HFSpriteSystem.Create return.
+/// Element types match what HFParticleSystem.Create and HFSpriteSystem.Create return.
 /// </summary>
 public class Effect
 {
-	public GameObject particle;
-	public tk2dSpriteAnimator sprite;
+	public List<GameObject> particles = new List<GameObject>();
+	public List<tk2dSpriteAnimator> sprites = new List<tk2dSpriteAnimator>();
 	
 	public Effect()
 	{

@@ -148,7 +148,7 @@ public class FullPowerState : TSkillState<eSKILL>
 				                                                          new Vector3(1.5f, 1.5f, 1.5f));
 				if (__upgradeItemEffect != null)
 				{
-					__upgradeAnim = __upgradeItemEffect.sprite.gameObject.GetComponent<Animator>();
+					__upgradeAnim = __upgradeItemEffect.sprites[__upgradeItemEffect.sprites.Count - 1].gameObject.GetComponent<Animator>();
 				}
 			}
 

@@ -90,7 +90,7 @@ public class HFEffectManager : MonoBehaviour
 
 	/// <summary>
 	/// Places and starts every part of the named effect; returns null when autoRelease is true,
-	/// otherwise an Effect holding the last particle and sprite played, for StopEffect.
+	/// otherwise an Effect holding every particle and sprite played, for StopEffect.
 	/// </summary>
 	public Effect PlayEffect(string name, bool autoRelease, Transform inParent, Vector3 pos, Vector3 rotate, Vector3 scale)
 	{
@@ -140,9 +140,7 @@ public class HFEffectManager : MonoBehaviour
 			
 			if (autoRelease == false)
 			{
-				// Only the last particle part is recorded, so StopEffect returns just that one to
-				// the pool.
-				returnEffect.particle = particleObj;
+				returnEffect.particles.Add(particleObj);
 			}
 
 			if (particleObj != null)
@@ -198,7 +196,7 @@ public class HFEffectManager : MonoBehaviour
 			
 			if (autoRelease == false)
 			{
-				returnEffect.sprite = spriteAni;
+				returnEffect.sprites.Add(spriteAni);
 			}
 		}
 		
@@ -213,18 +211,24 @@ public class HFEffectManager : MonoBehaviour
 	{
 		if (effect == null)	{ return; }
 
-		if (effect.particle != null)
+		foreach (GameObject particle in effect.particles)
 		{
-			SetReUseParticleObj(effect.particle.name, effect.particle.gameObject);
+			if (particle != null)
+			{
+				SetReUseParticleObj(particle.name, particle.gameObject);
+			}
 		}
 		
-		if (effect.sprite != null)
+		foreach (tk2dSpriteAnimator sprite in effect.sprites)
 		{
-			SetReUseSpriteObj(effect.sprite.name, effect.sprite);
+			if (sprite != null)
+			{
+				SetReUseSpriteObj(sprite.name, sprite);
+			}
 		}
 		
-		effect.particle = null;
-		effect.sprite = null;
+		effect.particles.Clear();
+		effect.sprites.Clear();
 		
 		effectsQueue.Enqueue(effect);
 	}

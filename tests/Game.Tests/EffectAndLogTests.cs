@@ -29,18 +29,38 @@ namespace Game.Tests
 
             var place = new Vector3(3, 4, 0);
             Effect played = effects.PlayEffect("Boom", false, null, place, Vector3.zero, Vector3.one);
-            Assert.Equal(place, played.particle.transform.position);
-            Assert.Equal(place, played.sprite.transform.position);
-            Assert.True(played.particle.GetComponent<ParticleSystem>().isPlaying && played.sprite.Playing);
+            Assert.Equal(place, played.particles[0].transform.position);
+            Assert.Equal(place, played.sprites[0].transform.position);
+            Assert.True(played.particles[0].GetComponent<ParticleSystem>().isPlaying && played.sprites[0].Playing);
 
             Host.RunSeconds(0.6f);
-            Assert.False(played.particle.activeSelf);
-            Assert.True(played.sprite.gameObject.activeSelf);
+            Assert.False(played.particles[0].activeSelf);
+            Assert.True(played.sprites[0].gameObject.activeSelf);
             Host.RunSeconds(0.5f);
-            Assert.False(played.sprite.gameObject.activeSelf);
+            Assert.False(played.sprites[0].gameObject.activeSelf);
 
             effects.PlayEffect("Boom", true, null, place, Vector3.zero, Vector3.one);
-            Assert.True(played.particle.activeSelf && played.sprite.gameObject.activeSelf);
+            Assert.True(played.particles[0].activeSelf && played.sprites[0].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void StopEffectReturnsEveryPartOfAnEffectToThePool()
+        {
+            ParticleSystem smoke = Host.NewPrefab("Effects/SmokeFx").AddComponent<ParticleSystem>();
+            ParticleSystem fire = Host.NewPrefab("Effects/FireFx").AddComponent<ParticleSystem>();
+            HFEffectManager effects = Make<HFEffectManager>("HFEffectManager");
+            effects.hfEffectSystems = new List<HFEffectSystem> { new HFEffectSystem {
+                effectName = "Blaze",
+                hfParticleSystems = new List<HFParticleSystem> { new HFParticleSystem { particleSystem = smoke }, new HFParticleSystem { particleSystem = fire } },
+                hfSpriteSystems = new List<HFSpriteSystem>() } };
+            effects.Init();
+
+            Effect played = effects.PlayEffect("Blaze", false, null, Vector3.zero, Vector3.zero, Vector3.one);
+            Assert.NotNull(GameObject.Find("SmokeFx"));
+            Assert.NotNull(GameObject.Find("FireFx"));
+            effects.StopEffect(played);
+            Assert.Null(GameObject.Find("SmokeFx"));
+            Assert.Null(GameObject.Find("FireFx"));
         }
 
         [Fact]
